@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PopupBannerManager : MonoBehaviour { 
+	
+	void Start () {
+	}
+
+    void Update () {
+	}
+}

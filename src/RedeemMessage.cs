@@ -1,0 +1,17 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+
+public class RedeemMessage : MonoBehaviour {
+
+	// Use this for initialization
+	void Awake () {
+		this.SetFont ();
+    }
+
+    public void ui_destroy()
+    {
+        Destroy(this.gameObject);
+    }
+}

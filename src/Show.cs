@@ -1,0 +1,24 @@
+/// <summary>
+/// How a task is presented: map-point light, conversation, and the text id shown in the task list.
+/// </summary>
+public class Show {
+	public ShowType type;
+	public int description;
+	public CharacterType[] conversationOrder;
+	public int[] conversationContent;
+
+	public Show(ShowType sType, int d, CharacterType[] cOrder, int[] cContent) {
+		type = sType;
+		description = d;
+		conversationOrder = cOrder;
+		conversationContent = cContent;
+	}
+
+	public bool CheckIsTaskAnimation() {
+		return (type == ShowType.mapPoint) ? true : false;
+	}
+
+	public bool CheckIsConversationAnimation() {
+		return (type == ShowType.conversation) ? true : false;
+	}
+}
