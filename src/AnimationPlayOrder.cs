@@ -51,14 +51,14 @@ public class AnimationPlayOrder : MonoBehaviour
             }, countDelay);
         }
     }
-    public void AddGameObjectInStartList(GameObject gameObject, float delay)
+    public void AddGameObjectInStartList(GameObject gameObject, float delay = 0f)
     {
         AnimationObject animationObject = new AnimationObject();
         animationObject.gameObject = gameObject;
         animationObject.delay = delay;
         this.startAnimationObjectList.Add(animationObject);
     }
-    public void AddGameObjectInEndList(GameObject gameObject, float delay)
+    public void AddGameObjectInEndList(GameObject gameObject, float delay = 0f)
     {
         AnimationObject animationObject = new AnimationObject();
         animationObject.gameObject = gameObject;

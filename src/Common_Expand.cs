@@ -228,7 +228,7 @@ public static class Common_Expand
         func();
     }
 
-    public static void delayCall(this MonoBehaviour obj, Action func, int frameNum)
+    public static void delayCall(this MonoBehaviour obj, Action func, int frameNum = 1)
     {
         if (func == null)
             return;

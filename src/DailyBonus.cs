@@ -5,7 +5,6 @@ using CommonCode;
 using UnityEngine.UI;
 using System.Linq;
 using DG.Tweening;
-using Common;
 
 /// <summary>
 /// Daily login reward screen: shows the seven-day track, animates the boxes in, then opens
@@ -85,7 +84,7 @@ public class DailyBonus : MonoBehaviour
             if(m_CurrentDay != i && m_CurrentDay < i)
             {
                 Days[i].gameObject.SetActive(true);
-                Days[i].text = LanguageManager.GetInstance().GetGameText(LanguageText.Daily1 + i);
+                Days[i].text = LanguageManager.GetInstance().GetGameText(LanguageText.Day1 + i);
                 Days[i].color = Color_Day;
                 Days[i].DOFade(1, 1f);
                 continue;
@@ -93,7 +92,7 @@ public class DailyBonus : MonoBehaviour
             if (m_CurrentDay != i && m_CurrentDay > i)
             {
                 Days[i].gameObject.SetActive(true);
-                Days[i].text = LanguageManager.GetInstance().GetGameText(LanguageText.Daily1 + i);
+                Days[i].text = LanguageManager.GetInstance().GetGameText(LanguageText.Day1 + i);
                 Days[i].color = Color_AlreadyDay;
                 Days[i].DOFade(1, 1f);
             }

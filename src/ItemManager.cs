@@ -5,6 +5,7 @@ using Spine.Unity;
 using Spine;
 using System.Collections.Generic;
 using DG.Tweening.Plugins;
+using Animation = UnityEngine.Animation;
 
 public class ItemManager : MonoBehaviour {
 

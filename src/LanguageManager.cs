@@ -74,7 +74,7 @@ public class LanguageManager : MonoBehaviour
         }
     }
     public string GetGameText(LanguageText key) {
-        return string.Empty;
+        return GetGameText((int)key);
     }
     public Font GetGameFont() {
         return gameFont;

@@ -54,7 +54,7 @@ public class LoadingManager : MonoBehaviour
 		// the only names it acts on.
 		m_animation.state.Complete += state_End;
 		m_LoadText = transform.Find ("Scaler").Find ("Text_Loading").GetComponent<Text> ();
-		m_LoadText.text = LanguageManager.GetInstance ().GetGameText (LanguageText.Loading) + "....";
+		m_LoadText.text = LanguageManager.GetInstance ().GetGameText (LanguageText.PleaseWait) + "....";
 		if (M_GameData.language == GameLanguage.ZhongFanTi)
 			m_animation.skeleton.SetSkin ("YW");
 		else
@@ -345,7 +345,7 @@ public class LoadingManager : MonoBehaviour
 
 	IEnumerator coAniText ()
 	{
-		string content = LanguageManager.GetInstance ().GetGameText (LanguageText.Loading);
+		string content = LanguageManager.GetInstance ().GetGameText (LanguageText.PleaseWait);
 		// The base text already ends in seven dots; the loop adds 0 to 3 more, giving from seven
 		// up to ten dots in all.
 		string oriText = content + ".......";

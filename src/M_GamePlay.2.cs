@@ -207,9 +207,9 @@ public partial class M_GamePlay : MonoBehaviour
                 Specail.GetComponent<ItemManager>().setSpecialAnim((M_SpecialAnim)m_itemColor);
                 // Collection targets map by slot: a match with slot 0 gets Pos1, slot 2 gets Pos3,
                 // anything else falls to Pos2.
-                if (m_itemColor == m_leveManager.m_Collections[0])
+                if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[0])
                     Specail.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1;
-                else if (m_itemColor == m_leveManager.m_Collections[2])
+                else if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[2])
                     Specail.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos3;
                 else
                     Specail.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos2;
@@ -234,9 +234,9 @@ public partial class M_GamePlay : MonoBehaviour
                 m_preLoadPoses.Add(new Vector2(x + 1, y));
                 CookieDogPoses.Add(new Vector2(x, y));
 
-                if (m_itemColor == m_leveManager.m_Collections[0])
+                if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[0])
                     CookieDog.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1;
-                else if (m_itemColor == m_leveManager.m_Collections[2])
+                else if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[2])
                     CookieDog.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos3;
                 else
                     CookieDog.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos2;
@@ -295,9 +295,9 @@ public partial class M_GamePlay : MonoBehaviour
                 ItemManager ClownManager = CookieClown.GetComponent<ItemManager>();
                 CookieClowns.Add(ClownManager);
 
-                if (m_itemColor == m_leveManager.m_Collections[0])
+                if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[0])
                     ClownManager.m_Color = M_ItemColor.Color_specail_Pos1;
-                else if (m_itemColor == m_leveManager.m_Collections[2])
+                else if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[2])
                     ClownManager.m_Color = M_ItemColor.Color_specail_Pos3;
                 else
                     ClownManager.m_Color = M_ItemColor.Color_specail_Pos2;
@@ -394,7 +394,7 @@ public partial class M_GamePlay : MonoBehaviour
     }
 
     //新生成一个棋子(从起始位置作为动画发出)
-    public GameObject CreateANewItemInStart(GameObject m_item, int i, int j, float time)
+    public GameObject CreateANewItemInStart(GameObject m_item, int i, int j, float time = 0)
     {
         return CreateANewItemInStart(m_item, i, j, time, false);
     }

@@ -318,12 +318,12 @@ public partial class M_GamePlay : MonoBehaviour
 						// slot 0 stays.
 						if (_ran > 1 || m_leveManager.SpecialNeeds[0] <= 0 && m_leveManager.SpecialNeeds[1] <= 0)
 						{
-							if (m_leveManager.m_Collections[2] != Collections.NotSet && m_leveManager.SpecialNeeds[2] > 0)
+							if (m_leveManager.m_Collections[2] != Collections.NoCollection && m_leveManager.SpecialNeeds[2] > 0)
 							{
 								_collect = m_leveManager.m_Collections[2];
 								_index = 2;
 							}
-							else if (m_leveManager.m_Collections[1] != Collections.NotSet && m_leveManager.SpecialNeeds[1] > 0)
+							else if (m_leveManager.m_Collections[1] != Collections.NoCollection && m_leveManager.SpecialNeeds[1] > 0)
 							{
 								_collect = m_leveManager.m_Collections[1];
 								_index = 1;
@@ -331,7 +331,7 @@ public partial class M_GamePlay : MonoBehaviour
 						}
 						else if (_ran > 0 || m_leveManager.SpecialNeeds[0] <= 0 && m_leveManager.SpecialNeeds[2] <= 0)
 						{
-							if (m_leveManager.m_Collections[1] != Collections.NotSet && m_leveManager.SpecialNeeds[1] > 0)
+							if (m_leveManager.m_Collections[1] != Collections.NoCollection && m_leveManager.SpecialNeeds[1] > 0)
 							{
 								_collect = m_leveManager.m_Collections[1];
 								_index = 1;
@@ -432,12 +432,12 @@ public partial class M_GamePlay : MonoBehaviour
 						Collections _collect = m_leveManager.m_Collections[0];//饼干狗，新月夹饼和花生棒棒糖，乞丐芝士卷，魔术沙虎眼
 						if (_ran > 1 || m_leveManager.SpecialNeeds[0] <= 0 && m_leveManager.SpecialNeeds[1] <= 0)
 						{
-							if (m_leveManager.m_Collections[2] != Collections.NotSet && m_leveManager.SpecialNeeds[2] > 0)
+							if (m_leveManager.m_Collections[2] != Collections.NoCollection && m_leveManager.SpecialNeeds[2] > 0)
 							{
 								_collect = m_leveManager.m_Collections[2];
 								_index = 2;
 							}
-							else if (m_leveManager.m_Collections[1] != Collections.NotSet && m_leveManager.SpecialNeeds[1] > 0)
+							else if (m_leveManager.m_Collections[1] != Collections.NoCollection && m_leveManager.SpecialNeeds[1] > 0)
 							{
 								_collect = m_leveManager.m_Collections[1];
 								_index = 1;
@@ -445,7 +445,7 @@ public partial class M_GamePlay : MonoBehaviour
 						}
 						else if (_ran > 0 || m_leveManager.SpecialNeeds[0] <= 0 && m_leveManager.SpecialNeeds[2] <= 0)
 						{
-							if (m_leveManager.m_Collections[1] != Collections.NotSet && m_leveManager.SpecialNeeds[1] > 0)
+							if (m_leveManager.m_Collections[1] != Collections.NoCollection && m_leveManager.SpecialNeeds[1] > 0)
 							{
 								_collect = m_leveManager.m_Collections[1];
 								_index = 1;

@@ -13,7 +13,7 @@ public partial class M_GamePlay : MonoBehaviour
 	/// left, then right, into a cell that checkCanSlip allows. Only the turning points and the
 	/// final cell are returned, not every row passed.
 	/// </summary>
-	public Vector3[] GetMovePath2(int x, int y, bool isSolo)
+	public Vector3[] GetMovePath2(int x, int y, bool isSolo = false)
 	{
 		ArrayList arrayList = new ArrayList();
 		int num = 0;
@@ -327,7 +327,7 @@ public partial class M_GamePlay : MonoBehaviour
 		{
 			for (int l = 0; l < 9; l++)
 			{
-				if (this.ItemPool[k, l] != null && this.ItemPool[k, l].GetComponent<ItemManager>().ItemType == M_ItemType.MarchItems && this.FloorPool[k, l].CanMove)
+				if (this.ItemPool[k, l] != null && this.ItemPool[k, l].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && this.FloorPool[k, l].CanMove)
 				{
 					m_targets.Add(new Vector2((float)k, (float)l));
 				}
@@ -454,7 +454,7 @@ public partial class M_GamePlay : MonoBehaviour
 	{
 		int x = M_Functions.RandomInt(9);
 		int y = M_Functions.RandomInt(9);
-		if (this.ItemPool[x, y] != null && this.ItemPool[x, y].GetComponent<ItemManager>().ItemType == M_ItemType.MarchItems)
+		if (this.ItemPool[x, y] != null && this.ItemPool[x, y].GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
 		{
 			this.FloorPool[x, y].setModGrow();
 		}
@@ -464,7 +464,7 @@ public partial class M_GamePlay : MonoBehaviour
 			{
 				for (int j = 1; (y + j) % 9 != y; j++)
 				{
-					if (this.ItemPool[(x + i) % 9, (y + j) % 9] != null && this.ItemPool[(x + i) % 9, (y + j) % 9].GetComponent<ItemManager>().ItemType == M_ItemType.MarchItems)
+					if (this.ItemPool[(x + i) % 9, (y + j) % 9] != null && this.ItemPool[(x + i) % 9, (y + j) % 9].GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
 					{
 						this.FloorPool[(x + i) % 9, (y + j) % 9].setModGrow();
 						return;
@@ -524,7 +524,7 @@ public partial class M_GamePlay : MonoBehaviour
 					arrayList.Add(this.ItemPool[j, i]);
 					this.m_CleanItems.Add(arrayList);
 					// Types below Column get the lightning loop.
-					if (this.ItemPool[j, i].GetComponent<ItemManager>().ItemType < M_ItemType.Column)
+					if (this.ItemPool[j, i].GetComponent<ItemManager>().ItemType < M_ItemType.FourMarch_Column)
 					{
 						GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_lightning, Vector2.zero, Quaternion.identity);
 						gameObject.transform.parent = this.ItemPool[j, i].transform;
@@ -555,7 +555,7 @@ public partial class M_GamePlay : MonoBehaviour
 		if (m_item != null)
 		{
 			M_ItemType itemType = m_item.GetComponent<ItemManager>().ItemType;
-			if (itemType < M_ItemType.Column)
+			if (itemType < M_ItemType.FourMarch_Column)
 			{
 				ScoreManager.Instance.addCombos();
 				int factor = 1;
@@ -569,7 +569,7 @@ public partial class M_GamePlay : MonoBehaviour
 				if (m_item != null && !this.m_moveEffectManager.tryCleanLock(m_pos))
 				{
 					this.m_moveEffectManager.removeItem(m_item, m_pos, factor, false, false);
-					if (m_item.GetComponent<ItemManager>().ItemType == M_ItemType.MarchItems)
+					if (m_item.GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
 					{
 						this.ItemPool[(int)m_pos.x, (int)m_pos.y] = null;
 					}
@@ -785,7 +785,7 @@ public partial class M_GamePlay : MonoBehaviour
 		if (gameObject != null)
 		{
 			M_ItemType itemType = gameObject.GetComponent<ItemManager>().ItemType;
-			if (itemType < M_ItemType.Column)
+			if (itemType < M_ItemType.FourMarch_Column)
 			{
 				ScoreManager.Instance.addCombos();
 				int num = 1;
@@ -796,7 +796,7 @@ public partial class M_GamePlay : MonoBehaviour
 				if (gameObject != null && !this.m_moveEffectManager.tryCleanLock(vector))
 				{
 					this.m_moveEffectManager.removeItem(gameObject, vector, num, false, true);
-					if (gameObject.GetComponent<ItemManager>().ItemType == M_ItemType.MarchItems)
+					if (gameObject.GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
 					{
 						this.ItemPool[(int)vector.x, (int)vector.y] = null;
 					}

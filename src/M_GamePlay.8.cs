@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Project.Common;
 using UnityEngine;
 
 /// <summary>
@@ -38,7 +37,7 @@ public partial class M_GamePlay : MonoBehaviour
             for (var m = 0; m < 9; m++)
             {
                 //给非停止状态的方块播放光圈
-                if (FloorPool[n, m].SquareState != M_SquareState.Stop)
+                if (FloorPool[n, m].SquareState != M_SquareState.Empty)
                 {
                     //获取方块位置
                     Vector2 index1 = new Vector2(n, m);

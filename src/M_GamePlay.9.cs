@@ -3,7 +3,6 @@ using UnityEngine;
 
 public partial class M_GamePlay : MonoBehaviour 
 {
-	public static M_GamePlay Instance = null;
 
 	//放熊熊蛋
 	public void BearEgg(Vector3 newEggPos)

@@ -504,7 +504,7 @@ public partial class M_GamePlay : MonoBehaviour
 								{
 									// Each plain piece on a scorched square has a 30% chance per
 									// turn to be scorched.
-									if((ItemPool[i1,j1].GetComponent<ItemManager>().ItemType==M_ItemType.MultyColor1)&&(M_Functions.RandomInt(100)<30))
+									if((ItemPool[i1,j1].GetComponent<ItemManager>().ItemType==M_ItemType.Normal)&&(M_Functions.RandomInt(100)<30))
 									{
 										ItemPool[i1,j1].GetComponent<ItemManager>().BeScoreched();
 									}
@@ -553,7 +553,7 @@ public partial class M_GamePlay : MonoBehaviour
 									{
 										if((FloorPool[i1,j1].SquareState_Down==M_SquareState.MagicGrass)&&(ItemPool[i1,j1]!=null))
 										{
-											if((ItemPool[i1, j1].GetComponent<ItemManager>().ItemType==M_ItemType.MultyColor1)&&(Common_Expand.contains(m_leveManager.m_Collections,(Collections)ItemPool[i1,j1].GetComponent<ItemManager>().m_Color)))
+											if((ItemPool[i1, j1].GetComponent<ItemManager>().ItemType==M_ItemType.Normal)&&(Common_Expand.contains(m_leveManager.m_Collections,(Collections)ItemPool[i1,j1].GetComponent<ItemManager>().m_Color)))
 											{
 												m_moveEffectManager.MagicGrassAddPower(ItemPool[i1,j1]);
 											}
@@ -575,7 +575,7 @@ public partial class M_GamePlay : MonoBehaviour
 							{
 								if(FloorPool[i,j].isModGrow&&ItemPool[i,j]!=null)
 								{
-									if((ItemPool[i, j].GetComponent<ItemManager>().ItemType==M_ItemType.MultyColor1)&&(!Common_Expand.contains(m_leveManager.m_Collections,(Collections)ItemPool[i,j].GetComponent<ItemManager>().m_Color )))
+									if((ItemPool[i, j].GetComponent<ItemManager>().ItemType==M_ItemType.Normal)&&(!Common_Expand.contains(m_leveManager.m_Collections,(Collections)ItemPool[i,j].GetComponent<ItemManager>().m_Color )))
 									{
 										// Each plain piece on a grow square whose colour is not a
 										// collection target has a 25% chance to be replaced. The

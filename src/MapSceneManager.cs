@@ -105,7 +105,7 @@ public class MapSceneManager : MonoBehaviour
             {
                 MapSceneStatus.SetFinishAllEvents(true);
                 scrollRect.vertical = true;
-                if (M_GameData.GetDoorMode() == DoorMode.OutDoor)
+                if (M_GameData.GetDoorMode() == DoorMode.outDoor)
                 {
                     // Chapters hold 30 levels, so the out door sits at the chapter's last level,
                     // for example chapter 2 gives level 60.
@@ -119,7 +119,7 @@ public class MapSceneManager : MonoBehaviour
                 }
             }
         }
-        if (M_GameData.GetBackMode() == BackMode.LevelMode)
+        if (M_GameData.GetBackMode() == BackMode.GameMode)
         {
             if (mapSystem.GetAFeng().activeSelf == true)
             {

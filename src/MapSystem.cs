@@ -4,7 +4,7 @@ using DG.Tweening;
 using Spine.Unity;
 using System.Collections;
 using System.Collections.Generic;
-using M_Functions;
+using static M_Functions;
 using Spine;
 
 /// <summary>

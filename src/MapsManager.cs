@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using System;
 using CommonCode;
-using MapObj;
 using Spine.Unity;
 
 public class MapsManager : MonoBehaviour {

@@ -48,7 +48,7 @@ public class PoolMaster : MonoBehaviour
 
 	private void PreLoadPool(PoolType m_type, int count)
 	{
-		if (m_type == PoolType.NullType)
+		if (m_type == PoolType.Null)
 		{
 			return;
 		}
@@ -83,7 +83,7 @@ public class PoolMaster : MonoBehaviour
 
 	public Transform SpawnItem(PoolType m_type, Vector3 pos, Quaternion rotate)
 	{
-		if (m_type == PoolType.NullType)
+		if (m_type == PoolType.Null)
 		{
 			return null;
 		}
@@ -111,9 +111,9 @@ public class PoolMaster : MonoBehaviour
 				default:
 					break;
 				}
-				// This relies on the enum order: every type between IceCream and ItemCollectEffect
-				// is a normal item with an ItemManager.
-				if (m_type > PoolType.IceCream && m_type < PoolType.ItemCollectEffect)
+				// This relies on the enum order: every type from Item_G to Item_Dragon is a normal
+				// item with an ItemManager.
+				if (m_type >= PoolType.Item_G && m_type <= PoolType.Item_Dragon)
 				{
 					transform.GetComponent<ItemManager>().ResetNormalItem();
 				}

@@ -4,9 +4,7 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using QUATEMEXAnimation;
 using CommonCode;
-using StageObjectSpace;
 
 
 public class SpecialOfferManager : MonoBehaviour

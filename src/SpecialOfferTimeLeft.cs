@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using QUATEMEXAnimation;
 
 public class SpecialOfferTimeLeft : MonoBehaviour
 {

@@ -331,7 +331,7 @@ public class StoneManager : MonoBehaviour
     /// Wires Spine callbacks and sets the starting look. States above 20 are special items; lower
     /// states are plain blocks using the Image sprite.
     /// </summary>
-    public void SetStone(M_SquareState state, bool isStart)
+    public void SetStone(M_SquareState state, bool isStart = false)
     {
 
         m_animation = transform.Find("Item").GetComponent<SkeletonAnimation>();

@@ -779,7 +779,7 @@ public class UIHeadManager : MonoBehaviour {
         }
         switch (m_skill.Index)
         {
-            case M_CollegeSkillIndex.Mod_Bless:
+            case M_CollegeSkillIndex.Skill_0_BlessItem:
                 m_levelManager.isModBless = true;
                 break;
             default:

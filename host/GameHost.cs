@@ -1,0 +1,113 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    // Plays the engine's part: sets the world up, loads the first scene and runs the player's commands frame by frame.
+    public static class GameHost
+    {
+        public const float Fps = 60f;
+
+        // A new world with the game's scenes and prefab assets; the first scene (build index 0 unless named) is loaded.
+        public static void Boot(string dataPath, string firstScene = null, bool cloudMap = false)
+        {
+            Directory.CreateDirectory(dataPath);
+            Application.persistentDataPath = dataPath;
+            Screen.width = 1080;
+            Screen.height = 1920;
+            Engine.Reset();
+            Scenes.Register(cloudMap);
+            if (firstScene == null)
+                Application.LoadLevel(0);
+            else
+                SceneManager.LoadScene(firstScene);
+            Engine.Step();
+        }
+
+        // One input line; returns what it prints (show), or an error line.
+        public static string Execute(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return "";
+            switch (words[0])
+            {
+                case "wait":
+                    Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    return "";
+                case "tap":
+                    return Tap(line.Trim().Substring(4).Trim());
+                case "swipe":
+                    return Board.Swipe(int.Parse(words[1]), int.Parse(words[2]), words[3]);
+                case "key":
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                    Engine.Step();
+                    return "";
+                case "show":
+                    return Show();
+                case "quit":
+                    Engine.Quit();
+                    return "";
+                default:
+                    return "unknown command: " + words[0] + "\n";
+            }
+        }
+
+        // A click on the active object at that path or with that name: through its collider as the mouse, else as a UI tap.
+        public static string Tap(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null)
+                return "no active object: " + path + "\n";
+            if (go.GetComponent<BoxCollider2D>() != null && Camera.main != null)
+            {
+                Input.mousePosition = Camera.main.WorldToScreenPoint(go.transform.position);
+                Input.SetMouseButton(true);
+                Engine.Step();
+                Input.SetMouseButton(false);
+            }
+            else
+            {
+                EventSystem.Tap(go);
+            }
+            Engine.Step();
+            return "";
+        }
+
+        // The renderer's part: the scene, its active root objects, every active text, and the board in the level scene.
+        public static string Show()
+        {
+            StringBuilder sb = new StringBuilder();
+            Scene scene = SceneManager.GetActiveScene();
+            sb.Append("scene: ").Append(scene.name).Append('\n');
+            GameObject[] roots = scene.GetRootGameObjects();
+            sb.Append("objects:");
+            foreach (GameObject go in roots)
+                sb.Append(' ').Append(go.name);
+            sb.Append('\n');
+            foreach (GameObject go in roots)
+            {
+                foreach (Text text in go.GetComponentsInChildren<Text>())
+                    sb.Append(PathOf(text.transform)).Append(": ").Append(text.text.Replace("\n", " ")).Append('\n');
+                foreach (TextMesh text in go.GetComponentsInChildren<TextMesh>())
+                    sb.Append(PathOf(text.transform)).Append(": ").Append((text.text ?? "").Replace("\n", " ")).Append('\n');
+            }
+            sb.Append(Board.Show());
+            return sb.ToString();
+        }
+
+        public static string PathOf(Transform t)
+        {
+            string path = t.name;
+            for (Transform p = t.parent; p != null; p = p.parent)
+                path = p.name + "/" + path;
+            return path;
+        }
+    }
+}
