@@ -69,6 +69,7 @@ namespace UnityEngine
             Exceptions.Clear();
             Resources.Clear();
             Input.Clear();
+            DG.Tweening.DOTween.KillAll();
             PlayerPrefs.Load();
         }
 
