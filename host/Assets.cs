@@ -57,7 +57,7 @@ namespace Host
         }
 
         // A Spine animation with placeholder data: animation name -> seconds (others last 1 s).
-        public static SkeletonAnimation Spine(Component parent, string path, params (string name, float seconds)[] animations)
+        public static SkeletonAnimation Spine(GameObject parent, string path, params (string name, float seconds)[] animations)
         {
             SkeletonAnimation anim = Make.Add<SkeletonAnimation>(parent, path);
             Make.Child(parent, path, typeof(MeshRenderer));
@@ -69,14 +69,14 @@ namespace Host
         }
 
         // A UI text that takes its words from LanguageData through the game's AutoTranslate.
-        public static Text Text(Component parent, string path, UITextIndex index)
+        public static Text Text(GameObject parent, string path, UITextIndex index)
         {
             Text text = Make.Add<Text>(parent, path);
             Make.Set(Make.Add<AutoTranslate>(parent, path), "index", index);
             return text;
         }
 
-        public static Button Button(Component parent, string path, UnityEngine.Events.UnityAction onClick)
+        public static Button Button(GameObject parent, string path, UnityEngine.Events.UnityAction onClick)
         {
             Button b = Make.Add<Button>(parent, path);
             Make.Add<Image>(parent, path);

@@ -90,6 +90,8 @@ public partial class M_GamePlay : MonoBehaviour
             {
                 isMoveAction = true;
             }
+            // convergeTo gives back one count when the centre piece settles.
+            explosionCount++;
             m_moveEffectManager.convergeTo(m_item, m_pos, m_pos, true, isMoveAction);
 
         }

@@ -1,4 +1,5 @@
 using CommonCode;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -17,7 +18,9 @@ namespace Host
             GameObject canvas = Make.Root("TitleCanvas", typeof(RectTransform), typeof(Canvas));
             TilteManager title = canvas.AddComponent<TilteManager>();
             Make.Set(title, "LoadingCanvas", LoadingCanvas);
-            Make.Set(title, "m_coverAnim", Assets.Spine(canvas, "Scaler/Cover", ("RC", 2f), ("XH", 2f)));
+            SkeletonAnimation cover = Assets.Spine(canvas, "Scaler/Cover", ("RC", 2f), ("XH", 2f));
+            Make.Set(cover, "_animationName", "RC");
+            Make.Set(title, "m_coverAnim", cover);
             Make.Set(title, "Text_Infos", Make.Add<Text>(canvas, "Scaler/Text_Infos"));
             Make.Set(title, "Text_Connect", Make.Add<Text>(canvas, "Scaler/Text_Connect"));
             Make.Set(title, "Text_Guest", Make.Add<Text>(canvas, "Scaler/Text_Guest"));
@@ -81,9 +84,9 @@ namespace Host
                     GameObject go = Make.Root("ExitApp", typeof(RectTransform), typeof(Canvas));
                     ExitAppManager exit = go.AddComponent<ExitAppManager>();
                     Make.Set(exit, "_out", new Tween[0]);
-                    Make.Set(exit, "Text_Resume", Make.Add<Text>(Assets.Button(go, "Scaler/Resume", exit.ui_btnClose), "Text"));
+                    Make.Set(exit, "Text_Resume", Make.Add<Text>(Assets.Button(go, "Scaler/Resume", exit.ui_btnClose).gameObject, "Text"));
                     Make.Set(exit, "Text_Describe", Make.Add<Text>(go, "Scaler/Describe"));
-                    Make.Set(exit, "Text_Quit", Make.Add<Text>(Assets.Button(go, "Scaler/Quit", exit.ui_btnExit), "Text"));
+                    Make.Set(exit, "Text_Quit", Make.Add<Text>(Assets.Button(go, "Scaler/Quit", exit.ui_btnExit).gameObject, "Text"));
                     return go;
                 });
             }

@@ -105,7 +105,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        internal Component GetComponent(Type type)
+        public Component GetComponent(Type type)
         {
             foreach (Component c in m_components)
             {

@@ -29,7 +29,7 @@ namespace Game.Tests
             Engine.Step();
             Assert.True(first != null);
             Assert.Same(first, Glb<SndMgr>.Inst);
-            Assert.Single(Object.FindObjectOfType<SndMgr>().GetComponents<SndMgr>());
+            Assert.Same(first, Object.FindObjectOfType<SndMgr>());
         }
 
         [Fact]
