@@ -14,7 +14,15 @@ namespace Host
         {
             Resources.Register("LevelRes/Vals", Engine.BuildPrefab(BuildVals));
             Resources.Register("LevelRes/DebugConsole", Engine.BuildPrefab(() => Make.Root("DebugConsole", typeof(DebugConsole))));
+            RegisterLevelAssets();
+            RegisterMapAssets();
+            RegisterCloudMapAssets();
         }
+
+        // The prefab assets of each scene's part, in that scene's file.
+        static partial void RegisterLevelAssets();
+        static partial void RegisterMapAssets();
+        static partial void RegisterCloudMapAssets();
 
         // A blank sound at its path: the game's RefAudioClip points at it.
         public static RefAudioClip Audio(string path)

@@ -99,6 +99,8 @@ namespace Host
                     sb.Append(PathOf(text.transform)).Append(": ").Append((text.text ?? "").Replace("\n", " ")).Append('\n');
             }
             sb.Append(Board.Show());
+            sb.Append(ChapterMapView.Show());
+            sb.Append(CloudMapView.Show());
             return sb.ToString();
         }
 

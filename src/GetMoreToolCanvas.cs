@@ -151,14 +151,12 @@ public class GetMoreToolCanvas : MonoBehaviour
     public void ClickPurchaseButton()
     {
         LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.UI_PushButton);
-        // Tools are granted before the coin check, so they are added even when the player cannot
-        // afford them.
-        M_GameData.AddTool(toolType, defaultAddNum);
         int playerGold = M_GameData.GetPlayerGold();
-        // When gold is short nothing else happens and the pop-up stays open; the existing comment
+        // When gold is short nothing happens and the pop-up stays open; the existing comment
         // says the button is disabled in that case.
         if(playerGold >= itemPrice)
         {
+            M_GameData.AddTool(toolType, defaultAddNum);
             M_GameData.SetPlayerGold(playerGold - itemPrice);
             toolManager.ReFillTool();
             ClickCloseButton();

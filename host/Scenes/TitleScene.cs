@@ -109,22 +109,5 @@ namespace Host
                 });
             }
         }
-
-        static void BuildChapterMap()
-        {
-            MainCamera();
-            Make.Root("EventSystem", typeof(EventSystem));
-        }
-
-        static void BuildCloudMap()
-        {
-            BuildChapterMap();
-        }
-
-        static void BuildLevel()
-        {
-            MainCamera();
-            Make.Root("EventSystem", typeof(EventSystem));
-        }
     }
 }
