@@ -20,9 +20,8 @@ public partial class M_GamePlay : MonoBehaviour
         for (var i = 0; i < tempitem.Count; i++)
         {
             var data = (int[])tempitem[i];
-            // Each preload record is read as [type, colour/state, x, y]; the map is indexed x*9+y
-            // here, unlike the y*9+x used for map_Bottom in the multi-cell cases below.
-            if (m_leveManager.map_Bottom[data[2] * 9 + data[3]] > 100)
+            // Each preload record is read as [type, colour/state, x, y]; the map is row-major y*9+x.
+            if (m_leveManager.map_Bottom[data[3] * 9 + data[2]] > 100)
             {
                 m_leveManager.m_PreloadPendingItems.Add(data);
                 continue;

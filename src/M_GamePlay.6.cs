@@ -363,7 +363,7 @@ public partial class M_GamePlay : MonoBehaviour
 					}
 					else if (isHarvest)
 					{
-						machineItem = Instantiate(checkDropItem(j, m_leveManager.ColumnTopLine[j], m_leveManager.RandomItemIndex()), Vector3.zero, Quaternion.identity);
+						machineItem = Instantiate(checkDropItem(x, y - 1, m_leveManager.RandomItemIndex()), Vector3.zero, Quaternion.identity);
 					}
 					else if (UnityEngine.Random.Range(0f, 1f) < m_leveManager.DropRate_DeriveBox)
 					{
