@@ -1,3 +1,8 @@
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
 namespace Host
 {
     // The chapter map for the player: what `show` prints there (chapter, level points and their state, coins and hearts).
@@ -5,7 +10,37 @@ namespace Host
     {
         public static string Show()
         {
-            return "";
+            GameObject canvas = GameObject.Find("MapCanvas");
+            if (canvas == null || canvas.GetComponent<MapSceneManager>() == null)
+                return "";
+            StringBuilder sb = new StringBuilder();
+            sb.Append("chapter ").Append(M_GameData.GetCurrentChapter());
+            sb.Append("  coins ").Append(TextAt(canvas, "Header/Coin/Text"));
+            GameObject limited = GameObject.Find("MapCanvas/Header/Heart/Icon/Limited");
+            sb.Append("  hearts ").Append(limited != null ? TextAt(canvas, "Header/Heart/Icon/Limited/Text") : "unlimited");
+            GameObject countDown = GameObject.Find("MapCanvas/Header/Heart/CountDown");
+            sb.Append(countDown != null ? " (next " + TextAt(canvas, "Header/Heart/CountDown") + ")" : " (full)");
+            sb.Append('\n');
+
+            // Each point: its number, then "done" with its filled stars, "current" or "locked"; ten to a line.
+            List<string> points = new List<string>();
+            foreach (LevelPointControl point in canvas.GetComponentsInChildren<LevelPointControl>())
+            {
+                string state = point.GetStatus() == Status.Doing ? "current" : point.GetStatus() == Status.ToDo ? "locked" : "done";
+                string stars = "";
+                foreach (Image star in point.transform.Find("Stars").GetComponentsInChildren<Image>())
+                    stars += star.enabled && star.sprite != null && star.sprite.name == "star_full" ? "*" : "";
+                points.Add(TextAt(point.gameObject, "Title") + " " + state + (stars == "" ? "" : " " + stars));
+            }
+            for (int i = 0; i < points.Count; i += 10)
+                sb.Append("levels: ").Append(string.Join(", ", points.GetRange(i, System.Math.Min(10, points.Count - i)))).Append('\n');
+            return sb.ToString();
+        }
+
+        static string TextAt(GameObject root, string path)
+        {
+            Transform t = root.transform.Find(path);
+            return t == null ? "" : t.GetComponent<Text>().text;
         }
     }
 }

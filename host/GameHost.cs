@@ -62,7 +62,7 @@ namespace Host
         // A click on the active object at that path or with that name: through its collider as the mouse, else as a UI tap.
         public static string Tap(string path)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = Find(path);
             if (go == null)
                 return "no active object: " + path + "\n";
             if (go.GetComponent<BoxCollider2D>() != null && Camera.main != null)
@@ -78,6 +78,26 @@ namespace Host
             }
             Engine.Step();
             return "";
+        }
+
+        // GameObject.Find, or with "PATH#N" the N-th active object (1-based, in hierarchy order) whose path ends with PATH.
+        public static GameObject Find(string path)
+        {
+            int hash = path.LastIndexOf('#');
+            if (hash < 0)
+                return GameObject.Find(path);
+            int n = int.Parse(path.Substring(hash + 1));
+            string tail = path.Substring(0, hash);
+            foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+            {
+                foreach (Transform t in root.GetComponentsInChildren<Transform>())
+                {
+                    string full = "/" + PathOf(t);
+                    if (full.EndsWith("/" + tail) && --n == 0)
+                        return t.gameObject;
+                }
+            }
+            return null;
         }
 
         // The renderer's part: the scene, its active root objects, every active text, and the board in the level scene.

@@ -112,7 +112,7 @@ public class Anim_Victory : MonoBehaviour
         if (e.ToString() == "fang")
         {
             _partical.SetActive(true);
-            this.delayCall(() => { _partical.SetActive(false); }, 2);
+            this.delayCall(() => { _partical.SetActive(false); }, 2f);
         }
     }
 

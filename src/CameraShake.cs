@@ -12,7 +12,7 @@ public class CameraShake : MonoBehaviour
     private void Awake()
     {
         origPos = transform.position;
-        Common_Expand.delayCall(this, () => Shake(10), 1);
+        Common_Expand.delayCall(this, () => Shake(10), 1f);
     }
 
     public void Shake(int power = 10)

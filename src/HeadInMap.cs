@@ -248,6 +248,8 @@ public class HeadInMap : MonoBehaviour
     {
         m_heart.gameObject.SetActive(true);
         LifeUnlimitedImage.SetActive(false);
+        // Hearts whose recovery time has passed are credited first.
+        M_GameData.ProcessHealthCountDown();
         int heart = M_GameData.getHeart();
         // Five hearts is treated as full: the timer stops and the add button is hidden; any other
         // count shows the refill countdown.

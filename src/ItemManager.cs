@@ -95,7 +95,8 @@ public class ItemManager : MonoBehaviour {
 		m_transform.localScale = Vector3.one;
 		// Board column and row come from local position over UnitScale, offset by 4 so the board
 		// centre maps to index 4; e.g. x = -2*UnitScale gives X = 2. The same offset is used
-		// wherever a cell index is derived.
+		// wherever a cell index is derived. A piece already dropping keeps the landing cell droping() set.
+		if(isDroping) return;
 		X = Mathf.RoundToInt(m_transform.localPosition.x / M_GamePlay.Instance.UnitScale) + 4;
 		Y = Mathf.RoundToInt(m_transform.localPosition.y / M_GamePlay.Instance.UnitScale) + 4;
 	}
@@ -1056,7 +1057,7 @@ public class ItemManager : MonoBehaviour {
             var tagItem = tag_fours[i];
             if (tagItem == null)
             {
-                tagItem = new GameObject("tag_fours" + i);
+                tagItem = tag_fours[i] = new GameObject("tag_fours" + i);
                 tagItem.transform.parent = transform.Find("Item");
                 tagItem.AddComponent<SpriteRenderer>().sprite = m_tag_four_sprite;
                 tagItem.GetComponent<SpriteRenderer>().sortingOrder = 100;

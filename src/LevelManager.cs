@@ -917,7 +917,7 @@ public class LevelManager : MonoBehaviour
                         isMod_Guide = true;
                         M_GuideInfo m_temp = new M_GuideInfo();
                         m_temp.HeroPos = int.Parse(tempNumbers[(1 + i * infoLength)].Trim());
-                        m_temp.GuideText = LanguageManager.GetInstance().GetGameText(int.Parse(tempNumbers[2].Trim()));
+                        m_temp.GuideText = LanguageManager.GetInstance().GetGameText(int.Parse(tempNumbers[(2 + i * infoLength)].Trim()));
                         m_temp.WindowPos = new Vector2(float.Parse(tempNumbers[(3 + i * infoLength)].Trim()), float.Parse(tempNumbers[(4 + i * infoLength)].Trim()));
                         // One is added to the file's window size, so 0/0 means a 1×1 window.
                         m_temp.WindowScale = new Vector2(float.Parse(tempNumbers[(5 + i * infoLength)].Trim()), float.Parse(tempNumbers[(6 + i * infoLength)].Trim())) + Vector2.one;

@@ -69,10 +69,10 @@ public class LevelStartCanvasManager : MonoBehaviour {
         ShadeAppear(0.3f);
         LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.PopShow);
         DOTween.To(() => {
-            return 0;
+            return 0f;
         }, (val) => {
             window.transform.localScale = new Vector3(val, val, 0);
-        }, 1, 0.3f).OnComplete(() => {
+        }, 1f, 0.3f).OnComplete(() => {
             // The child start animation runs only after the window has fully scaled in.
             this.GetComponent<AnimationPlayOrder>().PlayStartAnimation();
         });
@@ -225,10 +225,10 @@ public class LevelStartCanvasManager : MonoBehaviour {
         }, 0.3f);
 
         DOTween.To(() => {
-            return 1;
+            return 1f;
         }, (val) => {
             window.transform.localScale = new Vector3(val, val, 0);
-        }, 0, 0.3f).OnComplete(() => {
+        }, 0f, 0.3f).OnComplete(() => {
             AdsManager.GetInstance().HideBannerAds();
             // In the replay scene, closing exits to the map through a loading screen. Elsewhere,
             // only this pop-up is removed.
@@ -275,20 +275,20 @@ public class LevelStartCanvasManager : MonoBehaviour {
         Color tempColor = shade.color;
         tempColor.a = 0f;
         shade.color = tempColor;
-        DOTween.To(() => { return 0; }, val =>
+        DOTween.To(() => { return 0f; }, val =>
         {
             tempColor.a = val * shadeAlphaValue;
             shade.color = tempColor;
-        }, 1, time);
+        }, 1f, time);
     }
     private void ShadeDisappear(float time)
     {
         float shadeAlphaValue = 125f / 255f;
         Color tempColor = shade.color;
-        DOTween.To(() => { return 1; }, val =>
+        DOTween.To(() => { return 1f; }, val =>
         {
             tempColor.a = val * shadeAlphaValue;
             shade.color = tempColor;
-        }, 0, time);
+        }, 0f, time);
     }
 }

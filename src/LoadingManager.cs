@@ -33,6 +33,8 @@ public class LoadingManager : MonoBehaviour
 	[HideInInspector]
 	public LevelStartCanvasManager m_popupManager;
 	[HideInInspector]
+	public PopupManager m_popupManager_Map;
+	[HideInInspector]
 	public PopupManager_Victory m_popupManager_Victory;
 	[HideInInspector]
 	public PopupManager_Fail m_popupManager_Fail;
@@ -86,7 +88,8 @@ public class LoadingManager : MonoBehaviour
                 {
                     case M_LoadingSence.LoadingFromMap:
                         M_GameData.isChallengeMod = false;
-                        m_popupManager.LoadLevelScene();
+                        // The cloud map's popup has moved out and destroyed itself by now: its load runs here.
+                        if (m_popupManager != null) m_popupManager.LoadLevelScene(); else StartCoroutine(m_popupManager_Map.loadSence());
                         break;
                     case M_LoadingSence.LoadingFromVictory:
                         m_popupManager_Victory.LoadLevelScene(false);

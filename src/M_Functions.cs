@@ -330,10 +330,10 @@ public static class M_Functions
 	// Spine animation names of the effect skeletons.
 	public static class AniamtionAction
 	{
-		// Colour variants append a suffix ("baozha_huang"); MultyExPlosionEffect_5 removes the item
-		// after any "baozha" animation except the loop, which also starts with "baozha".
-		public const string baozha_5 = "baozha";
-		public const string baozha_xunhuan_5 = "baozha_xunhuan";
+		// Colour variants append a suffix ("5_baozha_huang", as M_GamePlay.GetAnimationName names
+		// them); MultyExPlosionEffect_5 removes the item after any "5_baozha" animation except the loop.
+		public const string baozha_5 = "5_baozha";
+		public const string baozha_xunhuan_5 = "5_baozha_xunhuan";
 		public const string xunhuan_5 = "xunhuan";
 		public const string hint_5 = "hint";
 		public const string putong_xunhuan_5 = "putong_xunhuan";

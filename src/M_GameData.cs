@@ -277,9 +277,8 @@ public class M_GameData : MonoBehaviour {
 	}
 	public static float getTimeStamp()
 	{
-		// With no stored value, the current local ticks divided by 1,000,000 are returned, in
-		// units of 0.1 second, and nothing is saved.
-		return PlayerPrefs.GetFloat(M_Functions.TimeStamp, System.DateTime.Now.Ticks/1000000);
+		// With no stored value, the current local time in seconds is returned, and nothing is saved.
+		return PlayerPrefs.GetFloat(M_Functions.TimeStamp, System.DateTime.Now.Ticks/10000000);
 	}
 
 
@@ -292,7 +291,11 @@ public class M_GameData : MonoBehaviour {
 	}
 	public static int getTimer()
 	{
-		return PlayerPrefs.GetInt(M_Functions.Timer, 0);
+		// Seconds until the next heart: each recovery period of 30 minutes starts at "countDownTime".
+		string start = PlayerPrefs.GetString ("countDownTime", "none");
+		if (start.Equals ("none"))
+			return 0;
+		return Mathf.Max (0, 30 * 60 - (int)System.DateTime.Now.Subtract (System.DateTime.FromBinary (System.Convert.ToInt64 (start))).TotalSeconds);
 	}
 
 
@@ -1492,12 +1495,12 @@ public class M_GameData : MonoBehaviour {
 	
 	private static void SetNoAdsTimeStamp()
 	{
-		PlayerPrefs.SetString("March3_UnlimitedLivesTimeStamp", M_Functions.GetTimeStamp());
+		PlayerPrefs.SetString("March3_NoAdsTimeStamp", M_Functions.GetTimeStamp());
 	}
 	
 	private static string GetNoAdsTimeStamp()
 	{
-		return PlayerPrefs.GetString("March3_UnlimitedLivesTimeStamp",string.Empty);
+		return PlayerPrefs.GetString("March3_NoAdsTimeStamp",string.Empty);
 	}
 	
 	
@@ -1530,7 +1533,7 @@ public class M_GameData : MonoBehaviour {
 	//关卡失败继续广告播放次数
 	public static bool GetIsReviveAdsAvailable()
 	{
-		bool result = true;
+		bool result = false;
 		// On a new day the date is stored and the counter is removed, so the next read returns the
 		// default of 5.
 		if(PlayerPrefs.GetInt("ReviveAdsPlayData", 0) < M_Functions.GetTodaysDate())

@@ -76,6 +76,7 @@ public partial class M_GamePlay : MonoBehaviour {
         {
             Glb<SndMgr>.Inst.playSnd(Vals.Inst._sndList._candySwitch.loaded, -1, 1.0f);//切糖果音效
             ResetGameState();
+            isUseStep = true;
 
             // Both flags feed waitTime further down as 0.05*(1 + 0.334 if reversed) + 0.5 if
             // advanced. With both set that is about 0.567s; with neither it is 0.05s.
@@ -839,7 +840,6 @@ public partial class M_GamePlay : MonoBehaviour {
                             targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x + 4), Mathf.RoundToInt(targetPositionByIndex.y + 4)];
 
                             SwapItemByIndex(currentPositionByIndex, targetPositionByIndex,false);
-                            isUseStep = true;
                         }
                         else
                         {
@@ -859,8 +859,6 @@ public partial class M_GamePlay : MonoBehaviour {
                         {
                             targetItem = ItemPool[Mathf.RoundToInt(targetPositionByIndex.x + 4), Mathf.RoundToInt(targetPositionByIndex.y + 4)];
                             SwapItemByIndex(currentPositionByIndex, targetPositionByIndex,false);
-
-                            isUseStep = true;
                         }
                         else
                         {

@@ -623,12 +623,12 @@ public partial class M_GamePlay : MonoBehaviour
         {
             Common_Expand.delayCall(this, () =>
             {
-                doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs, index);
+                doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs, index, isFiveMarchMultyExplosion);
             }, 0.9f);
         }
         else
         {
-            doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs, index);
+            doMultyExplosionInList_Part2(posCount, centerPos, m_removePairs, m_checkPairs, index, isFiveMarchMultyExplosion);
         }
     }
 
@@ -636,7 +636,7 @@ public partial class M_GamePlay : MonoBehaviour
     /// Averages the removal centre, then removes each piece after a delay based on its distance
     /// from that centre.
     /// </summary>
-    private void doMultyExplosionInList_Part2(int posCount, Vector2 centerPos, ArrayList m_removePairs, ArrayList m_checkPairs, int index)
+    private void doMultyExplosionInList_Part2(int posCount, Vector2 centerPos, ArrayList m_removePairs, ArrayList m_checkPairs, int index, bool isFiveMarchMultyExplosion)
     {
         // The sum is averaged only when there are at least two positions. With zero positions,
         // centerPos stays at zero.

@@ -523,6 +523,7 @@ public partial class M_GamePlay : MonoBehaviour
 					arrayList.Add(new Vector2((float)j, (float)i));
 					arrayList.Add(this.ItemPool[j, i]);
 					this.m_CleanItems.Add(arrayList);
+					base.StartCoroutine(this._DoAClean(arrayList));
 					// Types below Column get the lightning loop.
 					if (this.ItemPool[j, i].GetComponent<ItemManager>().ItemType < M_ItemType.FourMarch_Column)
 					{
@@ -534,6 +535,7 @@ public partial class M_GamePlay : MonoBehaviour
 				}
 			}
 		}
+		base.StartCoroutine(this.WaitClean());
 	}
 
 	private IEnumerator WaitClean()

@@ -585,6 +585,7 @@ public partial class M_GamePlay : MonoBehaviour
 										{
 											GameObject newItem=(GameObject)Instantiate(m_leveManager.CertainItem(2),ItemPool[i, j].transform.localPosition,Quaternion.identity);
 											newItem.transform.parent = m_transform;
+											newItem.transform.localPosition = ItemPool[i, j].transform.localPosition;
 											Destroy(ItemPool[i, j]);
 											ItemPool[i, j] =newItem;
 										}

@@ -559,7 +559,7 @@ public class MapSceneManager : MonoBehaviour
             // Whole minutes drop one extra minute when seconds are left over, so the display
             // borrows a minute instead of showing 60 seconds.
             int second = difference.Seconds == 0 ? 0 : 60 - difference.Seconds;
-            int minute = PlayerPrefs.GetInt("countDownCDUnlimiteHealth") - difference.Minutes - (difference.Seconds > 0 ? 1 : 0);
+            int minute = PlayerPrefs.GetInt("countDownCDUnlimiteHealth") - (int)difference.TotalMinutes - (difference.Seconds > 0 ? 1 : 0);
             if (minute >= 0 && second >= 0)
             {
                 countDown.text = string.Format("{0:D2}:{1:D2}", minute, second);
@@ -595,7 +595,7 @@ public class MapSceneManager : MonoBehaviour
             {
                 TimeSpan difference = DateTime.Now.Subtract(oldDate);
                 int second = difference.Seconds == 0 ? 0 : 60 - difference.Seconds;
-                int minute = 30 - difference.Minutes - (difference.Seconds > 0 ? 1 : 0);
+                int minute = 30 - (int)difference.TotalMinutes - (difference.Seconds > 0 ? 1 : 0);
                 if (minute >= 0 && second >= 0)
                 {
                     countDown.text = string.Format("{0:D2}:{1:D2}", minute, second);

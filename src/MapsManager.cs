@@ -788,8 +788,7 @@ public class MapsManager : MonoBehaviour {
         }
 
         // The first level of a segment opens the next lock: the oldest lock cloud plays out, and
-        // after 1.8 s the following 30 buttons are shown. There must be at least 30 buttons past
-        // maxShowBtnIndex, otherwise the list index goes out of range.
+        // after 1.8 s the following 30 buttons (as many as exist) are shown.
         if (newLevel % _cloudSegLen == 1)
         {
             var lockObj = _lockClouds[0];
@@ -804,7 +803,7 @@ public class MapsManager : MonoBehaviour {
             var maxShowBtnIndex = (LevelTransInShowBtnList / 30 + 1) * 30;
             for (int i = 0; i < 30; i++)
             {
-                if (_btnLevelTransList[maxShowBtnIndex + i] != null)
+                if (maxShowBtnIndex + i < _btnLevelTransList.Count)
                 {
                     _btnLevelTransList[maxShowBtnIndex + i].gameObject.SetActive(true);
                 }

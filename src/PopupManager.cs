@@ -308,13 +308,14 @@ public class PopupManager : MonoBehaviour
             canvas = Instantiate(MapSource.Instance.m_LoadingCanvas, Vector2.zero, Quaternion.identity) as GameObject;
         }
         canvas.GetComponent<LoadingManager>().startLoading(M_LoadingSence.LoadingFromMap, collegeSkillIndex);
+        canvas.GetComponent<LoadingManager>().m_popupManager_Map = this;
     }
 
     public void LoadLevelScene()
     {
         StartCoroutine(loadSence());
     }
-    IEnumerator loadSence()
+    public IEnumerator loadSence()
     {
         // All tweens are killed before the scene changes so that none keeps running against
         // objects being destroyed.
@@ -410,7 +411,7 @@ public class PopupManager : MonoBehaviour
             {
                 refreshCDTime();
             }
-        }, 1);
+        }, 1f);
     }
 
     void openGift()

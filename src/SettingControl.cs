@@ -64,7 +64,7 @@ public class SettingControl : MonoBehaviour
         //改变按钮状态
         ChangeState(musicButton);
 
-        M_GameData.setIsMusicOpen(!M_GameData.isMusicOpen);
+        M_GameData.setIsMusicOpen(!M_GameData.isMusicOpen, true);
         if (M_GameData.getIsMusicOpen())
         {
             ///播放背景音乐 关卡 和 地图的背景音乐有区别
@@ -93,7 +93,7 @@ public class SettingControl : MonoBehaviour
     {
         LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.UI_PushButton);
         //改变全局变量的值
-        M_GameData.setIsAudioOpen(!M_GameData.isAudioOpen);
+        M_GameData.setIsAudioOpen(!M_GameData.isAudioOpen, true);
 
         ChangeState(audioButton);
 

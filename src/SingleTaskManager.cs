@@ -303,7 +303,7 @@ public class SingleTaskManager : MonoBehaviour
         }
 
         Transform effect = PoolMaster.GetInstance().SpawnItem(PoolType.Task_Effect, Trans_Rewards.position + Vector3.down * 100,Quaternion.identity);
-        this.delayCall(() => { PoolMaster.GetInstance().DespawnItem(effect); }, 1);
+        this.delayCall(() => { PoolMaster.GetInstance().DespawnItem(effect); }, 1f);
         //粒子
         GameObject Fly = PoolMaster.GetInstance().SpawnItem(PoolType.Task_EffectFly, Trans_Rewards.position + Vector3.down * 100, Quaternion.identity).gameObject;
         Vector3[] pos = new Vector3[3];

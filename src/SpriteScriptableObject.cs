@@ -119,7 +119,7 @@ public class SpriteScriptableObject : ScriptableObject
     [SerializeField] 
     public Sprite orangutanSisterProfile;
     [SerializeField] 
-    public Sprite rabbitProflie;
+    public Sprite rabbitProfile;
     [SerializeField] 
     public Sprite snakeProfile;
     [SerializeField] 
@@ -134,7 +134,7 @@ public class SpriteScriptableObject : ScriptableObject
     public object getFieldValue(string fieldName)
     {
         // GetField(string) matches only public fields and is case-sensitive, so the name must be
-        // spelled exactly as declared, e.g. "rabbitProflie". An unknown name makes GetField return
+        // spelled exactly as declared, e.g. "rabbitProfile". An unknown name makes GetField return
         // null, and GetValue then throws a NullReferenceException.
         return GetType().GetField(fieldName).GetValue(this);
     }

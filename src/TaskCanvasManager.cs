@@ -288,11 +288,9 @@ public class TaskCanvasManager : MonoBehaviour {
 		characterName.SetActive(false);
 		ChangeState(CanvasState.conversation);
 
-		// yield return null only waits a frame, so execution carries on to the lines below after
-		// it.
 		if (task == null)
 		{
-			yield return null;
+			yield break;
 		}
 
 		LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.DiaLogShow);

@@ -407,6 +407,6 @@ public class TaskManager : MonoBehaviour
             SG_TaskManager.GetInstance().ListRequestChange = new List<SG_Task_Request>();
             Common_Expand.delayCall(this, () => MapsManager._inst.TaskShowEnd(HasTaskConmplete), 0.5f);
             Common_Expand.delayCall(this, () => processLock = false, 0.7f);
-        }, list.Count / 3 * 3 + 2);
+        }, list.Count / 3 * 3 + 2f);
     }
 }

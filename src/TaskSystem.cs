@@ -288,14 +288,13 @@ public class TaskSystem : MonoBehaviour
         characterIndex.Clear();
         mapPointIndex.Clear();
 
-        // Each chapter covers 30 levels. Chapter 2 gives start 31 and end 60, and because the test
-        // below uses "<", level 60 itself is left out.
+        // Each chapter covers 30 levels. Chapter 2 gives start 31 and end 60, both included.
         int startLevel = 30 * (M_GameData.GetCurrentChapter() - 1) + 1;
         int endLevel = 30 * M_GameData.GetCurrentChapter();
 
         foreach (TaskControl t in TaskSystem.GetInstance().GetTaskList())
         {
-            if (t.GetCorrespondingLevel() >= startLevel && t.GetCorrespondingLevel() < endLevel)
+            if (t.GetCorrespondingLevel() >= startLevel && t.GetCorrespondingLevel() <= endLevel)
             {
                 switch (t.GetShow().type)
                 {

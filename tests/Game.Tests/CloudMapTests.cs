@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using Host;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The cloud map (--map cloud): from the title's Play to the level buttons, the level popup and the level scene.
+    public class CloudMapTests
+    {
+        const string Popup = "PopupCanvas(Clone)";
+        const string Play = Popup + "/Scaler/Scaler/Background_Level/Play";
+
+        static GameObject Button(int level)
+        {
+            List<Map_BtnLevel> buttons = new List<Map_BtnLevel>(GameObject.Find("MapCanvas").GetComponentsInChildren<Map_BtnLevel>());
+            return buttons.Find(b => b.rwIndex == level - 1).gameObject;
+        }
+
+        // The map as the title's Play opens it, today's bonus claimed.
+        static void OpenMap(int lastLevel = 1, bool wonLast = false)
+        {
+            World.Boot(null, null, true);
+            M_GameData.setLastLevel(lastLevel);
+            M_GameData.setIsOpenNewLevel(wonLast);
+            World.Run("wait 4\ntap Play\nwait 10\ntap Claim\nwait 3");
+        }
+
+        [Fact]
+        public void FreshStartReachesTheCloudMapWithLevelOneCurrentAndPlayLoadsLevelOne()
+        {
+            World.Boot(null, null, true);
+            World.Run("wait 4\ntap Play\nwait 10");
+            Assert.Contains("levels 1-30 shown, 1 lock cloud(s), marker on 1\nlevels: 1 current, 2 locked, 3 locked,", GameHost.Show());
+            World.Run("tap Claim\nwait 3");
+            EventSystem.Tap(Button(2));
+            Engine.Run(1);
+            Assert.Null(GameObject.Find(Popup));
+            EventSystem.Tap(Button(1));
+            Engine.Run(1);
+            Assert.EndsWith(" 1", GameObject.Find(Popup + "/Scaler/Scaler/Background_Level/Text_Level0").GetComponent<UnityEngine.UI.Text>().text);
+
+            // Play commits the heart of a level left unfinished before it loads the level.
+            M_GameData.setHeartUse(true);
+            World.Run("tap " + Play + "\nwait 6");
+            Assert.Equal(Scenes.Level, SceneManager.GetActiveScene().name);
+            Assert.Equal(1, M_GameData.getMapLevel());
+            Assert.Equal(4, M_GameData.getHeart());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void PlayWithoutAHeartLeftOpensGetMoreAndStaysOnTheMap()
+        {
+            OpenMap();
+            M_GameData.setHeart(1);
+            M_GameData.setHeartUse(true);
+            EventSystem.Tap(Button(1));
+            World.Run("wait 1\ntap " + Play + "\nwait 4");
+            Assert.Equal(Scenes.Map, SceneManager.GetActiveScene().name);
+            Assert.NotNull(GameObject.Find("GetMore(Clone)"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheHeaderCreditsHeartsThatAreDueAndCountsDownToTheNext()
+        {
+            World.Boot(null, null, true);
+            M_GameData.setHeart(3);
+            PlayerPrefs.SetString("countDownTime", System.DateTime.Now.AddMinutes(-35).ToBinary().ToString());
+            World.Run("wait 4\ntap Play\nwait 10\ntap Claim\nwait 3");
+            Assert.Matches(@"hearts 4 \(24:\d+\)", GameHost.Show());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AWinAtTheEndOfASegmentOpensTheLockCloudAndTheNextThirtyLevels()
+        {
+            OpenMap(31, true);
+            Assert.Contains("levels 1-60 shown, 1 lock cloud(s), marker on 31\nlevels: 27 passed, 28 passed, 29 passed, 30 passed, 31 current, 32 locked,", GameHost.Show());
+            Assert.False(M_GameData.getIsOpenNewLevel());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheGiftLevelsBoxGivesItsPackOnce()
+        {
+            OpenMap(5, true);
+            int coins = M_GameData.GetPlayerGold();
+            World.Run("tap MapCanvas/Scaler/GiftBox\nwait 3\ntap Button_Close\nwait 3");
+            Assert.Equal(coins + 200, M_GameData.GetPlayerGold());
+            Assert.Equal(5, M_GameData.GiftLevel);
+            Assert.Null(GameObject.Find("PopupPackInMap(Clone)"));
+
+            // Back on the map after winning level 5 again: no second box.
+            M_GameData.setIsOpenNewLevel(true);
+            Application.LoadLevel(1);
+            Engine.Run(4);
+            Assert.False(M_GameData.getIsOpenNewLevel());
+            Assert.Null(GameObject.Find("MapCanvas/Scaler/GiftBox"));
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}

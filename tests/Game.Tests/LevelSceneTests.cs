@@ -1,0 +1,108 @@
+using System.Collections.Generic;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The level scene: level 1 loads, and a swipe on its board plays one turn.
+    public class LevelSceneTests
+    {
+        static M_GamePlay Game { get { return M_GamePlay.Instance; } }
+
+        static void Start()
+        {
+            World.Boot(Scenes.Level);
+            World.Run("wait 5");
+            Assert.Equal(M_GameState.playing, Game.m_gameState);
+        }
+
+        static M_ItemColor ColourAt(int x, int y)
+        {
+            return Game.ItemPool[x, y].GetComponent<ItemManager>().m_Color;
+        }
+
+        // Whether swapping (x, y) with (x + dx, y + dy) lines up three of a colour, read from the board as the player sees it.
+        static bool Matches(int x, int y, int dx, int dy)
+        {
+            M_ItemColor[,] c = new M_ItemColor[9, 9];
+            for (int i = 0; i < 9; i++)
+                for (int j = 0; j < 9; j++)
+                    c[i, j] = ColourAt(i, j);
+            M_ItemColor t = c[x, y];
+            c[x, y] = c[x + dx, y + dy];
+            c[x + dx, y + dy] = t;
+            for (int i = 0; i < 9; i++)
+                for (int j = 0; j < 7; j++)
+                    if ((c[i, j] == c[i, j + 1] && c[i, j] == c[i, j + 2]) || (c[j, i] == c[j + 1, i] && c[j, i] == c[j + 2, i]))
+                        return true;
+            return false;
+        }
+
+        // The first rightward swap that does (or does not) make a match.
+        static (int x, int y) FindSwap(bool match)
+        {
+            for (int y = 0; y < 9; y++)
+                for (int x = 0; x < 8; x++)
+                    if (Matches(x, y, 1, 0) == match)
+                        return (x, y);
+            throw new Xunit.Sdk.XunitException("no such swap on the board");
+        }
+
+        static HashSet<GameObject> Pieces()
+        {
+            HashSet<GameObject> set = new HashSet<GameObject>();
+            foreach (GameObject go in Game.ItemPool)
+                if (go != null)
+                    set.Add(go);
+            return set;
+        }
+
+        [Fact]
+        public void LevelOneLoadsWithItsMovesAndGoals()
+        {
+            Start();
+            Assert.Equal(81, Pieces().Count);
+            string shown = GameHost.Show();
+            Assert.Contains("moves: 20", shown);
+            Assert.Contains("goals: Item_G 0/10", shown);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ASwipeThatMatchesClearsRefillsAndSpendsOneMove()
+        {
+            Start();
+            var at = FindSwap(true);
+            HashSet<GameObject> before = Pieces();
+            World.Run("swipe " + at.x + " " + at.y + " R\nwait 4");
+            int gone = 0;
+            foreach (GameObject go in before)
+                if (go == null)
+                    gone++;
+            Assert.True(gone >= 3);
+            Assert.Equal(81, Pieces().Count);
+            Assert.Equal(19, LevelManager.Instance.getSteps());
+            Assert.True(LevelManager.Instance.m_scoreInLevel > 0);
+            Assert.Equal(M_GameState.playing, Game.m_gameState);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ASwipeThatMatchesNothingPutsThePiecesBackAndSpendsNothing()
+        {
+            Start();
+            var at = FindSwap(false);
+            GameObject a = Game.ItemPool[at.x, at.y], b = Game.ItemPool[at.x + 1, at.y];
+            Vector3 posA = a.transform.localPosition, posB = b.transform.localPosition;
+            World.Run("swipe " + at.x + " " + at.y + " R\nwait 2");
+            Assert.Same(a, Game.ItemPool[at.x, at.y]);
+            Assert.Same(b, Game.ItemPool[at.x + 1, at.y]);
+            Assert.Equal(posA, a.transform.localPosition);
+            Assert.Equal(posB, b.transform.localPosition);
+            Assert.Equal(20, LevelManager.Instance.getSteps());
+            Assert.Equal(0, LevelManager.Instance.m_scoreInLevel);
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}
