@@ -50,7 +50,7 @@ namespace Host
             v._giftGoldLevel = 10;
             v._spOfferLevel = 15;
             Make.Set(v._lockClouds = new RefGameObject(), "_assetPath", LockCloudPath);
-            v._bookSpr = new Sprite[0];
+            v._bookSpr = new[] { Make.Sprite("book1"), Make.Sprite("book2"), Make.Sprite("book3") };
             v._adsGiftPacks = new AdsGiftPack[0];
             v._defCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
             BatSprCfg[] cfgs = new BatSprCfg[7];

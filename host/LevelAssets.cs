@@ -28,6 +28,8 @@ namespace Host
             Make.Set(bear, "m_animation", bear.GetComponent<SkeletonAnimation>());
             IceCreamBlastEffect ice = Effect("IceCreamBlast", typeof(IceCreamBlastEffect)).GetComponent<IceCreamBlastEffect>();
             Make.Set(ice, "m_animation", ice.GetComponent<SkeletonAnimation>());
+            // The spray lands within the 1.3 s the board waits after an ice cream goes off.
+            ice.GetComponent<SkeletonAnimation>().skeletonDataAsset.AddAnimation("penshe", 0.4f);
             Resources.Register("LevelRes/Effects/Score_Show", Engine.BuildPrefab(() =>
             {
                 GameObject go = Make.Root("Score_Show", typeof(RectTransform), typeof(Canvas), typeof(ScoreShowManager));
@@ -237,7 +239,7 @@ namespace Host
         static SkeletonDataAsset ObstacleArt()
         {
             SkeletonDataAsset art = new SkeletonDataAsset();
-            art.AddAnimation("hezi_3_TC", 1f, ("CX_yuanjian", 0.5f));
+            art.AddAnimation("hezi_1_TC", 1f, ("CX_yuanjian", 0.5f));
             art.AddAnimation("exit", 1f, ("titu", 0.4f));
             art.AddAnimation("chufa", 1f, ("tuxue", 0.5f));
             art.AddAnimation("3_jiangluo", 1f, ("YJxiaoshi", 0.5f));
@@ -292,10 +294,10 @@ namespace Host
         {
             return Engine.BuildPrefab(() =>
             {
-                ItemManager item = PieceRoot("ColorBomb", M_ItemColor.Color_ColorBomb, M_ItemType.ColorBomb);
-                item.gameObject.AddComponent<ColorBombManager>();
-                SpineOn(Make.Child(item.gameObject, "Item"));
-                return item.gameObject;
+                // No ItemManager: the cake is no board piece (CheckTags would take an "Items" object no cell holds).
+                GameObject go = Make.Root("ColorBomb", typeof(ColorBombManager));
+                SpineOn(Make.Child(go, "Item"));
+                return go;
             });
         }
 
@@ -305,14 +307,13 @@ namespace Host
             GameObject cake = Engine.BuildPrefab(() =>
             {
                 GameObject go = Make.Root("MacaroonCake", typeof(MacaroonCake));
-                Make.Set(go.GetComponent<MacaroonCake>(), "cakeAnim", SpineOn(go, ("4_collect", 1f), ("3_boom", 1f), ("2_jump", 0.5f)));
+                Make.Set(go.GetComponent<MacaroonCake>(), "cakeAnim", SpineOn(go, ("3_boom", 1f), ("2_jump", 0.5f)));
                 go.GetComponent<SkeletonAnimation>().skeletonDataAsset.AddAnimation("4_collect", 1f, ("collect", 0.5f));
                 return go;
             });
             return Engine.BuildPrefab(() =>
             {
-                ItemManager item = PieceRoot("Macaroon", M_ItemColor.Color_Macaroon, M_ItemType.Macaroon);
-                GameObject go = item.gameObject;
+                GameObject go = Make.Root("Macaroon");
                 MacaroonManager m = go.AddComponent<MacaroonManager>();
                 Make.Set(m, "m_MacaroonPlateAnim1", SpineOn(Make.Child(go, "Plate1"), ("2_pia", 1f), ("2_jump", 0.5f), ("1_wait", 1f)));
                 Make.Set(m, "m_MacaroonPlateAnim2", SpineOn(Make.Child(go, "Plate2"), ("2_pia", 1f), ("2_jump", 0.5f), ("1_wait", 1f)));

@@ -62,6 +62,12 @@ public class ColorBombManager : MonoBehaviour
         M_Functions.ShakeCamera(1);
         yield return new WaitForSeconds(BurstTime);
         M_GamePlay.Instance.ColorBombStart(m_bomb.Bomb_Pos);
+        // The cake counts for the colour-bomb goal.
+        int slot = LevelManager.Instance.checkCollectionColor(M_ItemColor.Color_ColorBomb);
+        if (slot > 0)
+        {
+            LevelManager.Instance.AddCollection(slot, 1);
+        }
         Destroy(gameObject);
     }
 }

@@ -115,7 +115,7 @@ public class MarchManager : MonoBehaviour
         return kindA == 1 && kindB == 1;
     }
 
-    // Whether a row or column run of three or more equal keys passes through (x, y).
+    // Whether a row or column run of three or more equal keys, or a 2×2 block of them, holds (x, y).
     static bool HasRunAt(int[,] keys, int x, int y)
     {
         int key = keys[x, y];
@@ -128,7 +128,23 @@ public class MarchManager : MonoBehaviour
         b = y;
         while (a > 0 && keys[x, a - 1] == key) a--;
         while (b < 8 && keys[x, b + 1] == key) b++;
-        return b - a >= 2;
+        if (b - a >= 2) return true;
+        // Or a 2×2 block of that key.
+        for (int sx = Mathf.Max(x - 1, 0); sx <= Mathf.Min(x, 7); sx++)
+        {
+            for (int sy = Mathf.Max(y - 1, 0); sy <= Mathf.Min(y, 7); sy++)
+            {
+                if (IsSquareAt(keys, sx, sy)) return true;
+            }
+        }
+        return false;
+    }
+
+    // Whether the 2×2 block with its lower-left cell at (x, y) holds one key.
+    static bool IsSquareAt(int[,] keys, int x, int y)
+    {
+        int key = keys[x, y];
+        return key != 0 && keys[x + 1, y] == key && keys[x, y + 1] == key && keys[x + 1, y + 1] == key;
     }
 
     // The first swap of two neighbouring movable cells that makes a run or sets off special pieces,
@@ -208,10 +224,32 @@ public class MarchManager : MonoBehaviour
             swapped.Clear();
             return true;
         }
-        if (!CollectMatches(game, keys)) return false;
+        if (!CollectMatches(game, keys) && !(game.isHarvest && CollectSpecials(game))) return false;
         // The swapped cells are used up; cascades place their pieces by shape.
         swapped.Clear();
         return true;
+    }
+
+    // After the win (harvest), with no match left, each special piece still on the board goes off
+    // on its own: one single-cell group each. Locked ones stay.
+    static bool CollectSpecials(M_GamePlay game)
+    {
+        for (int y = 8; y >= 0; y--)
+        {
+            for (int x = 0; x < 9; x++)
+            {
+                if (KindOf(game.ItemPool[x, y]) == 0 || game.FloorPool[x, y].isLock) continue;
+                ArrayList pair = new ArrayList();
+                pair.Add(new Vector2(x, y));
+                ArrayList pairs = new ArrayList();
+                pairs.Add(pair);
+                ArrayList group = new ArrayList();
+                group.Add(pairs);
+                game.m_AllOrderExplosionPairs.Add(group);
+                game.m_wholeMarch.Add(new Vector2(x, y));
+            }
+        }
+        return game.m_AllOrderExplosionPairs.Count > 0;
     }
 
     static void ClearLists(M_GamePlay game)
@@ -261,6 +299,17 @@ public class MarchManager : MonoBehaviour
                 y = end + 1;
             }
         }
+        // A 2×2 block of one key matches too; sqLen marks its cells.
+        int[,] sqLen = new int[9, 9];
+        for (int x = 0; x < 8; x++)
+        {
+            for (int y = 0; y < 8; y++)
+            {
+                if (!IsSquareAt(keys, x, y)) continue;
+                sqLen[x, y] = sqLen[x + 1, y] = sqLen[x, y + 1] = sqLen[x + 1, y + 1] = 2;
+                isFound = true;
+            }
+        }
         if (!isFound) return false;
 
         // Touching matched cells of one colour form one shape, which explodes as one group.
@@ -272,7 +321,7 @@ public class MarchManager : MonoBehaviour
         {
             for (int x = 0; x < 9; x++)
             {
-                if (isDone[x, y] || rowLen[x, y] + colLen[x, y] == 0) continue;
+                if (isDone[x, y] || rowLen[x, y] + colLen[x, y] + sqLen[x, y] == 0) continue;
                 List<Vector2> shape = new List<Vector2>();
                 shape.Add(new Vector2(x, y));
                 isDone[x, y] = true;
@@ -282,7 +331,7 @@ public class MarchManager : MonoBehaviour
                     {
                         int nx = (int)shape[n].x + dx[d], ny = (int)shape[n].y + dy[d];
                         if (nx < 0 || nx > 8 || ny < 0 || ny > 8 || isDone[nx, ny]
-                            || rowLen[nx, ny] + colLen[nx, ny] == 0 || keys[nx, ny] != keys[x, y])
+                            || rowLen[nx, ny] + colLen[nx, ny] + sqLen[nx, ny] == 0 || keys[nx, ny] != keys[x, y])
                             continue;
                         isDone[nx, ny] = true;
                         shape.Add(new Vector2(nx, ny));

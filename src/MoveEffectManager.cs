@@ -319,6 +319,12 @@ public class MoveEffectManager : MonoBehaviour
             }
             return;
         }
+        // A piece under a lock stays in its cell: the lock loses a level instead.
+        if ((inCell == null || inCell == a) && tryCleanLock(b))
+        {
+            game.ItemPool[x, y] = a;
+            return;
+        }
         bool isReplaced = inCell != null && inCell != a;
         if (inCell == a)
         {
@@ -350,9 +356,10 @@ public class MoveEffectManager : MonoBehaviour
 
     /// <summary>
     /// A piece of a match at cell c meets the others at cell b, where a special piece is born.
-    /// d: a is the piece at b itself; it is set in place and grows (more for a five piece, e), and
-    /// the explosion count its caller took is given back when it settles. Otherwise a slides into b
-    /// and is gone (its cell is emptied by the caller). Either way the floor under c is worn down.
+    /// d: a is the piece at b itself; it is set in place and grows (with e it becomes the five
+    /// piece, M_GamePlay.CreateFiveItem), and the explosion count its caller took is given back
+    /// when it settles. Otherwise a slides into b and is gone (its cell is emptied by the caller).
+    /// Either way the floor under c is worn down.
     /// </summary>
     public void convergeTo(GameObject a, Vector2 b, Vector2 c, bool d, bool e = false)
     {
@@ -367,6 +374,12 @@ public class MoveEffectManager : MonoBehaviour
             if (a == null)
             {
                 return;
+            }
+            // Five in a line: the five piece takes the place of the piece at b.
+            if (e)
+            {
+                Destroy(a);
+                a = Game.CreateFiveItem(b);
             }
             Transform centre = a.transform;
             centre.DOKill();
@@ -688,6 +701,8 @@ public class MoveEffectManager : MonoBehaviour
         {
             case M_SquareState.Frozen1:
                 square.setState_Bottom(M_SquareState.Normal);
+                // Keys and the sun whose ice is all gone are freed.
+                Level.tryCollectGoldKeys();
                 break;
             case M_SquareState.Frozen2:
                 square.setState_Bottom(M_SquareState.Frozen1);

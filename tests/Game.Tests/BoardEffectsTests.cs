@@ -1,0 +1,91 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // What a turn of M_GamePlay does to the board (MoveEffectManager): pieces removed, goals counted, ice and locks worn down,
+    // a five piece made and set off.
+    public class BoardEffectsTests
+    {
+        static M_GamePlay Game { get { return M_GamePlay.Instance; } }
+
+        static int PieceCount()
+        {
+            return Game.ItemPool.Cast<GameObject>().Count(go => go != null);
+        }
+
+        [Fact]
+        public void AMatchRemovesItsPiecesFreesTheirCellsAndCountsItsGoal()
+        {
+            // Level 1 collects green.
+            MatchEngineTests.Start();
+            MatchEngineTests.Paint(M_ItemColor.Color_G, "00 10 21");
+            GameObject[] matched = { Game.ItemPool[0, 0], Game.ItemPool[1, 0], Game.ItemPool[2, 1] };
+            World.Run("swipe 2 1 D\nwait 0.1");
+            for (int x = 0; x < 3; x++)
+                Assert.Null(Game.ItemPool[x, 0]);
+            World.Run("wait 2");
+            Assert.All(matched, go => Assert.True(go == null));
+            Assert.Equal(81, PieceCount());
+            Assert.Equal(3, LevelManager.Instance.m_UIHeadManager.GetLevelTarget(1).OwnCount);
+            Assert.Equal(M_GameState.playing, Game.m_gameState);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void IceUnderClearedCellsLosesALevel()
+        {
+            // Level 2: Frozen1 on (3, 6), Frozen2 on (3, 5) and (3, 4).
+            MatchEngineTests.Start(2);
+            MatchEngineTests.Paint(M_ItemColor.Color_G, "36 35 24");
+            World.Run("swipe 2 4 R\nwait 3");
+            Assert.Equal(M_SquareState.Normal, Game.FloorPool[3, 6].SquareState_Down);
+            Assert.False(Game.FloorPool[3, 6].isFrozen);
+            Assert.Equal(M_SquareState.Frozen1, Game.FloorPool[3, 5].SquareState_Down);
+            Assert.Equal(M_SquareState.Frozen1, Game.FloorPool[3, 4].SquareState_Down);
+            Assert.Equal(M_SquareState.Frozen2, Game.FloorPool[4, 4].SquareState_Down);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ALockedPieceInAMatchStaysInItsCellAndLosesItsLock()
+        {
+            // Level 2: a one-level rope lock on (0, 4).
+            MatchEngineTests.Start(2);
+            MatchEngineTests.Paint(M_ItemColor.Color_G, "04 14 23");
+            GameObject locked = Game.ItemPool[0, 4], free = Game.ItemPool[1, 4];
+            World.Run("swipe 2 3 U\nwait 3");
+            Assert.Same(locked, Game.ItemPool[0, 4]);
+            Assert.False(Game.FloorPool[0, 4].isLock);
+            Assert.True(Game.FloorPool[0, 4].CanMove);
+            Assert.True(free == null);
+            Assert.Equal(77, PieceCount());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void FiveInALineMakesAFivePieceWhoseBlastEndsWithNoExplosionLeft()
+        {
+            MatchEngineTests.Start();
+            MatchEngineTests.Paint(M_ItemColor.Color_G, "00 10 30 40 21");
+            World.Run("swipe 2 1 D\nwait 3");
+            GameObject five = Game.ItemPool[2, 0];
+            Assert.Equal(M_ItemType.FiveMarch, five.GetComponent<ItemManager>().ItemType);
+            Assert.Equal(81, PieceCount());
+            // Swapped with the piece above, it blasts every piece of that colour.
+            M_ItemColor colour = Game.ItemPool[2, 1].GetComponent<ItemManager>().m_Color;
+            GameObject[] targets = Game.ItemPool.Cast<GameObject>()
+                .Where(go => go != null && go.GetComponent<ItemManager>().m_Color == colour).ToArray();
+            World.Run("swipe 2 0 U\nwait 1");
+            for (int i = 0; i < 40 && Game.m_gameState != M_GameState.playing; i++)
+                World.Run("wait 0.5");
+            Assert.True(five == null);
+            Assert.All(targets, go => Assert.True(go == null));
+            Assert.Equal(0, Game.explosionCount);
+            Assert.Equal(M_GameState.playing, Game.m_gameState);
+            Assert.Equal(81, PieceCount());
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}

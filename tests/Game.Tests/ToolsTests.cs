@@ -1,0 +1,101 @@
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The tools of the level's menu (ToolManager, ToolAnimation on the board) and the tutorial guide (GuideCanvasManager).
+    public class ToolsTests
+    {
+        static M_GamePlay Game { get { return M_GamePlay.Instance; } }
+
+        // The player's press and release on a board piece, as the host's tap does for a collider.
+        static void Press(int x, int y)
+        {
+            Input.mousePosition = Camera.main.WorldToScreenPoint(Game.ItemPool[x, y].transform.position);
+            Input.SetMouseButton(true);
+            Engine.Step();
+            Input.SetMouseButton(false);
+            Engine.Step();
+        }
+
+        static void WaitForPlay()
+        {
+            for (int i = 0; i < 20 && Game.m_gameState != M_GameState.playing; i++)
+                World.Run("wait 0.5");
+            Assert.Equal(M_GameState.playing, Game.m_gameState);
+        }
+
+        [Fact]
+        public void AHammerOnAPieceRemovesItAndSpendsOneHammerButNoMove()
+        {
+            // One tool unlocked: the hammer on Tool3, two of them to start with.
+            MatchEngineTests.Start(1, 1);
+            MatchEngineTests.Paint();
+            GameObject piece = Game.ItemPool[4, 4];
+            World.Run("tap MeunCanvas/Tools/Tool3");
+            Assert.Equal(M_GameState.useTools, Game.m_gameState);
+            Press(4, 4);
+            World.Run("wait 2");
+            WaitForPlay();
+            Assert.True(piece == null);
+            Assert.NotNull(Game.ItemPool[4, 4]);
+            Assert.Equal(1, M_GameData.getToolCount(M_Tool_Type.Hammer));
+            Assert.Equal("1", GameObject.Find("MeunCanvas/Tools/Tool3/Count").GetComponent<Text>().text);
+            Assert.Equal(20, LevelManager.Instance.getSteps());
+            Assert.Equal(0, Game.explosionCount);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheSwapHandSwapsTwoPiecesThatMakeNoMatchAndSpendsNoMove()
+        {
+            MatchEngineTests.Start();
+            MatchEngineTests.Paint();
+            GameObject a = Game.ItemPool[0, 0], b = Game.ItemPool[1, 0];
+            // No menu button holds the swap hand: armed as ToolManager arms a tool.
+            Game.m_tool_Type = M_Tool_Type.ExchangeItems;
+            Game.m_gameState = M_GameState.useTools;
+            Press(0, 0);
+            Press(1, 0);
+            World.Run("wait 1");
+            WaitForPlay();
+            Assert.Same(b, Game.ItemPool[0, 0]);
+            Assert.Same(a, Game.ItemPool[1, 0]);
+            Assert.Equal(1, a.GetComponent<ItemManager>().X);
+            Assert.Equal(new Vector2(-4, -4) * Game.UnitScale, (Vector2)b.transform.localPosition);
+            Assert.Equal(20, LevelManager.Instance.getSteps());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AGuideLevelsStepsOpenEndByTapAndBySwapAndAreNotShownAgain()
+        {
+            // Level 3: step 1 ends on a tap on the overlay, step 2 with the swipe it shows.
+            string save = World.Boot();
+            PlayerPrefs.SetInt("MapLevel", 3);
+            Engine.Quit();
+            World.Boot(Scenes.Level, save);
+            World.Run("wait 6");
+            Assert.True(LevelManager.Instance.isGuiding);
+            GameObject step1 = GameObject.Find("GuideCanvas(Clone)");
+            Assert.NotNull(step1);
+            World.Run("tap GuideCanvas(Clone)\nwait 1.5");
+            Assert.True(step1 == null);
+            Assert.NotNull(GameObject.Find("GuideCanvas(Clone)"));
+            World.Run("swipe 4 5 D\nwait 1");
+            Assert.Null(GameObject.Find("GuideCanvas(Clone)"));
+            Assert.False(LevelManager.Instance.isGuiding);
+            Assert.True(M_GameData.isGuideOpened(3));
+            Assert.Equal(19, LevelManager.Instance.getSteps());
+            Assert.Empty(Engine.Exceptions);
+
+            Engine.Quit();
+            World.Boot(Scenes.Level, save);
+            World.Run("wait 8");
+            Assert.False(LevelManager.Instance.isGuiding);
+            Assert.Null(GameObject.Find("GuideCanvas(Clone)"));
+        }
+    }
+}
