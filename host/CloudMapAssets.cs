@@ -360,7 +360,7 @@ namespace Host
                 Make.Set(card, "Trans_Rewards", Rect(Make.Child(go, "Rewards")));
                 Make.Set(card, "Button_Claim", Button(go, "Claim", card.ClaimButtonClick).GetComponent<Image>());
                 Make.Set(card, "Trans_Claim", Rect(Make.Child(go, "Claim")));
-                Make.Set(card, "Text_Claim", Make.Add<Text>(go, "Claim/Text"));
+                Make.Set(card, "Text_Claim", Assets.Text(go, "Claim/Text", UITextIndex.Claim));
                 Make.Set(card, "sprite_ClaimButton", Sprites("claim_", 2));
                 Make.Set(card, "sprite_Task", Sprites("task_bg_", 2));
                 Make.Set(card, "sprite_Board", Sprites("task_board_", 2));

@@ -26,6 +26,8 @@ namespace UnityEngine
 
         internal static int s_frame;
         internal static double s_time;
+        // Frames since the process started: not cleared by Reset, as the game's statics are not.
+        internal static long s_allFrames;
         internal static string s_sceneName = "";
 
         static readonly List<GameObject> s_gameObjects = new List<GameObject>();
@@ -85,6 +87,7 @@ namespace UnityEngine
         public static void Step()
         {
             s_frame++;
+            s_allFrames++;
             s_time = s_frame * (double)FrameTime;
             RunStarts();
             DispatchMouse();

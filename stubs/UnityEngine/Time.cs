@@ -6,7 +6,7 @@ namespace UnityEngine
         public static float deltaTime { get { return Engine.FrameTime; } }
         public static float time { get { return (float)Engine.s_time; } }
 
-        // There is no other clock here: real time is game time.
-        public static float realtimeSinceStartup { get { return (float)Engine.s_time; } }
+        // Game time since the process started: it keeps running across Engine.Reset.
+        public static float realtimeSinceStartup { get { return (float)(Engine.s_allFrames * (double)Engine.FrameTime); } }
     }
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -54,6 +55,29 @@ namespace Game.Tests
             Assert.Equal(120, tasks.GetTaskData(SG_TaskDataType.UseCoins, false));
             SG_Task again = tasks.GetTasks(SG_TaskType.Daily_Normal).Find(t => t.ID == 10001);
             Assert.Equal(SG_Task_State.Normal, again.State);
+        }
+
+        [Fact]
+        public void ClaimOnTheTaskPanelGrantsTheRewardsAndShowsTheFollowUp()
+        {
+            // Past level 5 (tasks open), on the cloud map from the title, today's bonus claimed.
+            World.Boot(null, null, true);
+            M_GameData.setLastLevel(6);
+            World.Run("wait 4\ntap Play\nwait 10\ntap Claim\nwait 3");
+            M_GameData.SetPlayerGold(500);
+            M_GameData.AddPlayerGold(-120);
+            M_GameData.setHeart(3);
+            M_GameData.SetCountDownTimeRecover();
+            World.Run("tap Go_Task(Clone)/Scaler/ButtonTask\nwait 2");
+            // The first card is 10001 (spend 100; 50 coins and a heart), complete.
+            const string Card = "Go_Task(Clone)/Scaler/UITask/Details/Tasks/Task(Clone)";
+            Assert.Equal("100/100", GameObject.Find(Card + "/Requests/Request(Clone)/Count").GetComponent<Text>().text);
+            World.Run("tap " + Card + "/Claim\nwait 2");
+            Assert.Contains("cloud map  coins 430  hearts 4 (", Host.GameHost.Show());
+            // The same card now shows the follow-up 10002 (spend 300), counted from the same 120.
+            Assert.Equal("120/300", GameObject.Find(Card + "/Requests/Request(Clone)/Count").GetComponent<Text>().text);
+            Assert.DoesNotContain(SG_TaskManager.GetInstance().GetTasks(SG_TaskType.Daily_Normal), t => t.ID == 10001);
+            Assert.Empty(Engine.Exceptions);
         }
     }
 }

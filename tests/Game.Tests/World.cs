@@ -20,6 +20,8 @@ namespace Game.Tests
         public static string Boot(string scene = null, string save = null, bool cloudMap = false)
         {
             save = save ?? NewSave();
+            // A new run of the game starts without the task system's in-memory state (pending progress popups, task states).
+            typeof(SG_TaskManager).GetField("m_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             GameHost.Boot(save, scene, cloudMap);
             return save;
         }
