@@ -15,11 +15,11 @@ namespace Host
                 return "";
             StringBuilder sb = new StringBuilder();
             sb.Append("chapter ").Append(M_GameData.GetCurrentChapter());
-            sb.Append("  coins ").Append(TextAt(canvas, "Header/Coin/Text"));
+            sb.Append("  coins ").Append(GameHost.TextAt(canvas, "Header/Coin/Text"));
             GameObject limited = GameObject.Find("MapCanvas/Header/Heart/Icon/Limited");
-            sb.Append("  hearts ").Append(limited != null ? TextAt(canvas, "Header/Heart/Icon/Limited/Text") : "unlimited");
+            sb.Append("  hearts ").Append(limited != null ? GameHost.TextAt(canvas, "Header/Heart/Icon/Limited/Text") : "unlimited");
             GameObject countDown = GameObject.Find("MapCanvas/Header/Heart/CountDown");
-            sb.Append(countDown != null ? " (next " + TextAt(canvas, "Header/Heart/CountDown") + ")" : " (full)");
+            sb.Append(countDown != null ? " (next " + GameHost.TextAt(canvas, "Header/Heart/CountDown") + ")" : " (full)");
             sb.Append('\n');
 
             // Each point: its number, then "done" with its filled stars, "current" or "locked"; ten to a line.
@@ -30,17 +30,11 @@ namespace Host
                 string stars = "";
                 foreach (Image star in point.transform.Find("Stars").GetComponentsInChildren<Image>())
                     stars += star.enabled && star.sprite != null && star.sprite.name == "star_full" ? "*" : "";
-                points.Add(TextAt(point.gameObject, "Title") + " " + state + (stars == "" ? "" : " " + stars));
+                points.Add(GameHost.TextAt(point.gameObject, "Title") + " " + state + (stars == "" ? "" : " " + stars));
             }
             for (int i = 0; i < points.Count; i += 10)
                 sb.Append("levels: ").Append(string.Join(", ", points.GetRange(i, System.Math.Min(10, points.Count - i)))).Append('\n');
             return sb.ToString();
-        }
-
-        static string TextAt(GameObject root, string path)
-        {
-            Transform t = root.transform.Find(path);
-            return t == null ? "" : t.GetComponent<Text>().text;
         }
     }
 }

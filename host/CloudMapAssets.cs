@@ -35,14 +35,6 @@ namespace Host
             return new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
         }
 
-        static Sprite[] Sprites(string name, int count)
-        {
-            Sprite[] list = new Sprite[count];
-            for (int i = 0; i < count; i++)
-                list[i] = Make.Sprite(name + i);
-            return list;
-        }
-
         // Components T at path0, path1, ... under parent.
         static T[] Many<T>(GameObject parent, string path, int count) where T : Component
         {
@@ -65,7 +57,7 @@ namespace Host
                     slots[i].anchoredPosition = new Vector2(-400 + 200 * i, (i % 2) * 60);
                 Make.Set(cloud, "_attachPts", slots);
                 Make.Set(cloud, "_imgs", new[] { Make.Add<Image>(go, "Img") });
-                Make.Set(cloud, "_randSprs", Sprites(name + "_", 2));
+                Make.Set(cloud, "_randSprs", Make.Sprites(name + "_", 2));
                 return go;
             });
         }
@@ -102,14 +94,14 @@ namespace Host
                 Make.Set(pm, "_textLevel", Many<Text>(bg, "Text_Level", 2));
                 Make.Set(pm, "_titleBg_B", Make.Add<Image>(bg, "TitleBg_B"));
                 Make.Set(pm, "_titleBgs", Many<Image>(bg, "TitleBg", 2));
-                Make.Set(pm, "_titleBg_BSprs", Sprites("title_b_", 2));
-                Make.Set(pm, "_buttonPlaySprs", Sprites("play_", 2));
+                Make.Set(pm, "_titleBg_BSprs", Make.Sprites("title_b_", 2));
+                Make.Set(pm, "_buttonPlaySprs", Make.Sprites("play_", 2));
                 Make.Set(pm, "Light", Make.Add<Image>(bg, "Light"));
                 Make.Set(pm, "xvLight", Make.Add<Image>(bg, "XvLight"));
                 Make.Set(pm, "HardImages", Make.Child(bg, "HardImages"));
                 Make.Child(bg, "HardImages").SetActive(false);
                 Make.Set(pm, "_preitems", Many<Image>(bg, "PreItem", 3));
-                Make.Set(pm, "_preItemSprs", Sprites("preitem_", 4));
+                Make.Set(pm, "_preItemSprs", Make.Sprites("preitem_", 4));
                 Make.Set(pm, "GetMore", getMore);
                 // The free-booster gift from level _giftStartLevel on, with its ad cool-down bar.
                 Make.Set(pm, "_aniGift", Spine(bg, "Gift/Anim", ("RC2", 1f), ("RC3", 1f), ("XH", 1f), ("XH3", 1f), ("TC", 0.5f), ("TC2", 0.5f)));
@@ -171,7 +163,7 @@ namespace Host
                 }
                 Make.Set(db, "Nomus", days);
                 Make.Set(db, "BonusIcons", icons);
-                Make.Set(db, "BoxIcons", Sprites("box_", 7));
+                Make.Set(db, "BoxIcons", Make.Sprites("box_", 7));
                 Make.Set(db, "m_Curves", Curve());
                 Make.Set(db, "m_todayCurves", Curve());
                 return go;
@@ -201,7 +193,7 @@ namespace Host
                 Make.Set(pb, "Go_Bonus", slots);
                 Make.Set(pb, "Bonus_Numbers", counts);
                 Make.Set(pb, "Bonus_Icons", icons);
-                Make.Set(pb, "Sprite_Icons", Sprites("bonus_", 6));
+                Make.Set(pb, "Sprite_Icons", Make.Sprites("bonus_", 6));
                 Make.Set(pb, "Describe", Make.Add<Text>(go, "Scaler/Describe"));
                 Make.Set(pb, "GetBonus", Make.Add<Text>(Button(go, "Scaler/Claim", pb.ClaimPrize).gameObject, "Text"));
                 return go;
@@ -228,7 +220,7 @@ namespace Host
                         Make.Child(slots[i], label, typeof(Text));
                 }
                 Make.Set(pack, "_treasureList", slots);
-                pack.m_tools = Sprites("gift_", 7);
+                pack.m_tools = Make.Sprites("gift_", 7);
                 Make.Set(pack, "m_ButtonSpr", Make.Sprite("pack_close_wide"));
                 SkeletonAnimation anim = Spine(bg, "Anim", ("XH", 1f), ("TC", 0.8f));
                 anim.skeletonDataAsset.AddAnimation("RC", 1.5f, ("DJRC1", 0.6f), ("DJRC2", 0.9f), ("DJRC3", 1.2f));
@@ -361,9 +353,9 @@ namespace Host
                 Make.Set(card, "Button_Claim", Button(go, "Claim", card.ClaimButtonClick).GetComponent<Image>());
                 Make.Set(card, "Trans_Claim", Rect(Make.Child(go, "Claim")));
                 Make.Set(card, "Text_Claim", Assets.Text(go, "Claim/Text", UITextIndex.Claim));
-                Make.Set(card, "sprite_ClaimButton", Sprites("claim_", 2));
-                Make.Set(card, "sprite_Task", Sprites("task_bg_", 2));
-                Make.Set(card, "sprite_Board", Sprites("task_board_", 2));
+                Make.Set(card, "sprite_ClaimButton", Make.Sprites("claim_", 2));
+                Make.Set(card, "sprite_Task", Make.Sprites("task_bg_", 2));
+                Make.Set(card, "sprite_Board", Make.Sprites("task_board_", 2));
                 foreach (string curve in new[] { "MoveUpCurve", "MoveDownCurve", "MoveUpCurve_S", "MoveDownCurve_S", "RemoveCurve" })
                     Make.Set(card, curve, Curve());
                 Make.Set(card, "RequestItem_Prefab", TaskItem<SingleRequestManager>("Request").transform);
@@ -384,7 +376,7 @@ namespace Host
                 if (item is SingleRequestManager)
                     Make.Set(item, "_bar", Make.Add<Image>(go, "Bar"));
                 else
-                    Make.Set(item, "_sprites", Sprites("reward_", System.Enum.GetValues(typeof(SG_Task_ReqwardType)).Length));
+                    Make.Set(item, "_sprites", Make.Sprites("reward_", System.Enum.GetValues(typeof(SG_Task_ReqwardType)).Length));
                 return go;
             });
         }
@@ -404,7 +396,7 @@ namespace Host
                 Make.Set(p, "_text_count", Make.Add<Text>(go, "Count"));
                 UIImg_Spr_Pairs bg = new UIImg_Spr_Pairs();
                 bg._img = Make.Add<Image>(go, "IconBg");
-                bg._sprs = Sprites("progress_bg_", 2);
+                bg._sprs = Make.Sprites("progress_bg_", 2);
                 Make.Set(p, "_icon_bg_pair", bg);
                 return go;
             });

@@ -15,10 +15,10 @@ namespace Host
             if (canvas == null || canvas.GetComponent<MapsManager>() == null || head == null)
                 return "";
             StringBuilder sb = new StringBuilder();
-            sb.Append("cloud map  coins ").Append(TextAt(head, "Scaler/Head/Golds/Text"));
+            sb.Append("cloud map  coins ").Append(GameHost.TextAt(head, "Scaler/Head/Golds/Text"));
             bool unlimited = head.transform.Find("Scaler/Head/Heart/Heart_Image/Image").gameObject.activeSelf;
-            sb.Append("  hearts ").Append(unlimited ? "unlimited" : TextAt(head, "Scaler/Head/Heart/Text"));
-            sb.Append(" (").Append(TextAt(head, "Scaler/Head/Heart/Timer")).Append(")\n");
+            sb.Append("  hearts ").Append(unlimited ? "unlimited" : GameHost.TextAt(head, "Scaler/Head/Heart/Text"));
+            sb.Append(" (").Append(GameHost.TextAt(head, "Scaler/Head/Heart/Timer")).Append(")\n");
 
             // The shown buttons (the map hides those past the next lock cloud) in level order, the marker's button, and up to ten buttons around it with their picture.
             List<Map_BtnLevel> shown = new List<Map_BtnLevel>();
@@ -34,7 +34,7 @@ namespace Host
             foreach (Map_BtnLevel btn in shown)
             {
                 if (btn.rwIndex >= at - 4 && btn.rwIndex <= at + 5)
-                    near.Add(TextAt(btn.gameObject, "Text") + " " + btn.GetComponent<Image>().sprite.name);
+                    near.Add(GameHost.TextAt(btn.gameObject, "Text") + " " + btn.GetComponent<Image>().sprite.name);
             }
             sb.Append("levels: ").Append(string.Join(", ", near)).Append('\n');
             return sb.ToString();
@@ -47,12 +47,6 @@ namespace Host
                 list.Add(t.GetComponent<Map_BtnLevel>());
             for (int i = 0; i < t.childCount; i++)
                 Buttons(t.GetChild(i), list);
-        }
-
-        static string TextAt(GameObject root, string path)
-        {
-            Transform t = root.transform.Find(path);
-            return t == null ? "" : t.GetComponent<Text>().text;
         }
     }
 }

@@ -124,6 +124,13 @@ namespace Host
             return sb.ToString();
         }
 
+        // The text at path under root, or "" where there is none.
+        public static string TextAt(GameObject root, string path)
+        {
+            Transform t = root.transform.Find(path);
+            return t == null ? "" : t.GetComponent<Text>().text;
+        }
+
         public static string PathOf(Transform t)
         {
             string path = t.name;

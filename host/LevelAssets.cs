@@ -23,7 +23,7 @@ namespace Host
             Effect("Task_Effect", typeof(TaskEffect));
             foreach (string ball in new[] { "SkillBall_Y", "SkillBall_G", "SkillBall_R" })
                 Effect(ball, typeof(SkillBall));
-            Make.Set(Effect("FlyMacaroon", typeof(FlyMacaroonEffect)).GetComponent<FlyMacaroonEffect>(), "_sprites", LevelPrefabs.Sprites("macaroon", 2));
+            Make.Set(Effect("FlyMacaroon", typeof(FlyMacaroonEffect)).GetComponent<FlyMacaroonEffect>(), "_sprites", Make.Sprites("macaroon", 2));
             DragonBearManager bear = Effect("EggBorn", typeof(DragonBearManager)).GetComponent<DragonBearManager>();
             Make.Set(bear, "m_animation", bear.GetComponent<SkeletonAnimation>());
             IceCreamBlastEffect ice = Effect("IceCreamBlast", typeof(IceCreamBlastEffect)).GetComponent<IceCreamBlastEffect>();
@@ -70,14 +70,6 @@ namespace Host
             foreach (var a in animations)
                 anim.skeletonDataAsset.AddAnimation(a.name, a.seconds);
             return anim;
-        }
-
-        public static Sprite[] Sprites(string role, int n)
-        {
-            Sprite[] s = new Sprite[n];
-            for (int i = 0; i < n; i++)
-                s[i] = Make.Sprite(role + i);
-            return s;
         }
 
         // A popup's out tween: disabled until the game replays it, then the inspector's end call (ui_destroy).
@@ -159,7 +151,7 @@ namespace Host
             {
                 GameObject go = Make.Root(name, typeof(RectTransform), typeof(SquareManager));
                 SquareManager sq = go.GetComponent<SquareManager>();
-                sq.m_lowerSprites = Sprites("lower", 8);
+                sq.m_lowerSprites = Make.Sprites("lower", 8);
                 sq.m_lowerSpriteRender = Make.Add<SpriteRenderer>(go, "Lower");
                 sq.m_lowerSpriteRender2 = Make.Add<SpriteRenderer>(go, "Lower2");
                 Make.Set(sq, "m_floorSprite", Make.Add<SpriteRenderer>(go, "Floor"));
@@ -180,7 +172,7 @@ namespace Host
             item.ItemType = type;
             item.m_spriteRenderer = Make.Add<SpriteRenderer>(go, "Item");
             Make.Add<Animation>(go, "Item");
-            item.m_sprites = Sprites(name + "_", 7);
+            item.m_sprites = Make.Sprites(name + "_", 7);
             item.m_newSprChange = new[] { Make.Sprite(name + "_row"), Make.Sprite(name + "_column") };
             item.m_ScorechedSprite = Make.Sprite(name + "_scorched");
             Make.Set(item, "m_sprite_Icing", Make.Sprite(name + "_icing"));
@@ -263,7 +255,7 @@ namespace Host
                 {
                     StoneManager s = go.AddComponent<StoneManager>();
                     s.m_itemManager = item;
-                    s.m_sprites = Sprites(name + "_block", 3);
+                    s.m_sprites = Make.Sprites(name + "_block", 3);
                     go.AddComponent<BoxCollider2D>().size = new Vector2(160, 160);
                 }
                 else
@@ -336,7 +328,7 @@ namespace Host
                 Make.Set(m, "Text_ItemFlag", Make.Child(go, "ItemFlag/Text", typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>());
                 Make.Set(m, "Image_Item", Make.Add<SpriteRenderer>(go, "ItemFlag/Image"));
                 foreach (string f in new[] { "Sprite_CrossMarchItems", "Sprite_FourMarch_ColumnItems", "Sprite_FourMarch_RowItems", "Sprite_SpecialItems", "Sprite_NormalItems" })
-                    Make.Set(m, f, Sprites(f, 9));
+                    Make.Set(m, f, Make.Sprites(f, 9));
                 return go;
             });
         }
@@ -367,7 +359,7 @@ namespace Host
                 Make.Child(go, bg + "Button_Close", typeof(Image));
                 Make.Add<Text>(go, bg + "PlayOn/GoldBar/Text_Count");
                 Make.Set(buy, "adsButton", Assets.Button(go, bg + "Ads", buy.ClickAdsButton).gameObject);
-                Make.Set(buy, "buttonBackground", Sprites("ads", 2));
+                Make.Set(buy, "buttonBackground", Make.Sprites("ads", 2));
                 for (int i = 1; i <= 3; i++)
                 {
                     string g = bg + "Goals/Goal" + i + "/";
@@ -530,7 +522,7 @@ namespace Host
                 level.m_Items[i] = Piece("Item_" + (M_ItemColor)(i + 1), (M_ItemColor)(i + 1), M_ItemType.Normal);
             level.m_Items[7] = Dragon(M_ItemColor.Color_Dragon1);
             level.m_Items[8] = level.m_Items[7];
-            level.m_Needs = Sprites("need", 70);
+            level.m_Needs = Make.Sprites("need", 70);
             level.m_LevelTarget = LevelTarget();
             level.m_Hero_Harvest = HeroHarvest();
             level.m_GoldKey = GoldKey();

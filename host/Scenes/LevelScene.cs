@@ -73,8 +73,8 @@ namespace Host
                 Make.Child(stars[i], "Light");
             }
             head.m_StarGos = stars;
-            head.m_Stars = LevelPrefabs.Sprites("star", 4);
-            head.m_SkillIcons = LevelPrefabs.Sprites("skill", 13);
+            head.m_Stars = Make.Sprites("star", 4);
+            head.m_SkillIcons = Make.Sprites("skill", 13);
             Make.Add<Image>(hud, "Scaler/bgFrame/CollegeSkill/HeadImg");
             Make.Add<Text>(hud, "Scaler/bgFrame/CollegeSkill/Collections");
             Make.Add<Image>(hud, "Scaler/bgFrame/CollegeSkill/Image_Collection");
@@ -114,8 +114,8 @@ namespace Host
             Make.Set(skill, "Image_CollectOrig", Make.Add<Image>(go, "Orig"));
             Make.Set(skill, "Image_CollectFinal", Make.Add<Image>(go, "Final"));
             Make.Set(skill, "Image_CollectFill", Make.Add<Image>(go, "Fill"));
-            Make.Set(skill, "m_iconList", LevelPrefabs.Sprites("skillIcon", 6));
-            Make.Set(skill, "m_barList", LevelPrefabs.Sprites("skillBar", 3));
+            Make.Set(skill, "m_iconList", Make.Sprites("skillIcon", 6));
+            Make.Set(skill, "m_barList", Make.Sprites("skillBar", 3));
             SkeletonAnimation man = Assets.Spine(go, "Man", ("RC", 1f), ("XH", 2f), ("XH_SJ", 1f), ("5bu", 1f), ("win_RC", 1f), ("lose_RC", 1f));
             man.skeletonDataAsset.AddAnimation("ZHAOHUAN", 1.5f, ("zhaohuan", 0.8f));
             Make.Set(skill, "m_Anim_SkillMan", man);
