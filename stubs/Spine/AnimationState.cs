@@ -134,12 +134,6 @@ namespace Spine
             Drain();
         }
 
-        public void ClearTracks()
-        {
-            for (int i = 0; i < m_tracks.Count; i++)
-                ClearTrack(i);
-        }
-
         // Runs every track forward by delta seconds (times TimeScale).
         public void Update(float delta)
         {

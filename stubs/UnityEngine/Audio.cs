@@ -11,7 +11,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         bool m_playing;
 
@@ -19,10 +18,5 @@ namespace UnityEngine
 
         public void Play() { m_playing = true; }
         public void Stop() { m_playing = false; }
-        public void Pause() { m_playing = false; }
-
-        // A one-shot leaves the source's own clip and state alone.
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 }

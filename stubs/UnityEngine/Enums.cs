@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public enum WrapMode
     {
-        Default = 0,
         Once = 1,
         Loop = 2,
         ClampForever = 8,
@@ -19,7 +18,6 @@ namespace UnityEngine
 
     public enum RenderMode
     {
-        ScreenSpaceOverlay = 0,
         ScreenSpaceCamera = 1,
         WorldSpace = 2,
     }
@@ -27,7 +25,5 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2,
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's WWW (Unity engine, not available here): there is no network, so a request ends at once with an error and no texture. A coroutine that yields it goes on without waiting.
+// Stand-in for UnityEngine's WWW (Unity engine, not available here): there is no network, so a request ends at once with no texture. A coroutine that yields it goes on without waiting.
 using System.Collections;
 
 namespace UnityEngine
@@ -9,7 +9,6 @@ namespace UnityEngine
         {
         }
 
-        public string error { get { return "no network"; } }
         public Texture2D texture { get { return null; } }
 
         object IEnumerator.Current { get { return null; } }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem with its pointer input module (Unity engine, not available here): the host's taps and drags on a GameObject are sent to the handler interfaces in the order Unity's input module sends them.
+// Stand-in for UnityEngine.EventSystems.EventSystem with its pointer input module (Unity engine, not available here): the host's taps on a GameObject are sent to the handler interfaces in the order Unity's input module sends them.
 using System;
 using System.Collections.Generic;
 
@@ -6,12 +6,9 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour
     {
-        private const float DragThreshold = 10f;
-        private const int DragSteps = 5;
-
         private static readonly List<EventSystem> s_Systems = new List<EventSystem>();
 
-        // Whether the last tap or drag sent through this event system was on a UI object (one under a Canvas).
+        // Whether the last tap sent through this event system was on a UI object (one under a Canvas).
         private bool m_OverUI;
 
         // The first enabled event system, or null when the scene has none.
@@ -42,18 +39,6 @@ namespace UnityEngine.EventSystems
         // Host: press and release on target at the mouse position, as a click on it.
         public static void Tap(GameObject target)
         {
-            Vector2 p = Input.mousePosition;
-            Send(target, p, p);
-        }
-
-        // Host: press on target at from, move to it in a few steps, release there.
-        public static void Drag(GameObject target, Vector2 from, Vector2 to)
-        {
-            Send(target, from, to);
-        }
-
-        private static void Send(GameObject target, Vector2 from, Vector2 to)
-        {
             if (target == null || !target.activeInHierarchy)
                 return;
             EventSystem es = current;
@@ -61,42 +46,17 @@ namespace UnityEngine.EventSystems
                 es.m_OverUI = IsUI(target);
 
             PointerEventData ev = new PointerEventData();
-            ev.position = from;
-            ev.pressPosition = from;
+            ev.position = Input.mousePosition;
+            ev.pressPosition = ev.position;
             // Press: the nearest down handler takes the press, or else the nearest click handler.
             GameObject press = Execute<IPointerDownHandler>(FindHandler<IPointerDownHandler>(target), h => h.OnPointerDown(ev));
             if (press == null)
                 press = FindHandler<IPointerClickHandler>(target);
-            GameObject drag = FindHandler<IDragHandler>(target);
-            bool dragging = false;
-            bool eligibleForClick = true;
 
-            // Moves: the drag begins once past the threshold; a press held by another object then gets its pointer up.
-            for (int i = 1; drag != null && from != to && i <= DragSteps; i++)
-            {
-                ev.position = from + (to - from) * ((float)i / DragSteps);
-                if (!dragging && (ev.position - ev.pressPosition).magnitude >= DragThreshold)
-                {
-                    Execute<IBeginDragHandler>(drag, h => h.OnBeginDrag(ev));
-                    dragging = true;
-                }
-                if (!dragging)
-                    continue;
-                if (press != drag)
-                {
-                    Execute<IPointerUpHandler>(press, h => h.OnPointerUp(ev));
-                    eligibleForClick = false;
-                    press = null;
-                }
-                Execute<IDragHandler>(drag, h => h.OnDrag(ev));
-            }
-
-            // Release: pointer up, the click if the press is still the click handler, then the end of the drag.
+            // Release: pointer up, then the click if the press is still the click handler.
             Execute<IPointerUpHandler>(press, h => h.OnPointerUp(ev));
-            if (press != null && eligibleForClick && press == FindHandler<IPointerClickHandler>(target))
+            if (press != null && press == FindHandler<IPointerClickHandler>(target))
                 Execute<IPointerClickHandler>(press, h => h.OnPointerClick(ev));
-            if (dragging)
-                Execute<IEndDragHandler>(drag, h => h.OnEndDrag(ev));
         }
 
         // The components of go that take T now: enabled, on an object active in the hierarchy.

@@ -27,14 +27,8 @@ namespace UnityEngine.UI
             set { m_EffectDistance = value; }
         }
 
-        public bool useGraphicAlpha
-        {
-            get { return m_UseGraphicAlpha; }
-            set { m_UseGraphicAlpha = value; }
-        }
-
         // Each vertex in start..end-1 is appended again unchanged, and its own slot becomes the copy moved by (x, y) in color
-        // (alpha scaled by the vertex's alpha when useGraphicAlpha): shadows come first, so the originals are drawn on top.
+        // (alpha scaled by the vertex's alpha when m_UseGraphicAlpha): shadows come first, so the originals are drawn on top.
         protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
         {
             for (int i = start; i < end; i++)
