@@ -822,14 +822,7 @@ public class MoveEffectManager : MonoBehaviour
         {
             m_wholeCheckedPos.Add(cell);
         }
-        try
-        {
-            HitBlock(block, (int)cell.x, (int)cell.y);
-        }
-        catch (System.Exception e)
-        {
-            Debug.LogError("MoveEffectManager: hit on " + block.name + " failed: " + e.Message);
-        }
+        HitBlock(block, (int)cell.x, (int)cell.y);
     }
 
     // One hit on the obstacle in cell (x, y), through its StoneManager, and what it leaves.
