@@ -9,9 +9,6 @@ using UnityEngine;
 /// </summary>
 public class ColorBombManager : MonoBehaviour
 {
-    // The cake's part for each colour slot, hidden once that colour is cleared (may be left empty).
-    [SerializeField] GameObject[] m_Parts = new GameObject[0];
-
     const float BurstTime = 0.8f;
 
     ColorBombItem m_bomb;
@@ -22,13 +19,6 @@ public class ColorBombManager : MonoBehaviour
     {
         m_bomb = bomb;
         m_scale = transform.localScale;
-        for (int i = 0; i < m_Parts.Length; i++)
-        {
-            if (m_Parts[i] != null)
-            {
-                m_Parts[i].SetActive(i < bomb.ColorLefts.Length && bomb.ColorLefts[i] != M_ItemColor.Color_Null);
-            }
-        }
     }
 
     /// <summary>
@@ -36,10 +26,6 @@ public class ColorBombManager : MonoBehaviour
     /// </summary>
     public void CleanColor(int color, bool b)
     {
-        if (color >= 0 && color < m_Parts.Length && m_Parts[color] != null)
-        {
-            m_Parts[color].SetActive(false);
-        }
         transform.DOKill();
         transform.localScale = m_scale;
         transform.DOPunchScale(m_scale * (b ? 0.3f : 0.1f), 0.4f, 2, 0.5f);

@@ -286,8 +286,8 @@ public class ItemManager : MonoBehaviour {
 	public void hint()
 	{
 		// Only ordinary coloured pieces and dragons take hints, click feedback and the hint stop;
-		// every type ordered at or after Match3, other than Dragon, is ignored.
-		if(ItemType >= M_ItemType.Match3 && ItemType != M_ItemType.Dragon) return;
+		// every type ordered at or after Specail, other than Dragon, is ignored.
+		if(ItemType >= M_ItemType.Specail && ItemType != M_ItemType.Dragon) return;
 		isHintStart = true;
 		isHintStop = false;
 	}
@@ -312,7 +312,7 @@ public class ItemManager : MonoBehaviour {
 
 	public void stopAnimaiton()
 	{
-		if(ItemType >= M_ItemType.Match3 && ItemType != M_ItemType.Dragon) return;
+		if(ItemType >= M_ItemType.Specail && ItemType != M_ItemType.Dragon) return;
 		// Five-match pieces manage their own hint through the effect component, so stopAnimaiton
 		// leaves them running.
 		if(ItemType == M_ItemType.FiveMarch) return;
@@ -332,14 +332,14 @@ public class ItemManager : MonoBehaviour {
 	}
 	public void ClickedStart()
 	{
-		if(ItemType >= M_ItemType.Match3 && ItemType != M_ItemType.Dragon) return;
+		if(ItemType >= M_ItemType.Specail && ItemType != M_ItemType.Dragon) return;
 		animation.CrossFade("ClickStart",0.1f);
 		animation.wrapMode = WrapMode.Once;
 		isClickStart = true;
 	}
 	public void ClickedEnd()
 	{
-		if(ItemType >= M_ItemType.Match3 && ItemType != M_ItemType.Dragon) return;
+		if(ItemType >= M_ItemType.Specail && ItemType != M_ItemType.Dragon) return;
 		animation.Stop();
 		animation.CrossFade("ClickEnd",0.1f);
 		animation.wrapMode = WrapMode.Once;
@@ -927,8 +927,8 @@ public class ItemManager : MonoBehaviour {
 	}
 	public void waitFlying(bool isLastState = false)
 	{
-		// Special types after Match3 join the fly list only when called as the last state.
-		if(!isLastState && ItemType > M_ItemType.Match3)
+		// Types after Specail join the fly list only when called as the last state.
+		if(!isLastState && ItemType > M_ItemType.Specail)
 		{
 			return;
 		}

@@ -46,14 +46,7 @@ public class MapStyle_Fade
     public void update(float scrollY)
     {
         var band = MapsManager.rChangeDis;
-        setAlpha(m_bg, (scrollY - (m_fromDis - band)) / band);
-        setAlpha(m_curtain, (scrollY - (m_toDis - band)) / band);
-    }
-
-    static void setAlpha(Graphic graphic, float alpha)
-    {
-        var color = graphic.color;
-        color.a = Mathf.Max(0, Mathf.Min(1, alpha));
-        graphic.color = color;
+        m_bg.setAlpha(Mathf.Clamp01((scrollY - (m_fromDis - band)) / band));
+        m_curtain.setAlpha(Mathf.Clamp01((scrollY - (m_toDis - band)) / band));
     }
 }

@@ -91,22 +91,17 @@ public class Map_BgCloud : MonoBehaviour
         if (!show)
             return;
 
-        var far = clamp01((dis - vals._mapImgScaleRange._min) / vals._mapImgScaleRange.Dis);
+        var far = Mathf.Clamp01((dis - vals._mapImgScaleRange._min) / vals._mapImgScaleRange.Dis);
         var farVal = vals._mapImgCurve.Evaluate(far);
         var scale = vals._mapImgScale._min + vals._mapImgScale.Dis * farVal;
         transform.localScale = new Vector3(scale, scale, 1);
         transform.localPosition = new Vector3(m_startPos.x * (1 - Mathf.Pow(far, vals._mapCloudPosCurve)), m_startPos.y, m_startPos.z);
 
-        var back = clamp01((-dis - vals._mapCloudBackRange._min) / vals._mapCloudBackRange.Dis);
+        var back = Mathf.Clamp01((-dis - vals._mapCloudBackRange._min) / vals._mapCloudBackRange.Dis);
         m_curColor = new Color(1, 1, 1, (1 - farVal) * (1 - vals._mapCloudFadeCurve.Evaluate(back)));
         foreach (var img in _imgs)
         {
             img.color = m_curColor;
         }
-    }
-
-    static float clamp01(float val)
-    {
-        return Mathf.Max(0, Mathf.Min(1, val));
     }
 }

@@ -22,7 +22,6 @@ public class MarchManager : MonoBehaviour
 
     List<Vector2> m_NormalItems = new List<Vector2>();
     List<Vector2> m_BlessTargets = new List<Vector2>();
-    int m_FillTries;
 
     void Awake()
     {
@@ -657,8 +656,7 @@ public class MarchManager : MonoBehaviour
     /// <summary>
     /// Whether a random fill (ItemIndex: colour + 1, 42 read as 8 as SetItemIndex does) can start:
     /// some swap of two movable pieces makes a run, or sets off the preloaded special pieces
-    /// (multyItems, fivePoses among them). After 100 refused fills the next one is taken, so a
-    /// level whose board allows no move still starts.
+    /// (multyItems, fivePoses among them).
     /// </summary>
     public bool IfHasMarch(int[,] map, ArrayList multyItems, ArrayList fivePoses)
     {
@@ -686,12 +684,7 @@ public class MarchManager : MonoBehaviour
                 movable[x, y] = (keys[x, y] > 0 || kinds[x, y] > 0) && CanMoveAt(x, y);
             }
         }
-        if (FindMove(keys, kinds, movable) != null || ++m_FillTries >= 100)
-        {
-            m_FillTries = 0;
-            return true;
-        }
-        return false;
+        return FindMove(keys, kinds, movable) != null;
     }
 
     /// <summary>

@@ -548,7 +548,6 @@ public enum M_ItemType
     SquareMarch = 5,
     // Types from here on (Specail included) are not matching pieces: ItemManager gives them no
     // hint or click feedback.
-    Match3 = 6,
     Specail = 6,
     Stone = 7,
     Scoreched = 8,

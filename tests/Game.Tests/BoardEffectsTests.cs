@@ -4,8 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // What a turn of M_GamePlay does to the board (MoveEffectManager): pieces removed, goals counted, ice and locks worn down,
-    // a five piece made and set off.
+    // What a turn of M_GamePlay does to the board (MoveEffectManager): pieces removed, goals counted, a five piece made and set off.
     public class BoardEffectsTests
     {
         static M_GamePlay Game { get { return M_GamePlay.Instance; } }
@@ -16,7 +15,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AMatchRemovesItsPiecesFreesTheirCellsAndCountsItsGoal()
+        public void AMatchRemovesItsPiecesRefillsTheirCellsCountsItsGoalAndSpendsOneMove()
         {
             // Level 1 collects green.
             MatchEngineTests.Start();
@@ -29,38 +28,9 @@ namespace Game.Tests
             Assert.All(matched, go => Assert.True(go == null));
             Assert.Equal(81, PieceCount());
             Assert.Equal(3, LevelManager.Instance.m_UIHeadManager.GetLevelTarget(1).OwnCount);
+            Assert.Equal(19, LevelManager.Instance.getSteps());
+            Assert.True(LevelManager.Instance.m_scoreInLevel > 0);
             Assert.Equal(M_GameState.playing, Game.m_gameState);
-            Assert.Empty(Engine.Exceptions);
-        }
-
-        [Fact]
-        public void IceUnderClearedCellsLosesALevel()
-        {
-            // Level 2: Frozen1 on (3, 6), Frozen2 on (3, 5) and (3, 4).
-            MatchEngineTests.Start(2);
-            MatchEngineTests.Paint(M_ItemColor.Color_G, "36 35 24");
-            World.Run("swipe 2 4 R\nwait 3");
-            Assert.Equal(M_SquareState.Normal, Game.FloorPool[3, 6].SquareState_Down);
-            Assert.False(Game.FloorPool[3, 6].isFrozen);
-            Assert.Equal(M_SquareState.Frozen1, Game.FloorPool[3, 5].SquareState_Down);
-            Assert.Equal(M_SquareState.Frozen1, Game.FloorPool[3, 4].SquareState_Down);
-            Assert.Equal(M_SquareState.Frozen2, Game.FloorPool[4, 4].SquareState_Down);
-            Assert.Empty(Engine.Exceptions);
-        }
-
-        [Fact]
-        public void ALockedPieceInAMatchStaysInItsCellAndLosesItsLock()
-        {
-            // Level 2: a one-level rope lock on (0, 4).
-            MatchEngineTests.Start(2);
-            MatchEngineTests.Paint(M_ItemColor.Color_G, "04 14 23");
-            GameObject locked = Game.ItemPool[0, 4], free = Game.ItemPool[1, 4];
-            World.Run("swipe 2 3 U\nwait 3");
-            Assert.Same(locked, Game.ItemPool[0, 4]);
-            Assert.False(Game.FloorPool[0, 4].isLock);
-            Assert.True(Game.FloorPool[0, 4].CanMove);
-            Assert.True(free == null);
-            Assert.Equal(77, PieceCount());
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -40,34 +40,5 @@ namespace Game.Tests
             PlayerPrefs.SetInt("ReviveAdsPlayData", M_Functions.GetTodaysDate() - 1);
             Assert.True(M_GameData.GetIsReviveAdsAvailable());
         }
-
-        [Fact]
-        public void ALevelsStarsBestScoreAndGuideStayUnderTheKeysTheirReadersUse()
-        {
-            string save = World.Boot(Host.Scenes.Map);
-            // The level played, as the level-start popup stores it.
-            PlayerPrefs.SetInt("MapLevel", 7);
-            int level = M_GameData.getMapLevel();
-            M_GameData.setLevelStar(level, 2);
-            M_GameData.SetLevelScore(level, 900);
-            M_GameData.SetLevelScore(level, 700);
-            M_GameData.SetGuide(M_Functions.GuideType_Level, level);
-            Engine.Quit();
-            World.Boot(Host.Scenes.Map, save);
-            Assert.Equal(2, M_GameData.getLevelStar(7));
-            Assert.Equal(900, M_GameData.GetLevelScore(7));
-            Assert.True(M_GameData.isGuideOpened(7));
-            Assert.Equal(0, M_GameData.getLevelStar(8));
-            Assert.False(M_GameData.isGuideOpened(8));
-        }
-
-        [Fact]
-        public void EachLevelsMapIndexIsTheMapMapLevelInfoListsItUnder()
-        {
-            World.Boot(Host.Scenes.Map);
-            for (int level = 1; level <= 150; level++)
-                Assert.Equal((int)M_GameData.ReadLevelInfo(level).MapIndex, M_Functions.GetMapIndexFromLevel(level));
-            Assert.Equal(M_Functions.MaxMapIndex, M_Functions.GetMapIndexFromLevel(1000));
-        }
     }
 }

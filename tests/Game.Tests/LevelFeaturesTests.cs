@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The shipped levels 2..6: each level's own feature does its job (src/Resources/LevelRes/Maps, /tmp/team/LEVELS.md).
+    // The shipped levels 2..6: each level's own feature does its job (src/Resources/LevelRes/Maps).
     public class LevelFeaturesTests
     {
         static M_GamePlay Game { get { return M_GamePlay.Instance; } }

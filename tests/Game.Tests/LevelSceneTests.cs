@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The level scene: level 1 loads, and a swipe on its board plays one turn.
+    // The level scene: level 1 loads, and a swipe that matches nothing is taken back.
     public class LevelSceneTests
     {
         static M_GamePlay Game { get { return M_GamePlay.Instance; } }
@@ -66,25 +66,6 @@ namespace Game.Tests
             string shown = GameHost.Show();
             Assert.Contains("moves: 20", shown);
             Assert.Contains("goals: Item_G 0/10", shown);
-            Assert.Empty(Engine.Exceptions);
-        }
-
-        [Fact]
-        public void ASwipeThatMatchesClearsRefillsAndSpendsOneMove()
-        {
-            Start();
-            var at = FindSwap(true);
-            HashSet<GameObject> before = Pieces();
-            World.Run("swipe " + at.x + " " + at.y + " R\nwait 4");
-            int gone = 0;
-            foreach (GameObject go in before)
-                if (go == null)
-                    gone++;
-            Assert.True(gone >= 3);
-            Assert.Equal(81, Pieces().Count);
-            Assert.Equal(19, LevelManager.Instance.getSteps());
-            Assert.True(LevelManager.Instance.m_scoreInLevel > 0);
-            Assert.Equal(M_GameState.playing, Game.m_gameState);
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -114,7 +114,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void IfHasMarchTakesAFillWithAMoveOrTwoSpecialPiecesSideBySideAndGivesInAfter100Refusals()
+        public void IfHasMarchTakesOnlyAFillWithAMoveOrTwoSpecialPiecesSideBySide()
         {
             Start();
             // Fills as initFloor hands them over: [column, row] = colour + 1, here the stripes of Paint.
@@ -127,11 +127,6 @@ namespace Game.Tests
             Assert.True(March.IfHasMarch(map, new ArrayList { new Vector2(0, 0), new Vector2(1, 0) }, none));
             map[5, 6] = map[3, 7] = map[4, 7] = 1;
             Assert.True(March.IfHasMarch(map, none, none));
-            map[5, 6] = (5 + 6) % 3 + 2;
-            int refused = 0;
-            while (refused < 200 && !March.IfHasMarch(map, none, none))
-                refused++;
-            Assert.Equal(99, refused);
         }
     }
 }

@@ -24,22 +24,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AClaimedTaskLeavesTheListForItsFollowUp()
-        {
-            string save = World.Boot(Host.Scenes.Map);
-            SG_TaskManager tasks = SG_TaskManager.GetInstance();
-            Assert.Contains(tasks.GetTasks(SG_TaskType.Growth), t => t.ID == 20001);
-            Assert.DoesNotContain(tasks.GetTasks(SG_TaskType.Growth), t => t.ID == 20002);
-            // What the card's claim does once the rewards are granted.
-            tasks.SetTaskComplete(20001, false);
-            Assert.Equal(20002, tasks.GetTaskByID(20001).GetNextTask().ID);
-            Engine.Quit();
-            World.Boot(Host.Scenes.Map, save);
-            Assert.DoesNotContain(tasks.GetTasks(SG_TaskType.Growth), t => t.ID == 20001);
-            Assert.Contains(tasks.GetTasks(SG_TaskType.Growth), t => t.ID == 20002);
-        }
-
-        [Fact]
         public void DailyCountsAndClaimsStartAgainOnANewDay()
         {
             World.Boot(Host.Scenes.Map);

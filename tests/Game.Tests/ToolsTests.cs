@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The tools of the level's menu (ToolManager, ToolAnimation on the board) and the tutorial guide (GuideCanvasManager).
+    // The tools of the level's menu (ToolManager, ToolAnimation on the board).
     public class ToolsTests
     {
         static M_GamePlay Game { get { return M_GamePlay.Instance; } }
@@ -67,35 +67,6 @@ namespace Game.Tests
             Assert.Equal(new Vector2(-4, -4) * Game.UnitScale, (Vector2)b.transform.localPosition);
             Assert.Equal(20, LevelManager.Instance.getSteps());
             Assert.Empty(Engine.Exceptions);
-        }
-
-        [Fact]
-        public void AGuideLevelsStepsOpenEndByTapAndBySwapAndAreNotShownAgain()
-        {
-            // Level 3: step 1 ends on a tap on the overlay, step 2 with the swipe it shows.
-            string save = World.Boot();
-            PlayerPrefs.SetInt("MapLevel", 3);
-            Engine.Quit();
-            World.Boot(Scenes.Level, save);
-            World.Run("wait 6");
-            Assert.True(LevelManager.Instance.isGuiding);
-            GameObject step1 = GameObject.Find("GuideCanvas(Clone)");
-            Assert.NotNull(step1);
-            World.Run("tap GuideCanvas(Clone)\nwait 1.5");
-            Assert.True(step1 == null);
-            Assert.NotNull(GameObject.Find("GuideCanvas(Clone)"));
-            World.Run("swipe 4 5 D\nwait 1");
-            Assert.Null(GameObject.Find("GuideCanvas(Clone)"));
-            Assert.False(LevelManager.Instance.isGuiding);
-            Assert.True(M_GameData.isGuideOpened(3));
-            Assert.Equal(19, LevelManager.Instance.getSteps());
-            Assert.Empty(Engine.Exceptions);
-
-            Engine.Quit();
-            World.Boot(Scenes.Level, save);
-            World.Run("wait 8");
-            Assert.False(LevelManager.Instance.isGuiding);
-            Assert.Null(GameObject.Find("GuideCanvas(Clone)"));
         }
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
         public bool isLoaded { get; internal set; }
 
         // The scene's active root objects, in order of making (kept-alive objects included, as the host shows them).
@@ -44,7 +43,6 @@ namespace UnityEngine.SceneManagement
         {
             Scene s = new Scene();
             s.name = name;
-            s.buildIndex = Engine.SceneNames.IndexOf(name);
             s.isLoaded = name == Engine.s_sceneName && name != "";
             return s;
         }
