@@ -209,7 +209,8 @@ public class GetMoreManager : MonoBehaviour {
 				try
 				{
 					// m_headInMap is set only in MapScene; the empty catch lets this run in other
-					// scenes too.
+					// scenes too. The header shows the gold left and the new hearts.
+					m_headInMap.refreshGold ();
 					m_headInMap.checkTime ();
 				}
 				catch

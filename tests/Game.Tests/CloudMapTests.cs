@@ -76,6 +76,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARefillOfLivesShowsTheCoinsLeftInTheHeader()
+        {
+            World.Boot(null, null, true);
+            M_GameData.SetPlayerGold(300);
+            M_GameData.setHeart(3);
+            PlayerPrefs.SetString("countDownTime", System.DateTime.Now.ToBinary().ToString());
+            World.Run("wait 4\ntap Play\nwait 10\ntap Claim\nwait 3");
+            int coins = M_GameData.GetPlayerGold();
+            Assert.Contains("coins " + coins + "  hearts 3", GameHost.Show());
+            World.Run("tap UIHead/Scaler/Head/Heart\nwait 2\ntap RefillLives\nwait 2");
+            Assert.Equal(5, M_GameData.getHeart());
+            Assert.Contains("coins " + (coins - 80) + "  hearts 5", GameHost.Show());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void AWinAtTheEndOfASegmentOpensTheLockCloudAndTheNextThirtyLevels()
         {
             OpenMap(31, true);
