@@ -42,6 +42,11 @@ public class ExitAppManager : MonoBehaviour
 		Glb<SndMgr>.Inst.playSnd(Vals.Inst._sndList._btnClick.loaded);
 			
 		isEnd = true;
+		// Lets the title screen open the popup again, after Resume as after Escape.
+		if (m_title != null)
+		{
+			m_title.isOpenPop = false;
+		}
 		MyDotweenAdd.FadeTo(this.gameObject,0f,0.5f,DG.Tweening.Ease.Linear);
 		// Destroy waits for the 0.5 s fade to finish.
 		this.delayCall(()=> 
@@ -62,12 +67,6 @@ public class ExitAppManager : MonoBehaviour
 		if (Input.GetKeyDown (KeyCode.Escape))
 		{
 			ui_btnClose();
-            // Lets the title screen open the popup again after Escape; the close button alone does
-            // not reset this.
-            if (m_title != null)
-            {
-                m_title.isOpenPop = false;
-            }
 		}
 		
 	}

@@ -23,6 +23,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheChineseBuildsExitDialogOpensAgainAfterResume()
+        {
+            World.Boot();
+            M_Functions.IsVersion_CN = true;
+            try
+            {
+                World.Run("wait 3\nkey Escape\nwait 1\ntap ExitApp(Clone)/Scaler/Resume\nwait 1");
+                Assert.Null(GameObject.Find("ExitApp(Clone)"));
+                World.Run("key Escape\nwait 1");
+                Assert.NotNull(GameObject.Find("ExitApp(Clone)"));
+            }
+            finally
+            {
+                M_Functions.IsVersion_CN = false;
+            }
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void TheLockMapFollowsTheLastLevelAndNeverFalls()
         {
             World.Boot();
