@@ -105,16 +105,16 @@ public class MapSceneManager : MonoBehaviour
             {
                 MapSceneStatus.SetFinishAllEvents(true);
                 scrollRect.vertical = true;
-                if (M_GameData.GetDoorMode() == DoorMode.outDoor)
+                if (M_GameData.GetDoorMode() == DoorMode.inDoor)
                 {
-                    // Chapters hold 30 levels, so the out door sits at the chapter's last level,
-                    // for example chapter 2 gives level 60.
+                    // Back through an in door the mascot comes out at this chapter's out door, at
+                    // its last level (chapters hold 30 levels), for example chapter 2 gives level 60.
                     RedirectScrollView(mapSystem.GetLevelPoint(M_GameData.GetCurrentChapter() * 30));
                 }
                 else
                 {
-                    // The in door sits at the chapter's first level, for example chapter 2 gives
-                    // (2 - 1) * 30 + 1 = 31.
+                    // On through an out door it comes in at the in door, at the chapter's first
+                    // level, for example chapter 2 gives (2 - 1) * 30 + 1 = 31.
                     RedirectScrollView(mapSystem.GetLevelPoint((M_GameData.GetCurrentChapter() - 1) * 30 + 1));
                 }
             }

@@ -69,6 +69,37 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
+        // Whether the level's point lies in the 1920-high view of the map's scroll content.
+        static bool InView(int level)
+        {
+            float top = ((RectTransform)GameObject.Find("MapCanvas/ScrollView/Content").transform).anchoredPosition.y;
+            float y = ((RectTransform)Point((level - 1) % 30 + 1).transform).anchoredPosition.y + top;
+            return y >= 0 && y <= 1920;
+        }
+
+        [Fact]
+        public void WalkingThroughAChapterDoorOpensTheViewAtTheDoorTheMascotComesOutOf()
+        {
+            // A save that has reached chapter 3, started afresh.
+            string save = BootTitle();
+            M_GameData.setLastChapter(3);
+            M_GameData.setLastLevel(61);
+            Engine.Quit();
+            BootTitle(save);
+            World.Run("wait 4\ntap Play\nwait 10\ntap " + Claim + "\nwait 2\ntap " + CloseDaily + "\nwait 1");
+
+            // Back through the in doors: chapter 2 at its out door (level 60), chapter 1 at its own (level 30); then on through chapter 1's out door to chapter 2's in door (level 31).
+            foreach (var (inDoor, chapter, level) in new[] { (true, 2, 60), (true, 1, 30), (false, 2, 31) })
+            {
+                MapSystem map = GameObject.Find("MapCanvas").GetComponent<MapSystem>();
+                EventSystem.Tap(inDoor ? map.GetInDoor() : map.GetOutDoor());
+                Engine.Run(6);
+                Assert.Equal(chapter, M_GameData.GetCurrentChapter());
+                Assert.True(InView(level), "view at level " + level);
+            }
+            Assert.Empty(Engine.Exceptions);
+        }
+
         [Fact]
         public void ShowMarksPassedLevelsDoneWithTheirStars()
         {
