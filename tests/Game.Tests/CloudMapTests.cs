@@ -85,6 +85,7 @@ namespace Game.Tests
             World.Run("wait 4\ntap Play\nwait 10\ntap Claim\nwait 3");
             int coins = M_GameData.GetPlayerGold();
             Assert.Contains("coins " + coins + "  hearts 3", GameHost.Show());
+            // With three hearts a refill costs 80 coins.
             World.Run("tap UIHead/Scaler/Head/Heart\nwait 2\ntap RefillLives\nwait 2");
             Assert.Equal(5, M_GameData.getHeart());
             Assert.Contains("coins " + (coins - 80) + "  hearts 5", GameHost.Show());
