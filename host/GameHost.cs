@@ -43,6 +43,10 @@ namespace Host
                     return "";
                 case "tap":
                     return Tap(line.Trim().Substring(4).Trim());
+                case "drag":
+                    return Drag(PathBefore(line, words), 0f, Number(words[words.Length - 1]));
+                case "slide":
+                    return Slide(PathBefore(line, words), Number(words[words.Length - 1]));
                 case "swipe":
                     return Board.Swipe(int.Parse(words[1]), int.Parse(words[2]), words[3]);
                 case "key":
@@ -78,6 +82,48 @@ namespace Host
             }
             Engine.Step();
             return "";
+        }
+
+        // The finger pressed on the object at the screen's centre, moved by (dx, dy) screen pixels over ten frames (the drag
+        // begins where it pressed), lifted: the UI's drag events.
+        public static string Drag(string path, float dx, float dy)
+        {
+            GameObject go = Find(path);
+            if (go == null)
+                return "no active object: " + path + "\n";
+            Vector2 from = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            EventSystem.Press(go, from);
+            Engine.Step();
+            for (int i = 0; i <= 10; i++)
+            {
+                EventSystem.Move(from + new Vector2(dx, dy) * (i / 10f));
+                Engine.Step();
+            }
+            EventSystem.Release();
+            Engine.Step();
+            return "";
+        }
+
+        // A drag of the slider's handle sideways to where the value lies (the slider's width is its whole range).
+        public static string Slide(string path, float value)
+        {
+            GameObject go = Find(path);
+            Slider slider = go == null ? null : go.GetComponent<Slider>();
+            if (slider == null)
+                return "no active slider: " + path + "\n";
+            return Drag(path, (value - slider.value) * ((RectTransform)go.transform).rect.width, 0f);
+        }
+
+        // The path between the command and its last word.
+        static string PathBefore(string line, string[] words)
+        {
+            string rest = line.Trim().Substring(words[0].Length);
+            return rest.Substring(0, rest.LastIndexOf(' ') + 1).Trim();
+        }
+
+        static float Number(string word)
+        {
+            return float.Parse(word, CultureInfo.InvariantCulture);
         }
 
         // GameObject.Find, or with "PATH#N" the N-th active object (1-based, in hierarchy order) whose path ends with PATH.

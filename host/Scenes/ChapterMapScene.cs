@@ -23,11 +23,15 @@ namespace Host
             MapSceneManager manager = canvas.AddComponent<MapSceneManager>();
             MapSystem map = canvas.AddComponent<MapSystem>();
             Make.Set(manager, "mapCanvas", canvas.transform);
+            // The view and the map both measured from their bottom edge (the level points' heights, MapSceneManager's content y 0).
             ScrollRect scroll = Make.Add<ScrollRect>(canvas, "ScrollView");
             ((RectTransform)scroll.transform).sizeDelta = new Vector2(1080, 1920);
+            ((RectTransform)scroll.transform).pivot = new Vector2(0.5f, 0f);
             GameObject content = Make.Child(canvas, "ScrollView/Content");
             ((RectTransform)content.transform).sizeDelta = new Vector2(1080, 7800);
+            ((RectTransform)content.transform).pivot = new Vector2(0.5f, 0f);
             scroll.content = (RectTransform)content.transform;
+            Make.Set(scroll, "m_MovementType", ScrollRect.MovementType.Clamped);
             Make.Set(manager, "scrollView", scroll.transform);
             Make.Set(manager, "scrollRect", scroll);
             Make.Set(manager, "content", content.transform);
@@ -71,12 +75,33 @@ namespace Host
             Assets.Button(canvas, "Header/Plate", manager.ClickPlateButton);
             Assets.Button(canvas, "Header/Setting", manager.ClickSetting);
             Make.Set(manager, "adsButton", Assets.Button(canvas, "Header/Ads", manager.ClickAdsButton).gameObject);
+            SettingGroup(canvas);
 
             Make.Set(manager, "taskCanvas", TaskCanvas(icons));
             Make.Set(manager, "dailyCheckCanvas", DailyCheckCanvas(icons));
             Make.Set(manager, "purchaseHealthCanvas", PurchaseHealthCanvas());
             Make.Set(manager, "plateCanvas", PlateCanvas(icons));
             Make.Set(manager, "settingCanvas", SettingCanvas());
+        }
+
+        // The setting button turns its group of music, sound and exit buttons; a switch's child 0 holds the picture it swaps in.
+        static void SettingGroup(GameObject canvas)
+        {
+            SettingControl control = Make.Add<SettingControl>(canvas, "SettingControl/Setting");
+            Assets.Button(canvas, "SettingControl/Setting", control.ClickSettingButton);
+            GameObject group = Make.Child(canvas, "SettingControl/Group");
+            Make.Set(control, "buttonGroup", group.transform);
+            Make.Set(control, "musicButton", Switch(group, "Music", control.ClickMusicButton));
+            Make.Set(control, "audioButton", Switch(group, "Audio", control.ClikcAudioButton));
+            Make.Set(control, "exitButton", Assets.Button(group, "Exit", control.ClickExitButton));
+        }
+
+        static Button Switch(GameObject group, string name, UnityAction onClick)
+        {
+            Button b = Assets.Button(group, name, onClick);
+            b.GetComponent<Image>().sprite = Make.Sprite(name + "_off");
+            Make.Add<Image>(b.gameObject, "Image").sprite = Make.Sprite(name + "_on");
+            return b;
         }
 
         // A level point: its button opens the level's start popup; grey, yellow or green background, up to three stars.
@@ -293,6 +318,7 @@ namespace Host
                     Tweened(b.gameObject, "");
                     Outlined(b.gameObject, "Text");
                 }
+                Assets.Text(start.gameObject, "Text", UITextIndex.Start);
                 Make.Set(plate, "startBtn", start);
                 Make.Set(plate, "adsBtn", ads);
                 Make.Set(plate, "closeBtn", Assets.Button(go, "Window/Close", plate.ClickCloseButton));
@@ -321,13 +347,23 @@ namespace Host
                 Make.Set(setting, "appearPoint", Make.Child(go, "AppearPoint"));
                 Make.Set(setting, "window", Make.Child(go, "Window"));
                 Slider music = Make.Add<Slider>(go, "Window/Music");
+                ((RectTransform)music.transform).sizeDelta = new Vector2(500, 60);
                 music.onValueChanged.AddPersistentListener(setting.SlideMusicButton);
                 Make.Set(setting, "musicSlider", music);
                 Slider audio = Make.Add<Slider>(go, "Window/Audio");
+                ((RectTransform)audio.transform).sizeDelta = new Vector2(500, 60);
                 audio.onValueChanged.AddPersistentListener(setting.SlideAudioButton);
                 Make.Set(setting, "audioSlider", audio);
+                // The language list opens from its template, whose DropDonwControl shows the open picture while it is up.
                 Dropdown language = Make.Add<Dropdown>(go, "Window/Language");
+                Make.Add<Image>(go, "Window/Language").sprite = Make.Sprite("dropdown_closed");
                 language.captionText = Make.Add<Text>(go, "Window/Language/Label");
+                DropDonwControl list = Make.Add<DropDonwControl>(go, "Window/Language/Template");
+                Make.Set(list, "dropDown", language);
+                Make.Set(list, "dropDownState", new[] { Make.Sprite("dropdown_closed"), Make.Sprite("dropdown_open") });
+                Make.Add<Text>(list.gameObject, "Item/Label");
+                Make.Set(language, "m_Template", list.transform);
+                list.gameObject.SetActive(false);
                 foreach (string name in new[] { "中文", "English" })
                     language.options.Add(new Dropdown.OptionData { text = name });
                 language.onValueChanged.AddPersistentListener(setting.ChangeValue);
@@ -425,6 +461,7 @@ namespace Host
                 Make.Set(item, "awardPrefab", award);
                 Button claim = Assets.Button(background, "Claim", item.ClickClaimButton);
                 Outlined(claim.gameObject, "Text");
+                Assets.Text(claim.gameObject, "Text", UITextIndex.Claim);
                 Make.Set(item, "claimButton", claim);
                 Make.Set(item, "claimButtonColor", new[] { Make.Sprite("button_on"), Make.Sprite("button_off") });
                 Make.Set(item, "claimTextColor", new[] { Color.white, new Color(0.5f, 0.5f, 0.5f, 1f) });

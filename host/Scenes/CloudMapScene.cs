@@ -29,10 +29,14 @@ namespace Host
             Make.Set(mm, "_glbScaleTrans", Make.Child(canvas, "Scaler").transform);
             Make.Set(mm, "_bgList", new Graphic[] { Make.Add<Image>(canvas, "Scaler/Bg") });
             Make.Set(mm, "_curtainList", new Graphic[] { Make.Add<Image>(canvas, "Scaler/Curtain") });
+            // The screen's view; the map measured from its bottom edge (MapsManager puts content y at minus the height seen at the view's centre).
             ScrollRect scroll = Make.Add<ScrollRect>(canvas, "Scaler/View");
+            ((RectTransform)scroll.transform).sizeDelta = new Vector2(1080, 1920);
             GameObject content = Make.Child(canvas, "Scaler/View/Content");
+            ((RectTransform)content.transform).pivot = new Vector2(0.5f, 0f);
             scroll.content = (RectTransform)content.transform;
             scroll.horizontal = false;
+            Make.Set(scroll, "m_MovementType", ScrollRect.MovementType.Clamped);
             Make.Set(mm, "_scrollRect", scroll);
             Make.Set(mm, "_viewRootTrans", content.transform);
             Make.Set(mm, "_cloudsRootTrans", Make.Child(content, "Clouds").transform);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem with its pointer input module (Unity engine, not available here): the host's taps on a GameObject are sent to the handler interfaces in the order Unity's input module sends them.
+// Stand-in for UnityEngine.EventSystems.EventSystem with its pointer input module (Unity engine, not available here): the host's finger (press, moves, release on a GameObject) is sent to the handler interfaces in the order Unity's input module sends them.
 using System;
 using System.Collections.Generic;
 
@@ -8,8 +8,12 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> s_Systems = new List<EventSystem>();
 
-        // Whether the last tap sent through this event system was on a UI object (one under a Canvas).
-        private bool m_OverUI;
+        // The finger on the screen: the object it pressed, the objects that took the press and the drag, where it is now.
+        private static GameObject s_Target;
+        private static GameObject s_Press;
+        private static GameObject s_Drag;
+        private static Vector2 s_PressPosition;
+        private static Vector2 s_Position;
 
         // The first enabled event system, or null when the scene has none.
         public static EventSystem current
@@ -31,32 +35,78 @@ namespace UnityEngine.EventSystems
             s_Systems.Remove(this);
         }
 
+        // Whether the finger is down now on a UI object (one under a Canvas).
         public bool IsPointerOverGameObject()
         {
-            return m_OverUI;
+            return s_Target != null && IsUI(s_Target);
         }
 
-        // Host: press and release on target at the mouse position, as a click on it.
+        // Host: a tap on target at the mouse position: the finger is down for one frame, then lifts.
         public static void Tap(GameObject target)
         {
             if (target == null || !target.activeInHierarchy)
                 return;
-            EventSystem es = current;
-            if (es != null)
-                es.m_OverUI = IsUI(target);
+            Press(target, Input.mousePosition);
+            Engine.Step();
+            Release();
+        }
 
+        // Host: the finger goes down on target: the nearest down handler takes the press, or else the nearest click handler.
+        public static void Press(GameObject target, Vector2 position)
+        {
+            s_Target = target;
+            s_Drag = null;
+            s_PressPosition = s_Position = position;
+            PointerEventData ev = EventData();
+            s_Press = Execute<IPointerDownHandler>(FindHandler<IPointerDownHandler>(target), h => h.OnPointerDown(ev));
+            if (s_Press == null)
+                s_Press = FindHandler<IPointerClickHandler>(target);
+        }
+
+        // Host: the finger moves: the first move begins a drag on the nearest drag handler (a press elsewhere ends
+        // there, without a click), then each move drags it.
+        public static void Move(Vector2 position)
+        {
+            if (s_Target == null)
+                return;
+            s_Position = position;
+            PointerEventData ev = EventData();
+            if (s_Drag == null)
+            {
+                s_Drag = FindHandler<IDragHandler>(s_Target);
+                if (s_Drag == null)
+                    return;
+                Execute<IBeginDragHandler>(s_Drag, h => h.OnBeginDrag(ev));
+                if (s_Press != s_Drag)
+                {
+                    Execute<IPointerUpHandler>(s_Press, h => h.OnPointerUp(ev));
+                    s_Press = null;
+                }
+            }
+            Execute<IDragHandler>(s_Drag, h => h.OnDrag(ev));
+        }
+
+        // Host: the finger lifts: pointer up, then the click if there was no drag and the press is still the click
+        // handler, or the drag's end.
+        public static void Release()
+        {
+            GameObject target = s_Target;
+            s_Target = null;
+            if (target == null)
+                return;
+            PointerEventData ev = EventData();
+            Execute<IPointerUpHandler>(s_Press, h => h.OnPointerUp(ev));
+            if (s_Drag == null && s_Press != null && s_Press == FindHandler<IPointerClickHandler>(target))
+                Execute<IPointerClickHandler>(s_Press, h => h.OnPointerClick(ev));
+            Execute<IEndDragHandler>(s_Drag, h => h.OnEndDrag(ev));
+        }
+
+        private static PointerEventData EventData()
+        {
             PointerEventData ev = new PointerEventData();
-            ev.position = Input.mousePosition;
-            ev.pressPosition = ev.position;
-            // Press: the nearest down handler takes the press, or else the nearest click handler.
-            GameObject press = Execute<IPointerDownHandler>(FindHandler<IPointerDownHandler>(target), h => h.OnPointerDown(ev));
-            if (press == null)
-                press = FindHandler<IPointerClickHandler>(target);
-
-            // Release: pointer up, then the click if the press is still the click handler.
-            Execute<IPointerUpHandler>(press, h => h.OnPointerUp(ev));
-            if (press != null && press == FindHandler<IPointerClickHandler>(target))
-                Execute<IPointerClickHandler>(press, h => h.OnPointerClick(ev));
+            ev.position = s_Position;
+            ev.pressPosition = s_PressPosition;
+            return ev;
         }
 
         // The components of go that take T now: enabled, on an object active in the hierarchy.

@@ -1,10 +1,12 @@
-// Stand-in for UnityEngine.UI.Slider (Unity engine, not available here): a value in 0..1; a change runs onValueChanged.
+// Stand-in for UnityEngine.UI.Slider (Unity engine, not available here): a value in 0..1; a change runs onValueChanged. A drag moves the
+// handle with the finger, the slider's width being the whole range (screen units taken as canvas units).
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Slider : Selectable
+    public class Slider : Selectable, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float>
@@ -13,6 +15,8 @@ namespace UnityEngine.UI
 
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        private float m_PressValue;
 
         public SliderEvent onValueChanged
         {
@@ -31,6 +35,18 @@ namespace UnityEngine.UI
                 m_Value = v;
                 m_OnValueChanged.Invoke(v);
             }
+        }
+
+        public override void OnPointerDown(PointerEventData eventData)
+        {
+            m_PressValue = m_Value;
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable())
+                return;
+            value = m_PressValue + (eventData.position.x - eventData.pressPosition.x) / ((RectTransform)transform).rect.width;
         }
     }
 }
