@@ -103,8 +103,10 @@ namespace Host
                 Make.Set(pm, "_preitems", Many<Image>(bg, "PreItem", 3));
                 Make.Set(pm, "_preItemSprs", Make.Sprites("preitem_", 4));
                 Make.Set(pm, "GetMore", getMore);
-                // The free-booster gift from level _giftStartLevel on, with its ad cool-down bar.
-                Make.Set(pm, "_aniGift", Spine(bg, "Gift/Anim", ("RC2", 1f), ("RC3", 1f), ("XH", 1f), ("XH3", 1f), ("TC", 0.5f), ("TC2", 0.5f)));
+                // The free-booster gift from level _giftStartLevel on, with its ad cool-down bar; it comes in with "RC2" unless the code sets another.
+                SkeletonAnimation gift = Spine(bg, "Gift/Anim", ("RC2", 1f), ("RC3", 1f), ("XH", 1f), ("XH3", 1f), ("TC", 0.5f), ("TC2", 0.5f));
+                Make.Set(gift, "_animationName", "RC2");
+                Make.Set(pm, "_aniGift", gift);
                 Button(bg, "Gift", pm.ui_btnGift);
                 Make.Set(pm, "_imgNoGift", Make.Child(bg, "NoGift", typeof(Image)));
                 Make.Set(pm, "Text_GiftCount", Make.Add<Text>(bg, "GiftCount"));
@@ -243,6 +245,11 @@ namespace Host
                 GameObject window = Make.Child(go, "Scaler/Scaler");
                 Make.Child(window, "Button_Close", typeof(Image));
                 Make.Set(more, "Text_Golds", Make.Add<Text>(window, "Background_Level/RefillLives/GoldBar/Text_Count"));
+                // The video button's Aux_BtnAni (told to play its click when the cool-down ends): it scales in with its _in tween, no other tweens.
+                Aux_BtnAni ads = Make.Add<Aux_BtnAni>(window, "Background_Level/AdsButton");
+                Make.Set(ads, "_in", new[] { Make.Add<Tween>(window, "Background_Level/AdsButton") });
+                foreach (string list in new[] { "_out", "_default", "_click" })
+                    Make.Set(ads, list, new Tween[0]);
                 Make.Child(window, "Background_Level/AdsButton", typeof(Image));
                 Make.Set(more, "CD_Mask", Make.Child(window, "Background_Level/AdsButton/CD_Mask", typeof(Image)));
                 Make.Set(more, "CD_Ads", Make.Child(window, "Background_Level/AdsButton/CD_Ads"));
@@ -306,7 +313,7 @@ namespace Host
                 Make.Set(offer, "Cost", Make.Add<Text>(window, "BUY/Text"));
                 Make.Child(window, "BUY", typeof(Image));
                 Make.Set(Spine(window, "Hero", ("huodong_RC", 1f), ("huodong_XH", 1f), ("huodong_TC", 0.5f)), "_animationName", "huodong_RC");
-                Make.Add<Text>(window, "Text");
+                Make.Child(window, "Text", typeof(Text), typeof(SpecialOfferTimeLeft));
                 foreach (string text in new[] { "Title", "OneHour", "UnlimitedLife", "TextDescribe" })
                     Make.Set(offer, text, Make.Add<Text>(window, text));
                 return go;

@@ -371,9 +371,9 @@ namespace Host
                 }
                 Make.Child(go, bg + "GoalBoss");
                 Make.Set(buy, "_out", new[] { Out(go, "Scaler", buy.ui_destroy) });
-                Make.Set(buy, "Text_Desribe", Make.Add<Text>(go, bg + "Describe"));
-                Make.Set(buy, "Text_ReviveAds", Make.Add<Text>(go, bg + "Ads/Text"));
-                Make.Set(buy, "Text_ReviveGolds", Make.Add<Text>(go, bg + "PlayOn/Text"));
+                Make.Set(buy, "Text_Desribe", Assets.Text(go, bg + "Describe", UITextIndex.Buy5Move));
+                Make.Set(buy, "Text_ReviveAds", Assets.Text(go, bg + "Ads/Text", UITextIndex.Continue));
+                Make.Set(buy, "Text_ReviveGolds", Assets.Text(go, bg + "PlayOn/Text", UITextIndex.Continue));
                 Make.Set(buy, "VideoNotReady", Engine.BuildPrefab(() =>
                 {
                     GameObject v = Make.Root("VideoNotReady", typeof(RectTransform), typeof(Canvas), typeof(VideoNotReady));
@@ -417,7 +417,7 @@ namespace Host
                 close.GetComponent<Button>().onClick.AddPersistentListener<string>(f.OnButtonClick, "Button_Close");
                 close.SetActive(false);
                 Make.Set(f, "Button_Close", close);
-                Make.Set(f, "Text_TryAgain", Make.Add<Text>(again, "Text"));
+                Make.Set(f, "Text_TryAgain", Assets.Text(again, "Text", UITextIndex.TryAgain));
                 Make.Set(f, "Text_Level", Make.Add<Text>(go, bg + "LevelInfo/Text_Level"));
                 Make.Set(f, "LevelInfo", Make.Child(go, bg + "LevelInfo").transform);
                 SkeletonAnimation light = SpineOn(Make.Child(go, bg + "FailLight"), ("rc", 0.5f), ("xh", 1f), ("tc", 0.5f));
@@ -431,7 +431,7 @@ namespace Host
                 Make.Set(f, "Curtain", Make.Add<Image>(go, "Curtain"));
                 Make.Child(go, bg + "Hearts", typeof(CanvasGroup)).SetActive(false);
                 Make.Set(f, "Go_Heart", Make.Child(go, bg + "Hearts/Heart", typeof(Image)));
-                Make.Set(f, "Go_Text", Make.Add<Text>(go, bg + "Hearts/Text").gameObject);
+                Make.Set(f, "Go_Text", Assets.Text(go, bg + "Hearts/Text", UITextIndex.Hearts).gameObject);
                 GameObject broke = Make.Child(go, bg + "Hearts/BrokeHeart");
                 Make.Child(broke, "LeftHeart", typeof(Image));
                 Make.Set(f, "Go_BrokeHeart", broke);
@@ -482,9 +482,9 @@ namespace Host
                 GameObject go = Make.Root("ExitLevelCanvas", typeof(RectTransform), typeof(Canvas), typeof(ExitLevelManager));
                 ExitLevelManager exit = go.GetComponent<ExitLevelManager>();
                 Make.Set(exit, "_out", new[] { Out(go, "Scaler", exit.ui_destroy) });
-                Make.Set(exit, "Text_Title", Make.Add<Text>(go, "Scaler/Title"));
+                Make.Set(exit, "Text_Title", Assets.Text(go, "Scaler/Title", UITextIndex.Quit));
                 Make.Set(exit, "Text_Describe", Make.Add<Text>(go, "Scaler/Describe"));
-                Make.Set(exit, "Text_OK", Make.Add<Text>(Assets.Button(go, "Scaler/Exit", exit.ui_btnExit).gameObject, "Text"));
+                Make.Set(exit, "Text_OK", Assets.Text(Assets.Button(go, "Scaler/Exit", exit.ui_btnExit).gameObject, "Text", UITextIndex.Exit));
                 Assets.Button(go, "Scaler/Close", exit.ui_btnClose);
                 return go;
             });
