@@ -26,6 +26,14 @@ namespace Game.Tests
             return GameObject.Find("MapCanvas").GetComponentsInChildren<LevelPointControl>()[level - 1].gameObject;
         }
 
+        // The map after the first day's check and story, the level popup closed (a UI tap).
+        static void OpenMap()
+        {
+            BootTitle();
+            World.Run("wait 4\ntap Play\nwait 10\ntap " + Claim + "\nwait 2\ntap " + CloseDaily + "\nwait 8");
+            World.Run("tap TaskCanvas/Shade/Conversation/Dialog/Skip\nwait 3\ntap " + Popup + "/Window/Close\nwait 3");
+        }
+
         [Fact]
         public void FreshStartReachesTheMapWithLevelOneCurrentAndItsStartLoadsLevelOne()
         {
@@ -78,6 +86,32 @@ namespace Game.Tests
             M_GameData.setLevelStar(2, 1);
             World.Run("wait 4\ntap Play\nwait 10");
             Assert.Contains("levels: 1 done ***, 2 done *, 3 current, 4 locked,", GameHost.Show());
+        }
+
+        [Fact]
+        public void TheMascotRemindsAPlayerIdleSinceAUITap()
+        {
+            OpenMap();
+            const string talk = "MapCanvas/ScrollView/Content/LevelPoints/AFeng/Talk";
+            Assert.Null(GameObject.Find(talk));
+            // Half a minute since the last touch (the map reads the real clock).
+            PlayerPrefs.SetString("countDownTouchTime", System.DateTime.Now.AddSeconds(-31).ToBinary().ToString());
+            Engine.Run(0.5f);
+            Assert.NotNull(GameObject.Find(talk));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheSettingsPanelSetsTheLanguageOfTheShownLabelsAndTheMusicVolume()
+        {
+            OpenMap();
+            Assert.Contains("MapCanvas/Header/Heart/Full: 满\n", GameHost.Show());
+            World.Run("tap MapCanvas/Header/Setting\nwait 1\ntap SettingCanvas(Clone)/Window/Language\ntap Item 1: English\nwait 0.5");
+            Assert.Contains("MapCanvas/Header/Heart/Full: Full\n", GameHost.Show());
+            Assert.Equal(1, PlayerPrefs.GetInt(M_Functions.Language));
+            World.Run("slide SettingCanvas(Clone)/Window/Music 0.3");
+            Assert.Equal(0.3f, M_GameData.musicVol, 3);
+            Assert.Empty(Engine.Exceptions);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Host;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -100,6 +101,42 @@ namespace Game.Tests
             Engine.Run(4);
             Assert.False(M_GameData.getIsOpenNewLevel());
             Assert.Null(GameObject.Find("MapCanvas/Scaler/GiftBox"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AGiftAfterTheFirstComesInAndWaitsToBeOpened()
+        {
+            OpenMap(6);
+            M_GameData.rwIsFirstGift = false;
+            EventSystem.Tap(Button(5));
+            Engine.Run(2);
+            SkeletonAnimation gift = GameObject.Find(Popup + "/Scaler/Scaler/Background_Level/Gift/Anim").GetComponent<SkeletonAnimation>();
+            Assert.Equal("XH", gift.state.GetCurrent(1).ToString());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheHeadersPopupsCountDownTheVideoCoolDownAndTheSpecialOffer()
+        {
+            // Two seconds left of the lives video's cool-down (the clocks read are the real one); the offer from level 15.
+            World.Boot(null, null, true);
+            M_GameData.setLastLevel(16);
+            long now = M_Functions.GetTimeStampToInt64();
+            PlayerPrefs.SetString("RewardAdsCDTime" + (int)AdsCDType.Ads_AddHeart, (now - M_Functions.AdsCDTimeInSeconds + 2).ToString());
+            World.Run("wait 4\ntap Play\nwait 10\ntap Claim\nwait 3\ntap UIHead/Scaler/Head/Heart\nwait 4");
+            Assert.NotNull(GameObject.Find("GetMore(Clone)/Scaler/Scaler/Background_Level/AdsButton/Ads_Img"));
+            Assert.Null(GameObject.Find("GetMore(Clone)/Scaler/Scaler/Background_Level/AdsButton/CD_Ads"));
+
+            // Nine and a half minutes of the day-long offer left, then a minute later.
+            World.Run("tap GetMore(Clone)/Scaler/Scaler/Button_Close\nwait 2");
+            PlayerPrefs.SetString("March3_StartTimeStamp", (now - 24 * 3600 + 570).ToString());
+            World.Run("tap UIHead/Scaler/SpecialOfferButton\nwait 1.5");
+            UnityEngine.UI.Text left = GameObject.Find("SpecialOffer(Clone)/Scaler/Scaler/Text").GetComponent<UnityEngine.UI.Text>();
+            Assert.StartsWith("09:", left.text);
+            PlayerPrefs.SetString("March3_StartTimeStamp", (now - 24 * 3600 + 510).ToString());
+            Engine.Run(1);
+            Assert.StartsWith("08:", left.text);
             Assert.Empty(Engine.Exceptions);
         }
     }
