@@ -28,9 +28,8 @@ public class SettingCanvasManager : MonoBehaviour
         dropDown.captionText.text = dropDown.options[M_GameData.language].text;
         dropDown.value = M_GameData.language;
         gameObject.GetComponent<Canvas>().worldCamera = Camera.main;
-        // A switch that is off shows as 0, so setting the slider does not turn it back on.
-        musicSlider.value = M_GameData.getIsMusicOpen() ? M_GameData.musicVol : 0f;
-        audioSlider.value = M_GameData.getIsAudioOpen() ? M_GameData.audioVol : 0f;
+        musicSlider.value = M_GameData.musicVol;
+        audioSlider.value = M_GameData.audioVol;
         Show();
         // The banner shown here is hidden only in the close tween's OnComplete, so destroying the
         // panel another way leaves it showing.

@@ -65,6 +65,8 @@ public class SettingControl : MonoBehaviour
         ChangeState(musicButton);
 
         M_GameData.setIsMusicOpen(!M_GameData.isMusicOpen, true);
+        // The music level follows the switch, as in the level's menu, so the settings panel shows it as it is.
+        M_GameData.musicVol = Glb<CommonCode.SndMgr>.Inst.BgmVol = M_GameData.getIsMusicOpen() ? 1 : 0;
         if (M_GameData.getIsMusicOpen())
         {
             ///播放背景音乐 关卡 和 地图的背景音乐有区别
@@ -106,6 +108,7 @@ public class SettingControl : MonoBehaviour
         {
             Glb<CommonCode.SndMgr>.Inst.SndVol = 0;
         }
+        M_GameData.audioVol = Glb<CommonCode.SndMgr>.Inst.SndVol;
     }
 
     /// <summary>

@@ -114,10 +114,7 @@ namespace Game.Tests
             BootTitle();
             World.Run("wait 4\ntap Play\nwait 10\ntap " + Claim + "\nwait 2\ntap " + CloseDaily + "\nwait 8");
             World.Run("tap TaskCanvas/Shade/Conversation/Dialog/Skip\nwait 3\ntap " + Popup + "/Window/Close\nwait 1");
-            // The map's SettingControl switches music and sound off through these calls.
-            M_GameData.setIsMusicOpen(!M_GameData.isMusicOpen, true);
-            M_GameData.setIsAudioOpen(!M_GameData.isAudioOpen, true);
-            World.Run("tap MapCanvas/Header/Setting\nwait 1");
+            World.Run("tap MapCanvas/SettingControl/Group/Music\ntap MapCanvas/SettingControl/Group/Audio\ntap MapCanvas/Header/Setting\nwait 1");
             Assert.NotNull(GameObject.Find("SettingCanvas(Clone)"));
             Assert.False(M_GameData.getIsMusicOpen());
             Assert.False(M_GameData.getIsAudioOpen());
