@@ -23,6 +23,8 @@ public class ExitLevelManager : MonoBehaviour
 	
 	void Awake()
 	{
+		// The title and OK carry AutoTranslate; no UITextIndex names the description, so it is set here.
+		Text_Describe.text = LanguageManager.GetInstance().GetGameText(LanguageText.Quit_Text);
 	}
 	
 	public void ui_btnClose()
