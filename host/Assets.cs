@@ -40,7 +40,7 @@ namespace Host
         {
             GameObject go = Make.Root("Vals", typeof(Vals));
             Vals v = go.GetComponent<Vals>();
-            v._totalLevelCount = 90;
+            v._totalLevelCount = 150;
             v._sndList = new SndCfg();
             foreach (FieldInfo f in typeof(SndCfg).GetFields())
                 f.SetValue(v._sndList, Audio("Sounds/" + f.Name));
