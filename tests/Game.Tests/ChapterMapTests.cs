@@ -70,6 +70,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWinAtLevelThirtyTakesTheMascotThroughTheDoorIntoChapterTwoWithLevelThirtyOneOpen()
+        {
+            BootTitle();
+            M_GameData.setLastLevel(30);
+            World.Run("wait 4\ntap Play\nwait 10\ntap " + Claim + "\nwait 2\ntap " + CloseDaily + "\nwait 10\ntap " + Popup + "/Window/Start\nwait 6");
+            Assert.Equal(30, PlayerPrefs.GetInt("MapLevel"));
+            LevelManager.Instance.EndLevel("Level Complete!", true);
+            World.Run("wait 40\ntap PopupCanvas_Victory(Clone)/Scaler/Scaler/Background_Level/Next\nwait 6");
+
+            // The door story, then the walk through the out door into chapter 2.
+            Assert.Contains("chapter 1 ", GameHost.Show());
+            World.Run("tap TaskCanvas/Shade/Conversation/Dialog/Skip\nwait 10");
+            Assert.Contains("chapter 2 ", GameHost.Show());
+            Assert.Contains("levels: 31 current, 32 locked,", GameHost.Show());
+            Assert.Equal("31", GameObject.Find(Popup + "/Window/Title").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void ShowMarksPassedLevelsDoneWithTheirStars()
         {
             BootTitle();
