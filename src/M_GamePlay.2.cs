@@ -599,8 +599,10 @@ public partial class M_GamePlay : MonoBehaviour
     //执行工具的出发方法,由动画回归来调用
     public void LaunchTool()
     {
-        // Clears targets from the previous tool so only this use's cells are destroyed.
+        // Clears targets from the previous tool so only this use's cells are destroyed, and its
+        // obstacles so each use hits them again.
         m_toolDestryItem.Clear();
+        m_moveEffectManager.m_wholeCheckedPos.Clear();
 
         switch (m_tool_Type)
         {

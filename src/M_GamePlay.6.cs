@@ -57,7 +57,9 @@ public partial class M_GamePlay : MonoBehaviour
 							xPos = -1;
 						}
 						m_moveEffectManager.removeItem(m_item, pos, xPos, true, true);
-						ItemPool[Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.y)] = null;
+						// An obstacle (a tool's target) that survives the hit keeps its cell.
+						if (m_item.GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
+							ItemPool[Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.y)] = null;
 					}
 
 					ScoreManager.Instance.addCombos();

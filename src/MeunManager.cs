@@ -102,6 +102,8 @@ public class MeunManager : MonoBehaviour
             }
             else
             {
+                // The popup is open until its Close destroys it, whether Escape or Quit opened it.
+                isExitPopOpened = m_exitPop != null;
                 if (!isExitPopOpened)
                 {
                     // Destroys any earlier popup before creating a new one, so repeated back
@@ -346,9 +348,9 @@ public class MeunManager : MonoBehaviour
             }
             else
             {
-                // Unlike the back key, this path does not record the popup in m_exitPop, so Update
-                // cannot destroy or close it.
-                Instantiate(ExitLevelCanvas, Vector2.zero, Quaternion.identity);
+                // Kept in m_exitPop, so the back key closes this popup too.
+                m_exitPop = Instantiate(ExitLevelCanvas, Vector2.zero, Quaternion.identity)
+                    .GetComponent<ExitLevelManager>();
             }
         }
     }
@@ -376,8 +378,9 @@ public class MeunManager : MonoBehaviour
             return;
         }
         int[] toolCounts = new int[5];
-        // Entry i is the i-th unlocked tool type in unlock order. Example: with 3 unlocked, the
-        // entries are Hammer, ExchangeItems and FlyBroom.
+        // Entry i is the i-th tool CheckTools binds: the hammer, the broom from unlock 3, the
+        // magic cap at unlock 5.
+        unlockCount = (unlockCount + 1) / 2;
         for (int i = 0; i < unlockCount; i++)
         {
             switch (i)
@@ -386,15 +389,9 @@ public class MeunManager : MonoBehaviour
                     toolCounts[i] = M_GameData.getToolCount(M_Tool_Type.Hammer);
                     break;
                 case 1:
-                    toolCounts[i] = M_GameData.getToolCount(M_Tool_Type.ExchangeItems);
-                    break;
-                case 2:
                     toolCounts[i] = M_GameData.getToolCount(M_Tool_Type.FlyBroom);
                     break;
-                case 3:
-                    toolCounts[i] = M_GameData.getToolCount(M_Tool_Type.ResetAllItems);
-                    break;
-                case 4:
+                case 2:
                     toolCounts[i] = M_GameData.getToolCount(M_Tool_Type.MagicCap);
                     break;
                 default:
@@ -429,9 +426,9 @@ public class MeunManager : MonoBehaviour
         }
 
         GameObject tool_obj = null;
-        // Converts the unlocked index to a button, since buttons are filled from the right.
-        // Example: unlockCount 2 with index 1 gives 5-2+1 = 4, which is Tool5.
-        switch (5 - unlockCount + randomIndex)
+        // Converts the tool index to a button, since CheckTools fills Tool3 leftwards.
+        // Example: two tools with index 1 give 3-2+1 = 2, which is Tool3.
+        switch (3 - unlockCount + randomIndex)
         {
             case 0:
                 tool_obj = Tool1;

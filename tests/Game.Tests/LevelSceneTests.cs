@@ -104,5 +104,23 @@ namespace Game.Tests
             Assert.Equal(0, LevelManager.Instance.m_scoreInLevel);
             Assert.Empty(Engine.Exceptions);
         }
+
+        const string Exit = "ExitLevelCanvas(Clone)";
+
+        [Fact]
+        public void EscapeOpensAndClosesTheOneExitPopupThatTheMenusQuitAlsoOpens()
+        {
+            Start();
+            World.Run("key Escape\nwait 0.5");
+            Assert.NotNull(GameObject.Find(Exit));
+            World.Run("key Escape\nwait 2");
+            Assert.Null(GameObject.Find(Exit));
+
+            World.Run("tap MeunCanvas/Buttons/Quit\nwait 0.5");
+            Assert.NotNull(GameObject.Find(Exit));
+            World.Run("key Escape\nwait 2");
+            Assert.Null(GameObject.Find(Exit));
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }

@@ -49,6 +49,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHammerOnABookWearsItDownInItsCellAndTheSecondHitCountsItsGoal()
+        {
+            // Level 4: a two-layer book on (3, 2); its goal is the second.
+            MatchEngineTests.Start(4, 1);
+            GameObject book = Game.ItemPool[3, 2];
+            Assert.Equal(M_ItemType.Book, book.GetComponent<ItemManager>().ItemType);
+            World.Run("tap MeunCanvas/Tools/Tool3");
+            Press(3, 2);
+            World.Run("wait 3");
+            WaitForPlay();
+            Assert.Same(book, Game.ItemPool[3, 2]);
+            Assert.Equal(0, LevelManager.Instance.m_UIHeadManager.GetLevelTarget(2).OwnCount);
+
+            World.Run("tap MeunCanvas/Tools/Tool3");
+            Press(3, 2);
+            World.Run("wait 3");
+            WaitForPlay();
+            Assert.True(book == null);
+            Assert.NotNull(Game.ItemPool[3, 2]);
+            Assert.Equal(1, LevelManager.Instance.m_UIHeadManager.GetLevelTarget(2).OwnCount);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheToolHintPulsesTheButtonOfTheToolItChose()
+        {
+            // All tools unlocked: hammer on Tool1, broom on Tool2, magic cap on Tool3; only magic caps left.
+            MatchEngineTests.Start(1, 5);
+            PlayerPrefs.SetInt(M_Functions.Tools_Count + (int)M_Tool_Type.Hammer, 0);
+            PlayerPrefs.SetInt(M_Functions.Tools_Count + (int)M_Tool_Type.FlyBroom, 0);
+            LevelManager.Instance.m_MeunManager.toolUseGuide();
+            World.Run("wait 0.2");
+            Assert.Equal(Vector3.one, GameObject.Find("MeunCanvas/Tools/Tool1").transform.localScale);
+            Assert.Equal(Vector3.one, GameObject.Find("MeunCanvas/Tools/Tool2").transform.localScale);
+            Assert.NotEqual(Vector3.one, GameObject.Find("MeunCanvas/Tools/Tool3").transform.localScale);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void TheSwapHandSwapsTwoPiecesThatMakeNoMatchAndSpendsNoMove()
         {
             MatchEngineTests.Start();
