@@ -127,6 +127,11 @@ public partial class M_GamePlay : MonoBehaviour
                 eff.GetComponent<MultyExPlosionEffect>().setAnimation(GetAnimationName(m_color, AnimationType.BaoZha_5_Guang), false);
                 //重置元件
                 m_item = resetFiveMarchExplosionItems(index, m_posIndex);
+                // Null when another blast set off meanwhile has already taken the cell.
+                if (m_item == null)
+                {
+                    return;
+                }
                 //m_item上执行移动
                 m_item.GetComponent<ItemManager>().StartFiveMarchPunch(
                     FloorPool[(int) m_posIndex.x, (int) m_posIndex.y].SquareState_Top == M_SquareState.Lock1);
