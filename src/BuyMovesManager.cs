@@ -174,7 +174,6 @@ public class BuyMovesManager : MonoBehaviour
 			{
 				ease.replay();
 			}
-            AdsManager.GetInstance().HideBannerAds();
         }
 		else if(go == Button_PlayOn)
 		{
@@ -286,6 +285,8 @@ public class BuyMovesManager : MonoBehaviour
     }
     public void ui_destroy()
     {
+        // The banner shown with the popup goes with it, whichever way the player continues.
+        AdsManager.GetInstance().HideBannerAds();
         Destroy(this.gameObject);
     }
 

@@ -38,6 +38,7 @@ public class PopupManager_Fail : MonoBehaviour {
   private AsyncOperation async;
   private bool isEnd = false;
   private GameObject lightBg;
+  private GameObject purchaseHeartCanvas;
 
   #region 體力界面
 
@@ -243,11 +244,11 @@ public class PopupManager_Fail : MonoBehaviour {
             M_GamePlay.Instance.OpenPopupStart();
           }, 0.5f);
       }
-      else
+      else if (purchaseHeartCanvas == null)
       {
-        // With no lives left, the purchase window opens instead. isEnd stays false, so retry can
-        // be pressed again afterwards.
-        var purchaseHeartCanvas = Instantiate(purchaseHeartCanvasPrefab, Vector2.zero, Quaternion.identity);
+        // With no lives left, the purchase window opens instead, one at a time. isEnd stays
+        // false, so retry can be pressed again once it has closed.
+        purchaseHeartCanvas = Instantiate(purchaseHeartCanvasPrefab, Vector2.zero, Quaternion.identity);
         purchaseHeartCanvas.GetComponent<PurchaseHealthCanvasManager>().Initialize();
       }
 
