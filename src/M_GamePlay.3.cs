@@ -14,11 +14,11 @@ public partial class M_GamePlay : MonoBehaviour {
         if (m_leveManager.getSteps() < 1) return;
 
         // This runs before the empty and locked check below. A rejected first swap still clears
-        // isFirstSwap, and with limited lives it still uses a heart.
+        // isFirstSwap, and with limited lives (neither unlimited kind) it still uses a heart.
         if(isFirstSwap)
         {
             isFirstSwap = false;
-            if(!M_GameData.IsLifeUnlimited())
+            if(!M_GameData.IsLifeUnlimited() && !M_GameData.GetUnlimitedHealth())
             {   
                 M_GameData.setHeartUse(true);
                 M_GameData.SetGameStartTime();

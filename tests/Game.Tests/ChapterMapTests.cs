@@ -79,5 +79,26 @@ namespace Game.Tests
             World.Run("wait 4\ntap Play\nwait 10");
             Assert.Contains("levels: 1 done ***, 2 done *, 3 current, 4 locked,", GameHost.Show());
         }
+
+        [Fact]
+        public void ALevelPlayedWhileLivesAreUnlimitedCostsNoHeartWhenThePeriodHasEnded()
+        {
+            // The task reward's unlimited lives, 30 minutes of them, while level 1 is played.
+            string save = World.Boot();
+            M_GameData.SetUnlimitedHealth(true);
+            M_GameData.SetCountDownUnlimitedHealth(30);
+            PlayerPrefs.SetInt("MapLevel", 1);
+            Engine.Quit();
+            World.Boot(Scenes.Level, save);
+            World.Run("wait 5\nswipe 0 0 R\nwait 2");
+            // The period ends before the map opens again.
+            PlayerPrefs.SetString("countDownTimeUnlimitedHealth", System.DateTime.Now.AddMinutes(-31).ToBinary().ToString());
+            Engine.Quit();
+            World.Boot(Scenes.Map, save);
+            World.Run("wait 2");
+            Assert.False(M_GameData.GetUnlimitedHealth());
+            Assert.Equal(5, M_GameData.getHeart());
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
