@@ -2400,6 +2400,8 @@ public class LevelManager : MonoBehaviour
         if (isLevelComplete)
         {
             M_GameData.setHeartUse(false);
+            // The winning streak counts this win once, before the last level moves on.
+            if (!isLevelEnd) M_GameData.SetWinLevel(M_GameData.getMapLevel());
             if (M_GameData.getMapLevel() >= M_GameData.getLastLevel())
             {
                 TaskSystem.GetInstance().AddDataInBuffer(ElementType.level, 1);  //关卡任务

@@ -54,8 +54,6 @@ public class PopupManager_Victory : MonoBehaviour {
     bool isHardLevel = Common_Expand.isHardLevel(m_level);
     int isHard = M_Functions.BoolToInt(isHardLevel);
     int level = m_level + 1;//关卡从0开始，统计数据从1开始
-    
-    M_GameData.SetWinLevel(m_level);
 
     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.StartAppear);
 

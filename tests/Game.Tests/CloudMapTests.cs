@@ -102,5 +102,27 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("MapCanvas/Scaler/GiftBox"));
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void ThreeWinsInARowOfTheCurrentLevelRaiseTheRatePopup()
+        {
+            string save = World.Boot(null, null, true);
+            for (int level = 1; level <= 3; level++)
+            {
+                PlayerPrefs.SetInt("MapLevel", level);
+                Engine.Quit();
+                World.Boot(Scenes.Level, save, true);
+                World.Run("wait 5");
+                LevelManager.Instance.EndLevel("Level Complete!", true);
+                World.Run("wait 30");
+                Assert.Equal(level + 1, M_GameData.getLastLevel());
+            }
+            // The popup asks from level 20 on; Next goes back to the map.
+            M_GameData.setLastLevel(20);
+            World.Run("tap PopupCanvas_Victory(Clone)/Scaler/Scaler/Background_Level/Next\nwait 8");
+            Assert.Equal(Scenes.Map, SceneManager.GetActiveScene().name);
+            Assert.NotNull(GameObject.Find("Popup_Fabulous(Clone)"));
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
