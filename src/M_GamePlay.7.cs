@@ -524,8 +524,8 @@ public partial class M_GamePlay : MonoBehaviour
 					arrayList.Add(this.ItemPool[j, i]);
 					this.m_CleanItems.Add(arrayList);
 					base.StartCoroutine(this._DoAClean(arrayList));
-					// Types below Column get the lightning loop.
-					if (this.ItemPool[j, i].GetComponent<ItemManager>().ItemType < M_ItemType.FourMarch_Column)
+					// The matching pieces (types below Specail) get the lightning loop.
+					if (this.ItemPool[j, i].GetComponent<ItemManager>().ItemType < M_ItemType.Specail)
 					{
 						GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_lightning, Vector2.zero, Quaternion.identity);
 						gameObject.transform.parent = this.ItemPool[j, i].transform;
@@ -557,7 +557,7 @@ public partial class M_GamePlay : MonoBehaviour
 		if (m_item != null)
 		{
 			M_ItemType itemType = m_item.GetComponent<ItemManager>().ItemType;
-			if (itemType < M_ItemType.FourMarch_Column)
+			if (itemType < M_ItemType.Specail)
 			{
 				ScoreManager.Instance.addCombos();
 				int factor = 1;
@@ -787,7 +787,7 @@ public partial class M_GamePlay : MonoBehaviour
 		if (gameObject != null)
 		{
 			M_ItemType itemType = gameObject.GetComponent<ItemManager>().ItemType;
-			if (itemType < M_ItemType.FourMarch_Column)
+			if (itemType < M_ItemType.Specail)
 			{
 				ScoreManager.Instance.addCombos();
 				int num = 1;

@@ -26,7 +26,8 @@ public class MoveEffectManager : MonoBehaviour
 
     /// <summary>
     /// Obstacle cells already hit by the clear spread over many calls that is under way (colour bomb,
-    /// five chain: checkCleanBlock with c true). A plain clear ends it.
+    /// five chain, tool: checkCleanBlock with isColorBomb true). A plain clear or a tool's launch
+    /// ends it.
     /// </summary>
     [HideInInspector] public ArrayList m_wholeCheckedPos = new ArrayList();
 
@@ -200,44 +201,44 @@ public class MoveEffectManager : MonoBehaviour
     }
 
     /// <summary>
-    /// n copies of the piece prefab a, made at cell b where a match met, fly to their goal after d
-    /// seconds; the pair's extra power e counts once, with the plain pieces. f: the iced pieces,
-    /// which count for the ice-cream goal instead of their colour.
+    /// count copies of the piece prefab m_item, made at cell m_pos where a match met, fly to their
+    /// goal after delay seconds; the pair's extra power addPower counts once, with the plain pieces.
+    /// isIcing: the iced pieces, which count for the ice-cream goal instead of their colour.
     /// </summary>
-    public void CreateAndCollectItem(GameObject a, Vector2 b, int c, float d, int e, bool f)
+    public void CreateAndCollectItem(GameObject m_item, Vector2 m_pos, int count, float delay, int addPower, bool isIcing)
     {
-        if (a == null || c < 1)
+        if (m_item == null || count < 1)
         {
             return;
         }
-        M_ItemColor kind = f ? M_ItemColor.Color_IceCream : a.GetComponent<ItemManager>().m_Color;
+        M_ItemColor kind = isIcing ? M_ItemColor.Color_IceCream : m_item.GetComponent<ItemManager>().m_Color;
         if (!IsCollected(kind))
         {
             return;
         }
-        Vector3 pos = WorldOf(Mathf.RoundToInt(b.x), Mathf.RoundToInt(b.y));
+        Vector3 pos = WorldOf(Mathf.RoundToInt(m_pos.x), Mathf.RoundToInt(m_pos.y));
         pos.z = -50;
-        GameObject copy = Instantiate(a, pos, Quaternion.identity);
-        Collect(copy.transform, kind, c + (f ? 0 : e), d, false);
+        GameObject copy = Instantiate(m_item, pos, Quaternion.identity);
+        Collect(copy.transform, kind, count + (isIcing ? 0 : addPower), delay, false);
     }
 
     /// <summary>
     /// A collectable (pumpkin, cookie dog, cookie clown) that reached the drop line flies to its goal
-    /// after b seconds; its colour Color_specail_Pos1..3 names the goal slot.
+    /// after delay seconds; its colour Color_specail_Pos1..3 names the goal slot.
     /// </summary>
-    public void SpecialCollect(GameObject a, float b = 0)
+    public void SpecialCollect(GameObject m_item, float delay = 0)
     {
-        if (a == null || Game.flyItems.Contains(a))
+        if (m_item == null || Game.flyItems.Contains(m_item))
         {
             return;
         }
-        ItemManager item = a.GetComponent<ItemManager>();
+        ItemManager item = m_item.GetComponent<ItemManager>();
         int slot = item.m_Color - M_ItemColor.Color_specail_Pos1 + 1;
         if (slot < 1 || slot > 3)
         {
             slot = Level.checkCollectionColor(item.m_Color);
         }
-        if (OnBoard(item.X, item.Y) && Game.ItemPool[item.X, item.Y] == a)
+        if (OnBoard(item.X, item.Y) && Game.ItemPool[item.X, item.Y] == m_item)
         {
             Game.ItemPool[item.X, item.Y] = null;
         }
@@ -257,18 +258,18 @@ public class MoveEffectManager : MonoBehaviour
             Level.m_specailItemInGame--;
         }
         LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.SpecialItemDrop_End);
-        StartCoroutine(CoFly(a.transform, slot, 1, false, b, false));
+        StartCoroutine(CoFly(m_item.transform, slot, 1, false, delay, false));
     }
 
     /// <summary>
-    /// A grown dragon (its cell already emptied) flies to the dragon goal after b seconds, or flies
+    /// A grown dragon (its cell already emptied) flies to the dragon goal after delay seconds, or flies
     /// away when the level has none.
     /// </summary>
-    public void DragonCollect(GameObject a, float b)
+    public void DragonCollect(GameObject m_item, float delay)
     {
-        if (a != null && !Collect(a.transform, (M_ItemColor)Collections.Item_Dragon, 1, b, false))
+        if (m_item != null && !Collect(m_item.transform, (M_ItemColor)Collections.Item_Dragon, 1, delay, false))
         {
-            StartCoroutine(CoDestroy(a, b));
+            StartCoroutine(CoDestroy(m_item, delay));
         }
     }
 
@@ -295,150 +296,151 @@ public class MoveEffectManager : MonoBehaviour
     #region Removing and creating pieces
 
     /// <summary>
-    /// Removes the piece a from cell b and frees the cell; the floor under it (ice, cookie) is worn
-    /// down, and the piece flies to its goal if the level collects its colour. Otherwise it is tossed
-    /// c (-1 left, 1 right, 0 not at all), further for a five-piece blast (d), and e leaves a puff.
+    /// Removes the piece m_item from cell m_pos and frees the cell; the floor under it (ice, cookie)
+    /// is worn down, and the piece flies to its goal if the level collects its colour. Otherwise it
+    /// is tossed towards (-1 left, 1 right, 0 not at all), further for a five-piece blast
+    /// (isFiveMarch), and isDeadEffect leaves a puff.
     /// Obstacles and collectables are not removed: they stay in their cell (blasts wear obstacles
     /// down through checkCleanBlock). A piece already replaced in its cell just vanishes.
     /// </summary>
-    public void removeItem(GameObject a, Vector2 b, int c = 0, bool d = false, bool e = false)
+    public void removeItem(GameObject m_item, Vector2 m_pos, int towards = 0, bool isFiveMarch = false, bool isDeadEffect = false)
     {
-        int x = Mathf.RoundToInt(b.x), y = Mathf.RoundToInt(b.y);
-        if (a == null || !OnBoard(x, y))
+        int x = Mathf.RoundToInt(m_pos.x), y = Mathf.RoundToInt(m_pos.y);
+        if (m_item == null || !OnBoard(x, y))
         {
             return;
         }
         M_GamePlay game = Game;
-        ItemManager item = a.GetComponent<ItemManager>();
+        ItemManager item = m_item.GetComponent<ItemManager>();
         GameObject inCell = game.ItemPool[x, y];
         if (item == null || !IsPiece(item.ItemType))
         {
-            if (inCell == null && !m_Freed.Contains(a))
+            if (inCell == null && !m_Freed.Contains(m_item))
             {
-                game.ItemPool[x, y] = a;
+                game.ItemPool[x, y] = m_item;
             }
             return;
         }
         // A piece under a lock stays in its cell: the lock loses a level instead.
-        if ((inCell == null || inCell == a) && tryCleanLock(b))
+        if ((inCell == null || inCell == m_item) && tryCleanLock(m_pos))
         {
-            game.ItemPool[x, y] = a;
+            game.ItemPool[x, y] = m_item;
             return;
         }
-        bool isReplaced = inCell != null && inCell != a;
-        if (inCell == a)
+        bool isReplaced = inCell != null && inCell != m_item;
+        if (inCell == m_item)
         {
             game.ItemPool[x, y] = null;
         }
         item.AnimState = M_ItemAnimState.dead;
-        if (e)
+        if (isDeadEffect)
         {
-            StartCoroutine(CoDespawn(PoolMaster.GetInstance().SpawnItem(PoolType.ItemDeadEffect, a.transform.position, Quaternion.identity), 0.5f));
+            StartCoroutine(CoDespawn(PoolMaster.GetInstance().SpawnItem(PoolType.ItemDeadEffect, m_item.transform.position, Quaternion.identity), 0.5f));
         }
         if (!isReplaced)
         {
             CleanFloor(x, y);
             M_ItemColor kind = item.isIcing ? M_ItemColor.Color_IceCream : item.m_Color;
-            if (Collect(a.transform, kind, item.m_Power, 0.1f, false))
+            if (Collect(m_item.transform, kind, item.m_Power, 0.1f, false))
             {
                 return;
             }
         }
-        Transform t = a.transform;
+        Transform t = m_item.transform;
         t.DOKill();
         t.DOScale(0f, DeadTime).SetEase(Ease.InBack);
-        if (c != 0)
+        if (towards != 0)
         {
-            t.DOLocalMove(t.localPosition + new Vector3(c * game.UnitScale * (d ? 1f : 0.5f), game.UnitScale * 0.3f, -20), DeadTime);
+            t.DOLocalMove(t.localPosition + new Vector3(towards * game.UnitScale * (isFiveMarch ? 1f : 0.5f), game.UnitScale * 0.3f, -20), DeadTime);
         }
-        StartCoroutine(CoDestroy(a, DeadTime));
+        StartCoroutine(CoDestroy(m_item, DeadTime));
     }
 
     /// <summary>
-    /// A piece of a match at cell c meets the others at cell b, where a special piece is born.
-    /// d: a is the piece at b itself; it is set in place and grows (with e it becomes the five
-    /// piece, M_GamePlay.CreateFiveItem), and the explosion count its caller took is given back
-    /// when it settles. Otherwise a slides into b and is gone (its cell is emptied by the caller).
-    /// Either way the floor under c is worn down.
+    /// A piece of a match at cell m_fromPos meets the others at cell m_pos, where a special piece is
+    /// born. isCenter: m_item is the piece at m_pos itself; it is set in place and grows (with
+    /// isFiveMarch it becomes the five piece, M_GamePlay.CreateFiveItem), and the explosion count its
+    /// caller took is given back when it settles. Otherwise m_item slides into m_pos and is gone (its
+    /// cell is emptied by the caller). Either way the floor under m_fromPos is worn down.
     /// </summary>
-    public void convergeTo(GameObject a, Vector2 b, Vector2 c, bool d, bool e = false)
+    public void convergeTo(GameObject m_item, Vector2 m_pos, Vector2 m_fromPos, bool isCenter, bool isFiveMarch = false)
     {
-        int x = Mathf.RoundToInt(c.x), y = Mathf.RoundToInt(c.y);
+        int x = Mathf.RoundToInt(m_fromPos.x), y = Mathf.RoundToInt(m_fromPos.y);
         if (OnBoard(x, y))
         {
             CleanFloor(x, y);
         }
-        if (d)
+        if (isCenter)
         {
             StartCoroutine(CoRelease(ConvergeTime * 2));
-            if (a == null)
+            if (m_item == null)
             {
                 return;
             }
-            // Five in a line: the five piece takes the place of the piece at b.
-            if (e)
+            // Five in a line: the five piece takes the place of the piece at m_pos.
+            if (isFiveMarch)
             {
-                Destroy(a);
-                a = Game.CreateFiveItem(b);
+                Destroy(m_item);
+                m_item = Game.CreateFiveItem(m_pos);
             }
-            Transform centre = a.transform;
+            Transform centre = m_item.transform;
             centre.DOKill();
-            centre.localPosition = LocalOf(Mathf.RoundToInt(b.x), Mathf.RoundToInt(b.y));
+            centre.localPosition = LocalOf(Mathf.RoundToInt(m_pos.x), Mathf.RoundToInt(m_pos.y));
             centre.localScale = Vector3.one;
-            centre.DOScale(e ? 1.5f : 1.25f, ConvergeTime).OnComplete(() =>
+            centre.DOScale(isFiveMarch ? 1.5f : 1.25f, ConvergeTime).OnComplete(() =>
             {
                 centre.DOScale(1f, ConvergeTime);
             });
             return;
         }
-        if (a == null)
+        if (m_item == null)
         {
             return;
         }
-        ItemManager item = a.GetComponent<ItemManager>();
+        ItemManager item = m_item.GetComponent<ItemManager>();
         if (item != null)
         {
             item.AnimState = M_ItemAnimState.adduct;
         }
-        Vector3 to = LocalOf(Mathf.RoundToInt(b.x), Mathf.RoundToInt(b.y));
+        Vector3 to = LocalOf(Mathf.RoundToInt(m_pos.x), Mathf.RoundToInt(m_pos.y));
         to.z = -20;
-        a.transform.DOKill();
-        a.transform.DOLocalMove(to, ConvergeTime).SetEase(Ease.InQuad);
-        a.transform.DOScale(0.6f, ConvergeTime);
-        StartCoroutine(CoDestroy(a, ConvergeTime));
+        m_item.transform.DOKill();
+        m_item.transform.DOLocalMove(to, ConvergeTime).SetEase(Ease.InQuad);
+        m_item.transform.DOScale(0.6f, ConvergeTime);
+        StartCoroutine(CoDestroy(m_item, ConvergeTime));
     }
 
     /// <summary>
-    /// A new piece a at cell b drops in: it is shown after c seconds (it is made inactive) and pops
-    /// to its size, from larger for a pre-game booster piece (d).
+    /// A new piece m_item at cell m_pos drops in: it is shown after time seconds (it is made
+    /// inactive) and pops to its size, from larger for a pre-game booster piece (isPreItem).
     /// </summary>
-    public void entrance(GameObject a, Vector2 b, float c, bool d = false)
+    public void entrance(GameObject m_item, Vector2 m_pos, float time, bool isPreItem = false)
     {
-        if (c > 0)
+        if (time > 0)
         {
-            StartCoroutine(CoEntrance(a, c, d));
+            StartCoroutine(CoEntrance(m_item, time, isPreItem));
         }
         else
         {
-            ShowPiece(a, d);
+            ShowPiece(m_item, isPreItem);
         }
     }
 
-    IEnumerator CoEntrance(GameObject a, float delay, bool isPreItem)
+    IEnumerator CoEntrance(GameObject m_item, float delay, bool isPreItem)
     {
         yield return new WaitForSeconds(delay);
-        ShowPiece(a, isPreItem);
+        ShowPiece(m_item, isPreItem);
     }
 
-    void ShowPiece(GameObject a, bool isPreItem)
+    void ShowPiece(GameObject m_item, bool isPreItem)
     {
-        if (a == null)
+        if (m_item == null)
         {
             return;
         }
-        a.SetActive(true);
-        a.transform.localScale = Vector3.one * (isPreItem ? 1.6f : 0.2f);
-        a.transform.DOScale(1f, 0.3f).SetEase(isPreItem ? Ease.InQuad : Ease.OutBack);
+        m_item.SetActive(true);
+        m_item.transform.localScale = Vector3.one * (isPreItem ? 1.6f : 0.2f);
+        m_item.transform.DOScale(1f, 0.3f).SetEase(isPreItem ? Ease.InQuad : Ease.OutBack);
     }
 
     /// <summary>
@@ -506,67 +508,67 @@ public class MoveEffectManager : MonoBehaviour
         t.DOPunchScale(Vector3.one * amount, time, 2, 0.5f);
     }
 
-    public void PunchEffect(GameObject a)
+    public void PunchEffect(GameObject m_item)
     {
-        Punch(a, 0.25f, 0.3f);
+        Punch(m_item, 0.25f, 0.3f);
     }
 
     /// <summary>
-    /// A swapped piece a shines: the "_Bright" of its sprite's material goes to b over c seconds
-    /// along the curve d, and back.
+    /// A swapped piece m_item shines: the "_Bright" of its sprite's material goes to bright over time
+    /// seconds along curve, and back.
     /// </summary>
-    public void ShineItem(GameObject a, float b, float c, AnimationCurve d)
+    public void ShineItem(GameObject m_item, float bright, float time, AnimationCurve curve)
     {
-        Transform t = ItemOf(a);
+        Transform t = ItemOf(m_item);
         SpriteRenderer sprite = t == null ? null : t.GetComponent<SpriteRenderer>();
         if (sprite == null)
         {
             return;
         }
         Material material = sprite.material;
-        material.DOFloat(b, "_Bright", c).SetEase(d).OnComplete(() =>
+        material.DOFloat(bright, "_Bright", time).SetEase(curve).OnComplete(() =>
         {
             material.DOFloat(0f, "_Bright", 0.1f);
         });
     }
 
     /// <summary>
-    /// A square piece that a new special piece replaced at cell b takes off and flies away.
+    /// A square piece that a new special piece replaced at cell m_pos takes off and flies away.
     /// </summary>
-    public void StartASquareMarch(GameObject a, Vector2 b)
+    public void StartASquareMarch(GameObject m_item, Vector2 m_pos)
     {
-        if (a == null)
+        if (m_item == null)
         {
             return;
         }
-        Transform t = ItemOf(a);
+        Transform t = ItemOf(m_item);
         Item_SquareMarchManager fly = t == null ? null : t.GetComponent<Item_SquareMarchManager>();
         if (fly != null)
         {
             fly.StartFly();
         }
-        a.transform.DOLocalMove(a.transform.localPosition + new Vector3(0, Game.UnitScale * 3, -50), 0.8f).SetEase(Ease.InQuad);
-        StartCoroutine(CoDestroy(a, 0.8f));
+        m_item.transform.DOLocalMove(m_item.transform.localPosition + new Vector3(0, Game.UnitScale * 3, -50), 0.8f).SetEase(Ease.InQuad);
+        StartCoroutine(CoDestroy(m_item, 0.8f));
     }
 
     /// <summary>
     /// A swap that makes no match: the two pieces lean toward each other and go back.
     /// </summary>
-    public IEnumerator swapFailed(GameObject a, GameObject b)
+    public IEnumerator swapFailed(GameObject m_item01, GameObject m_item02)
     {
-        if (a == null || b == null)
+        if (m_item01 == null || m_item02 == null)
         {
             yield break;
         }
-        Vector3 posA = a.transform.localPosition, posB = b.transform.localPosition;
-        a.transform.DOLocalMove(posA + (posB - posA) * 0.35f, 0.1f);
-        b.transform.DOLocalMove(posB + (posA - posB) * 0.35f, 0.1f);
+        Vector3 posA = m_item01.transform.localPosition, posB = m_item02.transform.localPosition;
+        m_item01.transform.DOLocalMove(posA + (posB - posA) * 0.35f, 0.1f);
+        m_item02.transform.DOLocalMove(posB + (posA - posB) * 0.35f, 0.1f);
         yield return new WaitForSeconds(0.1f);
-        if (a != null) a.transform.DOLocalMove(posA, 0.12f);
-        if (b != null) b.transform.DOLocalMove(posB, 0.12f);
+        if (m_item01 != null) m_item01.transform.DOLocalMove(posA, 0.12f);
+        if (m_item02 != null) m_item02.transform.DOLocalMove(posB, 0.12f);
         yield return new WaitForSeconds(0.12f);
-        if (a != null) a.transform.localPosition = posA;
-        if (b != null) b.transform.localPosition = posB;
+        if (m_item01 != null) m_item01.transform.localPosition = posA;
+        if (m_item02 != null) m_item02.transform.localPosition = posB;
     }
 
     /// <summary>
@@ -637,13 +639,13 @@ public class MoveEffectManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A hit on the cell a: a lock over it loses a level (at most one a turn; the last level breaks
+    /// A hit on the cell m_pos: a lock over it loses a level (at most one a turn; the last level breaks
     /// its ice) and true is returned, the piece under the lock staying in place. False when the cell
     /// has no lock.
     /// </summary>
-    public bool tryCleanLock(Vector2 a)
+    public bool tryCleanLock(Vector2 m_pos)
     {
-        int x = Mathf.RoundToInt(a.x), y = Mathf.RoundToInt(a.y);
+        int x = Mathf.RoundToInt(m_pos.x), y = Mathf.RoundToInt(m_pos.y);
         if (!OnBoard(x, y) || Game.FloorPool[x, y] == null || !IsLock(Game.FloorPool[x, y].SquareState_Top))
         {
             return false;
@@ -670,18 +672,18 @@ public class MoveEffectManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The floor of cell a, where a match met or a five piece went off, flashes; with b (a blue match
-    /// in a scorched level) its scorched floor burns away.
+    /// The floor of cell m_pos, where a match met or a five piece went off, flashes; with isScorched
+    /// (a blue match in a scorched level) its scorched floor burns away.
     /// </summary>
-    public void checkSquare(Vector2 a, bool b = false)
+    public void checkSquare(Vector2 m_pos, bool isScorched = false)
     {
-        int x = Mathf.RoundToInt(a.x), y = Mathf.RoundToInt(a.y);
+        int x = Mathf.RoundToInt(m_pos.x), y = Mathf.RoundToInt(m_pos.y);
         if (!OnBoard(x, y) || Game.FloorPool[x, y] == null)
         {
             return;
         }
         SquareManager square = Game.FloorPool[x, y];
-        if (b && square.SquareState_Down == M_SquareState.ScorchedPlace)
+        if (isScorched && square.SquareState_Down == M_SquareState.ScorchedPlace)
         {
             square.setState_Bottom(M_SquareState.Normal);
         }
@@ -725,22 +727,22 @@ public class MoveEffectManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Wears down the obstacles a clear touched. a holds [cell, M_ItemType, M_ItemColor] per cleared
-    /// cell: an obstacle's own cell is hit, and a cleared piece hits the obstacles on its four sides
-    /// (a coloured stone or book only by a piece of its colour). Each obstacle takes one hit a call,
-    /// and with c (a clear spread over many calls: colour bomb, five chain) one hit for the whole
-    /// clear. Macaroons are left to M_GamePlay.CheckMacaroonClean. b, the clear's centre, is not
-    /// needed: every cell is judged on its own.
+    /// Wears down the obstacles a clear touched. m_checkPairs holds [cell, M_ItemType, M_ItemColor]
+    /// per cleared cell: an obstacle's own cell is hit, and a cleared piece hits the obstacles on its
+    /// four sides (a coloured stone or book only by a piece of its colour). Each obstacle takes one
+    /// hit a call, and with isColorBomb (a clear spread over many calls: colour bomb, five chain,
+    /// tool) one hit for the whole clear. Macaroons are left to M_GamePlay.CheckMacaroonClean.
+    /// centerPos, the clear's centre, is not needed: every cell is judged on its own.
     /// </summary>
-    public void checkCleanBlock(ArrayList a, Vector2 b, bool c = false)
+    public void checkCleanBlock(ArrayList m_checkPairs, Vector2 centerPos, bool isColorBomb = false)
     {
-        if (!c)
+        if (!isColorBomb)
         {
             m_wholeCheckedPos.Clear();
         }
-        Game.CheckMacaroonClean(a, c);
+        Game.CheckMacaroonClean(m_checkPairs, isColorBomb);
         HashSet<Vector2> hit = new HashSet<Vector2>();
-        foreach (ArrayList pair in a)
+        foreach (ArrayList pair in m_checkPairs)
         {
             Vector2 pos = (Vector2)pair[0];
             int x = Mathf.RoundToInt(pos.x), y = Mathf.RoundToInt(pos.y);
@@ -752,7 +754,7 @@ public class MoveEffectManager : MonoBehaviour
             }
             if (!IsPiece(type) && type != M_ItemType.Dragon)
             {
-                TryHit(BlockAt(x, y), new Vector2(x, y), hit, c);
+                TryHit(BlockAt(x, y), new Vector2(x, y), hit, isColorBomb);
                 continue;
             }
             foreach (Vector2 side in Sides)
@@ -766,7 +768,7 @@ public class MoveEffectManager : MonoBehaviour
                 ItemManager blockItem = block == null ? null : block.GetComponent<ItemManager>();
                 if (blockItem != null && !IsPiece(blockItem.ItemType) && IsColourOf(blockItem, color))
                 {
-                    TryHit(block, cell, hit, c);
+                    TryHit(block, cell, hit, isColorBomb);
                 }
             }
         }
@@ -978,9 +980,9 @@ public class MoveEffectManager : MonoBehaviour
     }
 
     // A goal-coloured piece on magic grass grows one power.
-    public void MagicGrassAddPower(GameObject a)
+    public void MagicGrassAddPower(GameObject m_item)
     {
-        AddPower(a, 1);
+        AddPower(m_item, 1);
     }
 
     // The hero's blessing lands on the piece at cell pos: it gains one power.
