@@ -59,7 +59,9 @@ public partial class M_GamePlay : MonoBehaviour
 						m_moveEffectManager.removeItem(m_item, pos, xPos, true, true);
 						// An obstacle (a tool's target) that survives the hit keeps its cell.
 						if (m_item.GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
+						{
 							ItemPool[Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.y)] = null;
+						}
 					}
 
 					ScoreManager.Instance.addCombos();
