@@ -109,19 +109,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OpeningTheSettingsPanelLeavesSwitchedOffSoundOff()
-        {
-            BootTitle();
-            World.Run("wait 4\ntap Play\nwait 10\ntap " + Claim + "\nwait 2\ntap " + CloseDaily + "\nwait 8");
-            World.Run("tap TaskCanvas/Shade/Conversation/Dialog/Skip\nwait 3\ntap " + Popup + "/Window/Close\nwait 1");
-            World.Run("tap MapCanvas/SettingControl/Group/Music\ntap MapCanvas/SettingControl/Group/Audio\ntap MapCanvas/Header/Setting\nwait 1");
-            Assert.NotNull(GameObject.Find("SettingCanvas(Clone)"));
-            Assert.False(M_GameData.getIsMusicOpen());
-            Assert.False(M_GameData.getIsAudioOpen());
-            Assert.Empty(Engine.Exceptions);
-        }
-
-        [Fact]
         public void AWinAtLevelThirtyTakesTheMascotThroughTheDoorIntoChapterTwoWithLevelThirtyOneOpen()
         {
             BootTitle();
@@ -165,11 +152,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheSettingsPanelSetsTheLanguageOfTheShownLabelsAndTheMusicVolume()
+        public void TheSettingsPanelOpensWithoutChangingTheSwitchesAndSetsTheLanguageAndTheMusicVolume()
         {
             OpenMap();
             Assert.Contains("MapCanvas/Header/Heart/Full: 满\n", GameHost.Show());
-            World.Run("tap MapCanvas/Header/Setting\nwait 1\ntap SettingCanvas(Clone)/Window/Language\ntap Item 1: English\nwait 0.5");
+            // Music and sound switched off on the map's setting group stay off when the panel opens.
+            World.Run("tap MapCanvas/SettingControl/Group/Music\ntap MapCanvas/SettingControl/Group/Audio\ntap MapCanvas/Header/Setting\nwait 1");
+            Assert.False(M_GameData.getIsMusicOpen());
+            Assert.False(M_GameData.getIsAudioOpen());
+            World.Run("tap SettingCanvas(Clone)/Window/Language\ntap Item 1: English\nwait 0.5");
             Assert.Contains("MapCanvas/Header/Heart/Full: Full\n", GameHost.Show());
             Assert.Equal(1, PlayerPrefs.GetInt(M_Functions.Language));
             World.Run("slide SettingCanvas(Clone)/Window/Music 0.3");
