@@ -39,22 +39,22 @@ namespace DG.Tweening
             return Make(target, () => target.position, v => target.position = v, endValue, duration, DOTween.LerpVector3);
         }
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
             return Make(target, () => target.position.y, y => target.position = new Vector3(target.position.x, y, target.position.z), endValue, duration, DOTween.LerpFloat);
         }
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
             return Make(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, DOTween.LerpVector3);
         }
 
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
             return Make(target, () => target.localPosition.x, x => target.localPosition = new Vector3(x, target.localPosition.y, target.localPosition.z), endValue, duration, DOTween.LerpFloat);
         }
 
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
             return Make(target, () => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue, duration, DOTween.LerpFloat);
         }
@@ -64,9 +64,9 @@ namespace DG.Tweening
             return Make(target, () => target.rotation.eulerAngles, v => target.rotation = Quaternion.Euler(v.x, v.y, v.z), endValue, duration, RotateLerp(mode));
         }
 
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
         {
-            return Make(target, () => target.localEulerAngles, v => target.localRotation = Quaternion.Euler(v.x, v.y, v.z), endValue, duration, RotateLerp(mode));
+            return Make(target, () => target.localEulerAngles, v => target.localRotation = Quaternion.Euler(v.x, v.y, v.z), endValue, duration, RotateLerp(RotateMode.Fast));
         }
 
         public static Tweener DOLocalRotateQuaternion(this Transform target, Quaternion endValue, float duration)
@@ -83,7 +83,7 @@ namespace DG.Tweening
         }
 
         // Moves to endValue while hopping numJumps times jumpPower high.
-        public static Tweener DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        public static Tweener DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
             int jumps = Math.Max(1, numJumps);
             return Make(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, (a, b, t) =>
@@ -112,15 +112,15 @@ namespace DG.Tweening
             return Make(target, () => target.localEulerAngles, v => target.localRotation = Quaternion.Euler(v.x, v.y, v.z), punch, duration, PunchLerp(vibrato, elasticity));
         }
 
-        public static Tweener DOShakeRotation(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        public static Tweener DOShakeRotation(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f)
         {
-            return Make(target, () => target.localEulerAngles, v => target.localRotation = Quaternion.Euler(v.x, v.y, v.z), strength, duration, ShakeLerp(duration, vibrato, fadeOut));
+            return Make(target, () => target.localEulerAngles, v => target.localRotation = Quaternion.Euler(v.x, v.y, v.z), strength, duration, ShakeLerp(duration, vibrato));
         }
 
-        public static Tweener DOShakePosition(this Camera target, float duration, float strength = 3f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        public static Tweener DOShakePosition(this Camera target, float duration, float strength = 3f, int vibrato = 10, float randomness = 90f)
         {
             Transform tr = target.transform;
-            return Make(target, () => tr.localPosition, v => tr.localPosition = v, new Vector3(strength, strength, 0f), duration, ShakeLerp(duration, vibrato, fadeOut));
+            return Make(target, () => tr.localPosition, v => tr.localPosition = v, new Vector3(strength, strength, 0f), duration, ShakeLerp(duration, vibrato));
         }
 
         public static Tweener DOFloat(this Material target, float endValue, string property, float duration)
@@ -163,16 +163,14 @@ namespace DG.Tweening
             };
         }
 
-        // A steady (not random) shake around the start, vibrato swings a second, fading out if asked.
-        static Func<Vector3, Vector3, float, Vector3> ShakeLerp(float duration, int vibrato, bool fadeOut)
+        // A steady (not random) shake around the start, vibrato swings a second, fading out.
+        static Func<Vector3, Vector3, float, Vector3> ShakeLerp(float duration, int vibrato)
         {
             int swings = Math.Max(1, (int)Math.Round(vibrato * duration));
             return (a, strength, t) =>
             {
                 float s = t >= 1f ? 0f : (float)Math.Sin(2 * Math.PI * swings * t);
-                if (fadeOut)
-                    s *= Math.Max(0f, 1f - t);
-                return a + strength * s;
+                return a + strength * (s * Math.Max(0f, 1f - t));
             };
         }
     }
