@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.InputField (Unity engine, not available here): holds the typed text.
+// Stand-in for UnityEngine.UI.InputField (Unity engine, not available here): holds its text (nothing is typed here).
 namespace UnityEngine.UI
 {
     public class InputField : Selectable
@@ -8,7 +8,6 @@ namespace UnityEngine.UI
         public string text
         {
             get { return m_Text; }
-            set { m_Text = value ?? ""; }
         }
     }
 }
