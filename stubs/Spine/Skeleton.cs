@@ -1,4 +1,4 @@
-// Stand-in for the Spine runtime (Esoteric Software's spine-csharp / spine-unity, not available here): a skeleton that keeps its settings, bones at given offsets.
+// Stand-in for the Spine runtime (Esoteric Software's spine-csharp / spine-unity, not available here): a skeleton that keeps its settings, bones at its origin.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,7 +8,6 @@ namespace Spine
     {
         public float a = 1f;
         public bool flipX;
-        internal string skin;
         // The component that built this skeleton (a copied component must build its own).
         internal object owner;
         private readonly Dictionary<string, Bone> m_bones = new Dictionary<string, Bone>();
@@ -26,23 +25,22 @@ namespace Spine
             set { flipX = value; }
         }
 
+        // There are no skins to show or slots to pose.
         public void SetSkin(string skinName)
         {
-            skin = skinName;
         }
 
-        // There are no slots to pose.
         public void SetSlotsToSetupPose()
         {
         }
 
-        // Every bone exists, at offset 0 until its world position is set.
+        // Every bone exists, at the skeleton's origin.
         public Bone FindBone(string boneName)
         {
             Bone bone;
             if (!m_bones.TryGetValue(boneName, out bone))
             {
-                bone = new Bone(boneName);
+                bone = new Bone();
                 m_bones[boneName] = bone;
             }
             return bone;
@@ -51,13 +49,6 @@ namespace Spine
 
     public class Bone
     {
-        public readonly string name;
-        public float worldX, worldY;
-
-        public Bone(string name)
-        {
-            this.name = name;
-        }
     }
 
     // spine-unity's SkeletonExtensions, reachable with only `using Spine;`.
@@ -65,7 +56,7 @@ namespace Spine
     {
         public static Vector3 GetWorldPosition(this Bone bone, Transform spineGOTransform)
         {
-            return spineGOTransform.position + new Vector3(bone.worldX, bone.worldY, 0f);
+            return spineGOTransform.position;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace UnityEngine
                 AnimationState s;
                 if (!m_states.TryGetValue(name, out s))
                 {
-                    s = new AnimationState(name);
+                    s = new AnimationState();
                     m_states[name] = s;
                 }
                 return s;
@@ -48,17 +48,11 @@ namespace UnityEngine
 
     public class AnimationState
     {
-        public readonly string name;
         public bool enabled;
         public float normalizedTime;
         public float normalizedSpeed = 1f;
         public float weight;
         public int layer;
         public WrapMode wrapMode;
-
-        public AnimationState(string name)
-        {
-            this.name = name;
-        }
     }
 }

@@ -5,14 +5,13 @@ namespace UnityEngine
     public class BoxCollider2D : Behaviour
     {
         public Vector2 size = Vector2.one;
-        public Vector2 offset = Vector2.zero;
 
         // Whether the world point lies in the box (in the object's plane, following its position, rotation and scale).
         internal bool Contains(Vector3 world)
         {
             world.z = transform.position.z;
             Vector3 p = transform.InverseTransformPoint(world);
-            return System.Math.Abs(p.x - offset.x) <= size.x / 2f && System.Math.Abs(p.y - offset.y) <= size.y / 2f;
+            return System.Math.Abs(p.x) <= size.x / 2f && System.Math.Abs(p.y) <= size.y / 2f;
         }
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
                     m_material = new Material();
                 return m_material;
             }
-            set { m_material = value; }
         }
     }
 
@@ -34,13 +33,11 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite s = new Sprite();
-            s.texture = texture;
             s.rect = rect;
             return s;
         }

@@ -13,7 +13,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
         [SerializeField] private Vector2 m_EffectDistance = new Vector2(1f, -1f);
-        [SerializeField] private bool m_UseGraphicAlpha = true;
 
         public Color effectColor
         {
@@ -28,7 +27,7 @@ namespace UnityEngine.UI
         }
 
         // Each vertex in start..end-1 is appended again unchanged, and its own slot becomes the copy moved by (x, y) in color
-        // (alpha scaled by the vertex's alpha when m_UseGraphicAlpha): shadows come first, so the originals are drawn on top.
+        // (alpha scaled by the vertex's alpha): shadows come first, so the originals are drawn on top.
         protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
         {
             for (int i = start; i < end; i++)
@@ -36,8 +35,7 @@ namespace UnityEngine.UI
                 UIVertex v = verts[i];
                 verts.Add(v);
                 Color32 c = color;
-                if (m_UseGraphicAlpha)
-                    c.a = (byte)(c.a * v.color.a / 255);
+                c.a = (byte)(c.a * v.color.a / 255);
                 v.position = new Vector3(v.position.x + x, v.position.y + y, v.position.z);
                 v.color = c;
                 verts[i] = v;
