@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's Object (Unity engine, not available here): names and ids, Unity's null rule (a destroyed object
 // equals null), Instantiate, Destroy at the end of the frame, DestroyImmediate, DontDestroyOnLoad and FindObjectOfType.
-using System;
 
 namespace UnityEngine
 {
