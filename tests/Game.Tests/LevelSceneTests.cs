@@ -101,6 +101,7 @@ namespace Game.Tests
             Assert.NotNull(GameObject.Find(Exit));
             World.Run("key Escape\nwait 2");
             Assert.Null(GameObject.Find(Exit));
+            Assert.Equal(M_GameState.playing, Game.m_gameState);
             Assert.Empty(Engine.Exceptions);
         }
     }
