@@ -1,7 +1,8 @@
-// Stand-in for UnityEngine's Application (Unity engine, not available here): a Linux player with no network; scene loads by
-// build index or name go to SceneManager.
+// Stand-in for UnityEngine's Application (Unity engine, not available here): a Linux player whose network is this machine's;
+// scene loads by build index or name go to SceneManager.
 using System;
 using System.IO;
+using System.Net.NetworkInformation;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -13,7 +14,19 @@ namespace UnityEngine
         // Host: the folder for saved data (PlayerPrefs).
         public static string persistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 
-        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+        // As a desktop player answers: a usable network interface on this machine means reachable over the local network.
+        // Host: a test may set the answer; Engine.Reset drops it.
+        public static NetworkReachability internetReachability
+        {
+            get
+            {
+                if (s_reachability.HasValue)
+                    return s_reachability.Value;
+                return NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+            }
+            set { s_reachability = value; }
+        }
+        internal static NetworkReachability? s_reachability;
         public static int targetFrameRate { get; set; } = -1;
         public static string loadedLevelName { get { return Engine.s_sceneName; } }
 

@@ -71,6 +71,7 @@ namespace UnityEngine
             Exceptions.Clear();
             Resources.Clear();
             Input.Clear();
+            Application.s_reachability = null;
             DG.Tweening.DOTween.KillAll();
             PlayerPrefs.Load();
         }

@@ -25,5 +25,6 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable = 0,
+        ReachableViaLocalAreaNetwork = 2,
     }
 }

@@ -130,6 +130,19 @@ namespace Game.Tests
             Engine.Run(2);
             SkeletonAnimation gift = GameObject.Find(Popup + "/Scaler/Scaler/Background_Level/Gift/Anim").GetComponent<SkeletonAnimation>();
             Assert.Equal("XH", gift.state.GetCurrent(1).ToString());
+
+            // With a network, a tap opens it: one or two of the boosters 1-3 are granted, and only once.
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            GameObject button = GameObject.Find(Popup + "/Scaler/Scaler/Background_Level/Gift");
+            EventSystem.Tap(button);
+            Engine.Run(1);
+            int granted = System.Array.FindAll(M_GameData.m_PreItemUse, used => used).Length;
+            Assert.InRange(granted, 1, 2);
+            Assert.False(M_GameData.m_PreItemUse[0]);
+            M_GameData.m_PreItemUse = new bool[4];
+            EventSystem.Tap(button);
+            Engine.Run(1);
+            Assert.DoesNotContain(true, M_GameData.m_PreItemUse);
             Assert.Empty(Engine.Exceptions);
         }
 
