@@ -17,7 +17,7 @@ public class HZAdsManager : MonoBehaviour {
     //返回地图游戏插屏广告
     public static void BackMapInterstitalAds() {
         if(M_GameData.getLastLevel() > 10 && M_GameData.getLastLevel()% 2 != 0) {
-            HZIncentivizedAd.Show();
+            HZInterstitialAd.Show();
         }
     }
 

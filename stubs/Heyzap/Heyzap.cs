@@ -1,4 +1,4 @@
-// Stand-in for the Heyzap ads SDK (HeyzapAds, HZIncentivizedAd; native ad SDK, not available here):
+// Stand-in for the Heyzap ads SDK (HeyzapAds, HZIncentivizedAd, HZInterstitialAd; native ad SDK, not available here):
 // nothing is shown, no rewarded ad is ever available or completes, so no listener is called.
 namespace Heyzap
 {
@@ -13,6 +13,13 @@ namespace Heyzap
 		}
 
 		public static void ShowMediationTestSuite()
+		{
+		}
+	}
+
+	public static class HZInterstitialAd
+	{
+		public static void Show()
 		{
 		}
 	}
