@@ -82,6 +82,7 @@ public class LevelPointControl : MonoBehaviour {
 		// A locked point whose task is a map-point task shows a looping light as a hint.
 		TaskControl task = TaskSystem.GetInstance().GetCertainTaskByLevel(levelNum);
 		if (task != null && task.CheckIsMapPoint()) {
+			TaskLight.SetActive(true);
 			SkeletonAnimation animation = TaskLight.GetComponent<SkeletonAnimation>();
 			animation.state.ClearTrack(0);
 			animation.state.SetAnimation(0, "loop", true);
