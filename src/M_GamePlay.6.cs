@@ -716,7 +716,7 @@ public partial class M_GamePlay : MonoBehaviour
 	/// </summary>
 	public IEnumerator MultyItemDrop(GameObject m_item, Vector2 m_pos, ArrayList m_movePath, float time)
 	{
-		Transform m_ItemTransform = m_item.transform;
+		Transform m_ItemTransform = m_item != null ? m_item.transform : null;
 		Vector2 finalPos = m_pos;
 		finalPos.y += (int)m_movePath[0];
 		ItemPool[Mathf.RoundToInt(finalPos.x), Mathf.RoundToInt(finalPos.y)] = m_item;
