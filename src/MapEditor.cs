@@ -15,6 +15,7 @@ public class MapEditor : MonoBehaviour
     [SerializeField]
     Transform outDoor;
 
+    [SerializeField]
     MapScriptableObject MapData;
 
     /// <summary>
