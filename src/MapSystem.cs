@@ -240,8 +240,12 @@ public class MapSystem : MonoBehaviour
             if(M_GameData.getIsOpenNewChapter())
             {
                 // On a new chapter the last level is the chapter's first, so last-1 maps to index
-                // 29 via ConvertLevelNumToIndex, the last point of this chapter's list.
-                aFengScript.ChangeDirection(GetOutDoor(), GetLevelPoint(M_GameData.getLastLevel() - 1));
+                // 29 via ConvertLevelNumToIndex, the last point of this chapter's list. After level
+                // 150 there is no exit door, and the mascot keeps its facing.
+                if (!M_GameData.IsCompleteAllLevel())
+                {
+                    aFengScript.ChangeDirection(GetOutDoor(), GetLevelPoint(M_GameData.getLastLevel() - 1));
+                }
             }
             else
             {

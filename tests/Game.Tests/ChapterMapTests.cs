@@ -128,6 +128,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWinAtTheLastLevelTellsThatAllLevelsAreDone()
+        {
+            string save = BootTitle();
+            M_GameData.setLastChapter(5);
+            M_GameData.setLastLevel(150);
+            Engine.Quit();
+            BootTitle(save);
+            World.Run("wait 4\ntap Play\nwait 10\ntap " + Claim + "\nwait 2\ntap " + CloseDaily + "\nwait 10\ntap LevelPoint(Clone)#30\nwait 2\ntap " + Popup + "/Window/Start\nwait 6");
+            Assert.Equal(150, PlayerPrefs.GetInt("MapLevel"));
+            LevelManager.Instance.EndLevel("Level Complete!", true);
+            World.Run("wait 40\ntap PopupCanvas_Victory(Clone)/Scaler/Scaler/Background_Level/Next\nwait 10");
+            Assert.Contains("TaskCanvas/Shade/Conversation/Dialog/Content: 所有关卡都完成了！", GameHost.Show());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void ShowMarksPassedLevelsDoneWithTheirStars()
         {
             BootTitle();
