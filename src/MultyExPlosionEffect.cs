@@ -124,8 +124,8 @@ public class MultyExPlosionEffect : MonoBehaviour
 
     public void setAnimation(int n, Vector2 m_targetPos)
     {
-        // Ignores n and always uses index 0 with the non-harvest animation.
-        setAnimation(0, m_targetPos, false);
+        // Uses the non-harvest animation.
+        setAnimation(n, m_targetPos, false);
     }
 
     public void setAnimation(int n, Vector2 m_targetPos, bool isHarvest)
