@@ -82,7 +82,7 @@ public class PlateCanvasManager : MonoBehaviour
     /// on the wheel graphic. The returned angle ranges must match the art.
     /// </summary>
     public float GetOffset() {
-        int index = UnityEngine.Random.Range(0, 9);
+        int index = UnityEngine.Random.Range(0, probabilityList.Length);
         switch (probabilityList[index]) {
             case 1:
                 award = AwardType.money;
