@@ -157,7 +157,10 @@ public class ShopManager : MonoBehaviour
 				}
 				// Set right away; with a fly animation the value grows later as each coin lands
 				// through refreshGold.
-				this._gold.text = M_GameData.GetPlayerGold().ToString();
+				if (this._gold != null)
+				{
+					this._gold.text = M_GameData.GetPlayerGold().ToString();
+				}
 				break;
 			case Aux_UnityAndroid.eProduct.coin2:
 				if (SceneManager.GetSceneByName("MapScene").isLoaded)
@@ -183,7 +186,10 @@ public class ShopManager : MonoBehaviour
 				// interstitial.
 				M_GameData.SetIsPlayAds(false);
 				Glb<Aux_UnityAndroid>.Inst.cancelAdInterHome();
-				this._gold.text = M_GameData.GetPlayerGold().ToString();
+				if (this._gold != null)
+				{
+					this._gold.text = M_GameData.GetPlayerGold().ToString();
+				}
 				break;
 			case Aux_UnityAndroid.eProduct.coin3:
 				if (SceneManager.GetSceneByName("MapScene").isLoaded)
@@ -205,7 +211,10 @@ public class ShopManager : MonoBehaviour
 				{
 					M_GameData.AddPlayerGold(1200);
 				}
-				this._gold.text = M_GameData.GetPlayerGold().ToString();
+				if (this._gold != null)
+				{
+					this._gold.text = M_GameData.GetPlayerGold().ToString();
+				}
 				M_GameData.SetIsPlayAds(false);
 				Glb<Aux_UnityAndroid>.Inst.cancelAdInterHome();
 				break;
@@ -232,7 +241,10 @@ public class ShopManager : MonoBehaviour
 				// Packs add boosters at once, independent of the coin animation.
 				M_GameData.AddTool(M_Tool_Type.Hammer, 2);
 				M_GameData.AddTool(M_Tool_Type.ExchangeItems, 2);
-				this._gold.text = M_GameData.GetPlayerGold().ToString();
+				if (this._gold != null)
+				{
+					this._gold.text = M_GameData.GetPlayerGold().ToString();
+				}
 				M_GameData.SetIsPlayAds(false);
 				Glb<Aux_UnityAndroid>.Inst.cancelAdInterHome();
 				break;
@@ -260,7 +272,10 @@ public class ShopManager : MonoBehaviour
 				M_GameData.AddTool(M_Tool_Type.FlyBroom, 1);
 				M_GameData.AddTool(M_Tool_Type.ExchangeItems, 1);
 				M_GameData.AddTool(M_Tool_Type.ResetAllItems, 1);
-				this._gold.text = M_GameData.GetPlayerGold().ToString();
+				if (this._gold != null)
+				{
+					this._gold.text = M_GameData.GetPlayerGold().ToString();
+				}
 				M_GameData.SetIsPlayAds(false);
 				Glb<Aux_UnityAndroid>.Inst.cancelAdInterHome();
 				break;
@@ -289,7 +304,10 @@ public class ShopManager : MonoBehaviour
 				M_GameData.AddTool(M_Tool_Type.ExchangeItems, 1);
 				M_GameData.AddTool(M_Tool_Type.ResetAllItems, 1);
 				M_GameData.AddTool(M_Tool_Type.MagicCap, 1);
-				this._gold.text = M_GameData.GetPlayerGold().ToString();
+				if (this._gold != null)
+				{
+					this._gold.text = M_GameData.GetPlayerGold().ToString();
+				}
 				M_GameData.SetIsPlayAds(false);
 				Glb<Aux_UnityAndroid>.Inst.cancelAdInterHome();
 				break;
