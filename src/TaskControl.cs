@@ -134,12 +134,14 @@ public class TaskControl {
 			case AwardType.health:
 				if (rewardInfo.values[i] == 10000) {
 					// Unlimited health also tops up hearts to at least 5 and starts the map's
-					// countdown; this needs a "MapCanvas" object in the scene.
+					// countdown when a "MapCanvas" object is in the scene.
 					if (M_GameData.getHeart() < 5)
 						M_GameData.setHeart(5);
 					M_GameData.SetUnlimitedHealth(true);
 					M_GameData.SetCountDownUnlimitedHealth(rewardInfo.times[i]);
-					GameObject.Find("MapCanvas").GetComponent<MapSceneManager>().UnlimitedHealthCountDown();
+					GameObject mapCanvas = GameObject.Find("MapCanvas");
+					if (mapCanvas != null)
+						mapCanvas.GetComponent<MapSceneManager>().UnlimitedHealthCountDown();
 				} else {
 					M_GameData.setHeart(M_GameData.getHeart() + rewardInfo.values[i]);
 				}
