@@ -103,6 +103,7 @@ public class TaskListItemControl : MonoBehaviour {
 	}
 
 	public void ClickClaimButton() {
+		claimButton.interactable = false;
 		//播放按钮点击声音
 		LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.UI_PushButton);
 

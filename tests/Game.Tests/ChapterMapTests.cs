@@ -144,6 +144,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACompletedTaskOfTheListPaysOnceThoughClaimIsTappedTwice()
+        {
+            // Level 2's task: ten hawk mothers and ten of the mascot for 50 coins, collected.
+            BootTitle();
+            M_GameData.setLastLevel(3);
+            World.Run("wait 4\ntap Play\nwait 10\ntap " + Claim + "\nwait 2\ntap " + CloseDaily + "\nwait 10");
+            TaskSystem tasks = TaskSystem.GetInstance();
+            tasks.StartNewTaskOrStory(2);
+            tasks.AddDataInBuffer(ElementType.hawkMother, 10);
+            tasks.AddDataInBuffer(ElementType.aFeng, 10);
+            tasks.MoveDataFromBuffer();
+            int gold = M_GameData.GetPlayerGold();
+            World.Run("tap MapCanvas/Header/TaskList\nwait 2\ntap Claim\nwait 0.2\ntap Claim\nwait 3");
+            Assert.Equal(gold + 50, M_GameData.GetPlayerGold());
+            Assert.Contains("TaskCanvas/Shade/TaskList/NoTask: ", GameHost.Show());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void ShowMarksPassedLevelsDoneWithTheirStars()
         {
             BootTitle();

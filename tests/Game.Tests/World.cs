@@ -20,8 +20,9 @@ namespace Game.Tests
         public static string Boot(string scene = null, string save = null, bool cloudMap = false)
         {
             save = save ?? NewSave();
-            // A new run of the game starts without the task system's in-memory state (pending progress popups, task states).
+            // A new run of the game starts without the task system's in-memory state (pending progress popups, task states, the chapter map's task list).
             typeof(SG_TaskManager).GetField("m_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            ((System.Collections.IDictionary)typeof(M_GameData).GetField("m_SingletonMap", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
             GameHost.Boot(save, scene, cloudMap);
             return save;
         }
