@@ -30,6 +30,6 @@ public class TestFB : MonoBehaviour {
 
 		yield return m_tex;
 
-		GetComponent<MeshRenderer> ().material.SetTexture (0,m_tex);
+		GetComponent<MeshRenderer> ().material.mainTexture = m_tex;
 	}
 }

@@ -51,16 +51,15 @@ namespace UnityEngine
     {
     }
 
-    // Shader properties by name (textures by property id).
+    // Shader properties by name, and the main texture.
     public class Material : Object
     {
         readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
         readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
-        readonly Dictionary<int, Texture> m_textures = new Dictionary<int, Texture>();
 
         public void SetColor(string name, Color value) { m_colors[name] = value; }
         public void SetFloat(string name, float value) { m_floats[name] = value; }
-        public void SetTexture(int nameID, Texture value) { m_textures[nameID] = value; }
+        public Texture mainTexture;
 
         public float GetFloat(string name)
         {
