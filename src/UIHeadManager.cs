@@ -232,13 +232,13 @@ public class UIHeadManager : MonoBehaviour {
         {
             // Score counts up linearly so the whole gap in changeCount is covered in
             // changeScoreTime seconds. For example, a gap of 400 over 0.4s at 60fps adds
-            // (int)(400*0.0167/0.4) = 16 per frame. The int cast truncates, so a gap too small for
-            // one frame's share adds 0 and the count stalls until a larger score arrives.
-            int addScore = (int)(changeCount * Time.deltaTime / changeScoreTime);
+            // (int)(400*0.0167/0.4) = 16 per frame. The int cast truncates, so at least 1 is added
+            // each frame to keep a small gap moving.
+            int addScore = Mathf.Max(1, (int)(changeCount * Time.deltaTime / changeScoreTime));
             m_Scores += addScore;
             // Overshoot is clamped to the target, and only then does the animation stop. A score
-            // that lands exactly on newScores keeps isChangeScore true, and later frames add
-            // nothing.
+            // that lands exactly on newScores keeps isChangeScore true until the next frame
+            // passes it.
             if (m_Scores > newScores)
             {
                 isChangeScore = false;
@@ -399,7 +399,7 @@ public class UIHeadManager : MonoBehaviour {
     {
         // starPos values are fractions of m_maxScore and must be ascending, because stars light in
         // index order. The lightStar < 3 check comes first so m_StartPos is never indexed past 2.
-        if (lightStar < 3 && newScores * 1f / m_maxScore >= m_StartPos[lightStar])
+        if (lightStar < 3 && !(M_GameData.isChallengeMod && lightStar > 0) && newScores * 1f / m_maxScore >= m_StartPos[lightStar])
         {
             // start light a star
             print("点亮");
