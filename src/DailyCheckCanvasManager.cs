@@ -223,6 +223,9 @@ public class DailyCheckCanvasManager : MonoBehaviour
 
     public void ClickClaimPrize()
     {
+        // A second tap before the panel closes 1.3 s later claims nothing.
+        if (Common_Expand.isTimeLock("dailyCheckClaim", 1.3f))
+            return;
         ProcessPrize();
         ConfirmCanvasOut();
     }

@@ -38,7 +38,9 @@ namespace Game.Tests
         public void FreshStartReachesTheMapWithLevelOneCurrentAndItsStartLoadsLevelOne()
         {
             BootTitle();
-            World.Run("wait 4\ntap Play\nwait 10\ntap " + Claim + "\nwait 2\ntap " + CloseDaily + "\nwait 8");
+            // A second tap on Claim before the daily panel closes claims nothing.
+            World.Run("wait 4\ntap Play\nwait 10\ntap " + Claim + "\nwait 0.2\ntap " + Claim + "\nwait 2\ntap " + CloseDaily + "\nwait 8");
+            Assert.Equal(1, M_GameData.GetDailyBonusID());
             Assert.Contains("levels: 1 current, 2 locked, 3 locked,", GameHost.Show());
             Assert.Null(GameObject.Find(Popup));
 
