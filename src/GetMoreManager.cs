@@ -101,7 +101,7 @@ public class GetMoreManager : MonoBehaviour {
 			StopCoroutine ("refreshAdsCDTime");
 			StartCoroutine ("refreshAdsCDTime");
 
-			if(M_GameData.getHeart() >= 5)
+			if(M_GameData.getHeart() >= GlobalConstVariable.Max_heartNum)
 			{
 				MSG.text = LanguageManager.GetInstance().GetGameText(LanguageText.LifeFull);
 			}
@@ -115,7 +115,7 @@ public class GetMoreManager : MonoBehaviour {
 				if(Button_RefillLives.activeSelf == false)
 					Button_Ads.transform.position = new Vector2(0f, Button_Ads.transform.position.y);
 
-				if(M_GameData.getHeart() >= 5)
+				if(M_GameData.getHeart() >= GlobalConstVariable.Max_heartNum)
 				{
 					MSG.text = LanguageManager.GetInstance().GetGameText(LanguageText.LifeFull);
 				}
@@ -124,7 +124,7 @@ public class GetMoreManager : MonoBehaviour {
 			{
 				Button_Ads.SetActive(false);
 				
-				if(M_GameData.getHeart() < 5){
+				if(M_GameData.getHeart() < GlobalConstVariable.Max_heartNum){
 					Button_RefillLives.SetActive(true);
 					MSG.text = LanguageManager.GetInstance().GetGameText(LanguageText.RefillLives);
 					// Without a video, the refill button alone is centred.
@@ -204,8 +204,8 @@ public class GetMoreManager : MonoBehaviour {
 			if(M_GameData.GetPlayerGold() >= GoldNeeds){
 				M_GameData.AddPlayerGold (-GoldNeeds);
 				Glb<Aux_UnityAndroid>.Inst.umengGoldCost ("Heart",1,GoldNeeds);
-				M_GameData.setHeart(5);
-				CurrentHeart = 5;
+				M_GameData.setHeart(GlobalConstVariable.Max_heartNum);
+				CurrentHeart = GlobalConstVariable.Max_heartNum;
 				try
 				{
 					// m_headInMap is set only in MapScene; the empty catch lets this run in other

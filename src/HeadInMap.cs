@@ -253,7 +253,7 @@ public class HeadInMap : MonoBehaviour
         int heart = M_GameData.getHeart();
         // Five hearts is treated as full: the timer stops and the add button is hidden; any other
         // count shows the refill countdown.
-        if (heart == 5)
+        if (heart == GlobalConstVariable.Max_heartNum)
         {
             m_Timer.text = LanguageManager.GetInstance().GetGameText(LanguageText.Full);
             isTimerStart = false;

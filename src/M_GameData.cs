@@ -97,7 +97,7 @@ public class M_GameData : MonoBehaviour {
 		if (IsCompleteAllLevel())
 		{
 			// A player past level 150 is placed on level 150.
-			currentLevel = 150;
+			currentLevel = GlobalConstVariable.totalLevel;
 		}
 		else
 		{
@@ -123,7 +123,7 @@ public class M_GameData : MonoBehaviour {
 	private static DoorMode doorMode = DoorMode.inDoor;
 	public static bool IsCompleteAllLevel()
 	{
-		return getLastLevel() > 150? true : false;
+		return getLastLevel() > GlobalConstVariable.totalLevel? true : false;
 	}
 	
 	public static void SetDoorMode(DoorMode d){doorMode = d;}
@@ -180,7 +180,7 @@ public class M_GameData : MonoBehaviour {
 			if(GetUnlimitedLivesTime() != 0)
 			{
 				ClearUnlimitedLivesTime();
-				setHeart(5);
+				setHeart(GlobalConstVariable.Max_heartNum);
 			}	
 			return false;
 		}
@@ -318,7 +318,7 @@ public class M_GameData : MonoBehaviour {
 	static public void AddHeart()
 	{
 		// Capped at 5 hearts.
-		int iTime = (getHeart()+1)>5?5:getHeart()+1;
+		int iTime = (getHeart()+1)>GlobalConstVariable.Max_heartNum?GlobalConstVariable.Max_heartNum:getHeart()+1;
 		PlayerPrefs.SetInt(M_Functions.HeartLeft, iTime);
 		
 		try
@@ -1340,7 +1340,7 @@ public class M_GameData : MonoBehaviour {
 			if(GetUnlimitedLivesTime() != 0)
 			{
 				ClearUnlimitedLivesTime();
-				setHeart(5);
+				setHeart(GlobalConstVariable.Max_heartNum);
 			}	
 			return 0;
 		}
@@ -1365,7 +1365,7 @@ public class M_GameData : MonoBehaviour {
 			if(GetUnlimitedLivesTime() != 0)
 			{
 				ClearUnlimitedLivesTime();
-				setHeart(5);
+				setHeart(GlobalConstVariable.Max_heartNum);
 			}	
 			return null;
 		}

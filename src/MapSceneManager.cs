@@ -532,7 +532,7 @@ public class MapSceneManager : MonoBehaviour
         M_GameData.ProcessHealthCountDown();
 
         // Five is the heart cap; the refill countdown is shown only below it.
-        if (M_GameData.getHeart() < 5)
+        if (M_GameData.getHeart() < GlobalConstVariable.Max_heartNum)
         {
             
             OpenCountDownText(true);
@@ -586,7 +586,7 @@ public class MapSceneManager : MonoBehaviour
     /// </summary>
     IEnumerator CountDown(Text countDown)
     {
-        while (M_GameData.getHeart() < 5)
+        while (M_GameData.getHeart() < GlobalConstVariable.Max_heartNum)
         {
             long temp = Convert.ToInt64(PlayerPrefs.GetString("countDownTime"));
             DateTime oldDate = DateTime.FromBinary(temp);
@@ -605,7 +605,7 @@ public class MapSceneManager : MonoBehaviour
                 if ((minute == 0 && second == 0) || minute < 0)
                 {
                     M_GameData.ProcessHealthCountDown();
-                    if (M_GameData.getHeart() >= 5)
+                    if (M_GameData.getHeart() >= GlobalConstVariable.Max_heartNum)
                     {
                         if (countDownIEnumerator != null)
                         {
@@ -617,7 +617,7 @@ public class MapSceneManager : MonoBehaviour
                     }
                     break;
                 }
-                if (M_GameData.getHeart() >= 5)
+                if (M_GameData.getHeart() >= GlobalConstVariable.Max_heartNum)
                 {
                     if (countDownIEnumerator != null)
                     {
@@ -665,7 +665,7 @@ public class MapSceneManager : MonoBehaviour
         if (M_GameData.IsCompleteAllLevel() == true)
         {
             // 150 is used as the final level point once every level is complete.
-            mapSystem.AFengMoveToLevelPoint(150);
+            mapSystem.AFengMoveToLevelPoint(GlobalConstVariable.totalLevel);
         }
         else
         {

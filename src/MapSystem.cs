@@ -187,9 +187,9 @@ public class MapSystem : MonoBehaviour
     //取得關卡號碼的關卡
     public GameObject GetLevelPoint(int level)
     {
-        if (M_GameData.IsCompleteAllLevel() && level > 150)
+        if (M_GameData.IsCompleteAllLevel() && level > GlobalConstVariable.totalLevel)
         {
-            return levelPointList[ConvertLevelNumToIndex(150)];
+            return levelPointList[ConvertLevelNumToIndex(GlobalConstVariable.totalLevel)];
         }
         return levelPointList[ConvertLevelNumToIndex(level)];
     }
@@ -211,9 +211,9 @@ public class MapSystem : MonoBehaviour
     /// </summary>
     public void AFengMoveToLevelPoint(int level)
     {
-        if (M_GameData.IsCompleteAllLevel() && level > 150)
+        if (M_GameData.IsCompleteAllLevel() && level > GlobalConstVariable.totalLevel)
         {
-            level = 150;
+            level = GlobalConstVariable.totalLevel;
         }
         aFengObject.transform.localPosition = GetLevelPoint(level).transform.localPosition;
     }
@@ -264,7 +264,7 @@ public class MapSystem : MonoBehaviour
                 // level 150 has no door and keeps its current facing.
                 if (M_GameData.getLastLevel() % 30 == 0)
                 {
-                    if(M_GameData.getLastLevel() != 150)
+                    if(M_GameData.getLastLevel() != GlobalConstVariable.totalLevel)
                     {
                         aFengScript.ChangeDirection(GetOutDoor(), GetLevelPoint(M_GameData.getLastLevel()));
                     }

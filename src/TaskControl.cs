@@ -135,8 +135,8 @@ public class TaskControl {
 				if (rewardInfo.values[i] == 10000) {
 					// Unlimited health also tops up hearts to at least 5 and starts the map's
 					// countdown when a "MapCanvas" object is in the scene.
-					if (M_GameData.getHeart() < 5)
-						M_GameData.setHeart(5);
+					if (M_GameData.getHeart() < GlobalConstVariable.Max_heartNum)
+						M_GameData.setHeart(GlobalConstVariable.Max_heartNum);
 					M_GameData.SetUnlimitedHealth(true);
 					M_GameData.SetCountDownUnlimitedHealth(rewardInfo.times[i]);
 					GameObject mapCanvas = GameObject.Find("MapCanvas");
