@@ -102,8 +102,7 @@ public static class Common_Expand
             return default(T);
 
         int index = UnityEngine.Random.Range(0, list.Count);
-        T val = list[index];
-        return val;
+        return list[index];
     }
 
     public static T getVal<T>(this IDictionary<string, T> dict, string key, T defVal)

@@ -327,8 +327,7 @@ public class ItemManager : MonoBehaviour {
 		// This indexes FloorPool by the current position, not by X and Y, so while the piece is
 		// moving it reads the cell it is passing over.
 		SquareManager square = M_GamePlay.Instance.FloorPool[Mathf.RoundToInt(m_transform.localPosition.x / a) + 4,Mathf.RoundToInt(m_transform.localPosition.y / a) + 4];
-		bool result = square.CanMove;
-		return result;
+		return square.CanMove;
 	}
 	public void ClickedStart()
 	{

@@ -1458,8 +1458,7 @@ public class M_GameData : MonoBehaviour {
 	//获取道具
 	public static int GetPreItem(int index)
 	{
-		int n = PlayerPrefs.GetInt("March3_PreItem" + index, 2);
-		return n;
+		return PlayerPrefs.GetInt("March3_PreItem" + index, 2);
 	}
 	
 	
@@ -2045,8 +2044,7 @@ public class M_GameData : MonoBehaviour {
 			tLevel = 1;
 		// Row 0 covers levels up to 20, row 1 covers 21 to 50, and row 2 covers levels above 50.
 		// The column is this level's stored fail count.
-		float result = M_Functions.CollectionRateChange_FailTime[tLevel,PlayerPrefs.GetInt("LevelFailTime_"+level, 0)];
-		return result;
+		return M_Functions.CollectionRateChange_FailTime[tLevel,PlayerPrefs.GetInt("LevelFailTime_"+level, 0)];
 	}	
 
 	//当前关卡结束

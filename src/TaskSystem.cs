@@ -167,8 +167,7 @@ public class TaskSystem : MonoBehaviour
             values[i] = int.Parse(valueArray[i]);
         }
 
-        Request req = new Request((TaskType)int.Parse(type), elements, values, ID);
-        return req;
+        return new Request((TaskType)int.Parse(type), elements, values, ID);
     }
 
     private Reward ConvertReward(string award, string time, string value)
@@ -196,8 +195,7 @@ public class TaskSystem : MonoBehaviour
             vals[i] = int.Parse(values[i]);
         }
 
-        Reward rew = new Reward(types, times, vals);
-        return rew;
+        return new Reward(types, times, vals);
     }
 
     private Show ConvertShow(string type, string d, string cOrder, string cContent)
@@ -226,8 +224,7 @@ public class TaskSystem : MonoBehaviour
         }
 
 
-        Show sh = new Show((ShowType)int.Parse(type), duration, characters, messageIDs);
-        return sh;
+        return new Show((ShowType)int.Parse(type), duration, characters, messageIDs);
 
     }
 
