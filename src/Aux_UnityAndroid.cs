@@ -616,7 +616,7 @@ public class Aux_UnityAndroid : MonoBehaviour
             case "1":
                 if (M_Functions.isShopOpen)
                 {
-                    StartCoroutine(m_shop.coGiftGoldFly((Vector3)Vector2.zero, GoldFlyType.Buy_Gold100, m_shop != null ? m_shop.refreshGold : () => { }));
+                    StartCoroutine(m_shop.coGiftGoldFly(Vector3.zero, GoldFlyType.Buy_Gold100, m_shop != null ? m_shop.refreshGold : () => { }));
                     Common_Expand.isTimeLock("lockCloseButton", 1);
                 }
                 else
@@ -627,7 +627,7 @@ public class Aux_UnityAndroid : MonoBehaviour
             case "2":
                 if (M_Functions.isShopOpen)
                 {
-                    StartCoroutine(m_shop.coGiftGoldFly((Vector3)Vector2.zero, GoldFlyType.Buy_Gold550, m_shop != null ? m_shop.refreshGold : () => { }));
+                    StartCoroutine(m_shop.coGiftGoldFly(Vector3.zero, GoldFlyType.Buy_Gold550, m_shop != null ? m_shop.refreshGold : () => { }));
                     Common_Expand.isTimeLock("lockCloseButton", 1);
                 }
                 else
@@ -640,7 +640,7 @@ public class Aux_UnityAndroid : MonoBehaviour
             case "3":
                 if (M_Functions.isShopOpen)
                 {
-                    StartCoroutine(m_shop.coGiftGoldFly((Vector3)Vector2.zero, GoldFlyType.Buy_Gold1200, m_shop != null ? m_shop.refreshGold : () => { }));
+                    StartCoroutine(m_shop.coGiftGoldFly(Vector3.zero, GoldFlyType.Buy_Gold1200, m_shop != null ? m_shop.refreshGold : () => { }));
                     Common_Expand.isTimeLock("lockCloseButton", 1);
                 }
                 else
@@ -651,13 +651,13 @@ public class Aux_UnityAndroid : MonoBehaviour
             case "4":
                 M_GameData.rwHasCheapOffer = false;
                 M_GameData.AddPlayerGold(599);
-                M_GameData.SetUnlimitedLivesTimeStamp((int)3600);
+                M_GameData.SetUnlimitedLivesTimeStamp(3600);
                 M_GameData.CloseSpecialOffer();
                 break;
             case "5":
                 if (M_Functions.isShopOpen)
                 {
-                    StartCoroutine(m_shop.coGiftGoldFly((Vector3)Vector2.zero, GoldFlyType.Redeem_Gold88, m_shop != null ? m_shop.refreshGold : () => { }));
+                    StartCoroutine(m_shop.coGiftGoldFly(Vector3.zero, GoldFlyType.Redeem_Gold88, m_shop != null ? m_shop.refreshGold : () => { }));
                 }
                 else
                 {
