@@ -225,8 +225,8 @@ public class UIHeadManager : MonoBehaviour {
 
     // Update is called once per frame
     void Update() {
-        int aa = -35;
-        int bb = 90;
+        int startDegree = -35;
+        int endDegree = 90;
 
         if (isChangeScore)
         {
@@ -260,9 +260,9 @@ public class UIHeadManager : MonoBehaviour {
                 if (m_Bubble_Go.activeInHierarchy)
                 {
                     // Maps fill 0..1 onto the bar's arc from -35 to 90 degrees. For example, fill
-                    // 0.5 gives 0.5*125-35 = 27.5 degrees. These endpoints must match aa and bb in
-                    // setStars so the bubble and the stars share one scale.
-                    float degree = m_GrayFillAmount * (bb - aa) + aa;
+                    // 0.5 gives 0.5*125-35 = 27.5 degrees. These endpoints must match startDegree and
+                    // endDegree in setStars so the bubble and the stars share one scale.
+                    float degree = m_GrayFillAmount * (endDegree - startDegree) + startDegree;
                     Debug.Log("precent is " + m_GrayFillAmount + " and degree is " + degree);
                     m_Bubble.localRotation = Quaternion.Euler(0, 0, degree);
                 }
@@ -323,11 +323,11 @@ public class UIHeadManager : MonoBehaviour {
 
     public void setStars(float[] starPos)
     {
-        float aa = -35f;
-        float bb = 90f;
-        float absDegree = bb - aa;
+        float startDegree = -35f;
+        float endDegree = 90f;
+        float absDegree = endDegree - startDegree;
 
-        float ee = -5f;
+        float starShift = -5f;
 
         lightStar = 0;
 
@@ -336,7 +336,7 @@ public class UIHeadManager : MonoBehaviour {
             m_StartPos[i] = starPos[i];
             // Places each star on the same -35..90 degree arc as the bubble, shifted a further -5
             // degrees. For example, a threshold of 0.6 gives 125*0.6-35-5 = 35 degrees.
-            m_StarGos[i].transform.localRotation = Quaternion.Euler(0, 0, absDegree * m_StartPos[i] + aa + ee);
+            m_StarGos[i].transform.localRotation = Quaternion.Euler(0, 0, absDegree * m_StartPos[i] + startDegree + starShift);
 
             // In challenge mode only the first star is shown. tryLightStars also stops after one
             // star in that mode.
