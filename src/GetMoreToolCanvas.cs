@@ -101,9 +101,9 @@ public class GetMoreToolCanvas : MonoBehaviour
     private void ProcessFirstTool()
     {
         this.itemPrice = bearPalmPrice;
-        toolName.text = LanguageManager.GetInstance().GetGameText(20036);
+        toolName.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.BearPalm);
         number.text = "x" + defaultAddNum.ToString();
-        description.text = LanguageManager.GetInstance().GetGameText(20037);
+        description.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.BearPalmDescription);
         icon.sprite = SpriteAsset.getFieldValue(AwardType.single.ToString()) as Sprite;
         icon.SetNativeSize();
     }
@@ -111,9 +111,9 @@ public class GetMoreToolCanvas : MonoBehaviour
     private void ProcessSecondTool()
     {
         this.itemPrice = beePrice;
-        toolName.text = LanguageManager.GetInstance().GetGameText(20038);
+        toolName.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.Bee);
         number.text = "x" + defaultAddNum.ToString();
-        description.text = LanguageManager.GetInstance().GetGameText(20039);
+        description.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.BeeDescription);
         icon.sprite = SpriteAsset.getFieldValue(AwardType.oneColumn.ToString()) as Sprite;
         icon.SetNativeSize();
     }
@@ -121,9 +121,9 @@ public class GetMoreToolCanvas : MonoBehaviour
     private void ProcessThirdTool()
     {
         this.itemPrice = wandPrice;
-        toolName.text = LanguageManager.GetInstance().GetGameText(20040);
+        toolName.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.Wand);
         number.text = "x" + defaultAddNum.ToString();
-        description.text = LanguageManager.GetInstance().GetGameText(20041);
+        description.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.WandDescription);
         icon.sprite = SpriteAsset.getFieldValue(AwardType.all.ToString()) as Sprite;
         icon.SetNativeSize();
     }

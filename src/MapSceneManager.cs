@@ -568,7 +568,7 @@ public class MapSceneManager : MonoBehaviour
             if ((minute == 0 && second == 0) || minute < 0)
             {
                 StopCoroutine(countDownUnlimitedLife);
-                string content = LanguageManager.GetInstance().GetGameText(20001);
+                string content = LanguageManager.GetInstance().GetGameText((int)UITextIndex.Full);
                 countDown.text = content;
                 ChangeHeartStatus("limited");
                 M_GameData.SetUnlimitedHealth(false);
@@ -611,7 +611,7 @@ public class MapSceneManager : MonoBehaviour
                         {
                             StopCoroutine(countDownIEnumerator);
                         }
-                        string content = LanguageManager.GetInstance().GetGameText(20001);
+                        string content = LanguageManager.GetInstance().GetGameText((int)UITextIndex.Full);
                         countDown.text = content;
                         yield return null;
                     }
@@ -623,7 +623,7 @@ public class MapSceneManager : MonoBehaviour
                     {
                         StopCoroutine(countDownIEnumerator);
                     }
-                    string content = LanguageManager.GetInstance().GetGameText(20001);
+                    string content = LanguageManager.GetInstance().GetGameText((int)UITextIndex.Full);
                     countDown.text = content;
                     yield return null;
                 }

@@ -262,7 +262,7 @@ public class PlateCanvasManager : MonoBehaviour
             startBtn.gameObject.SetActive(true);
             
             startBtn.interactable = true;
-            startBtn.GetComponentInChildren<Text>().text = LanguageManager.GetInstance().GetGameText(20015);
+            startBtn.GetComponentInChildren<Text>().text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.Start);
             startBtn.GetComponent<Image>().sprite = startButtonColor[0];
             startBtn.GetComponentInChildren<CustomOutline>().effectColor = startTextColor[0];
             adsBtn.gameObject.SetActive(false);

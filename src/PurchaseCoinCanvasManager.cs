@@ -74,7 +74,7 @@ public class PurchaseCoinCanvasManager : MonoBehaviour
 
         for (int i = 0; i < list.Length; i++)
         {
-            normalItemList[i].text = LanguageManager.GetInstance().GetGameText(20014) + list[i].ToString();
+            normalItemList[i].text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.MoneySymbol) + list[i].ToString();
         }
     }
 
@@ -181,7 +181,7 @@ public class PurchaseCoinCanvasManager : MonoBehaviour
     IEnumerator LoadingEffect()
     {
         Text content = loading.GetComponentInChildren<Text>();
-        string original = LanguageManager.GetInstance().GetGameText(20064);
+        string original = LanguageManager.GetInstance().GetGameText((int)UITextIndex.Wait);
         while (true)
         {
             content.text = original + ".";

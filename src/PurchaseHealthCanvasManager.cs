@@ -89,9 +89,9 @@ public class PurchaseHealthCanvasManager : MonoBehaviour
     private void SetDescription()
     {
         if (M_GameData.getHeart() < maxHeartNum)
-            description.text = LanguageManager.GetInstance().GetGameText(20042) + (maxHeartNum - M_GameData.getHeart()).ToString() + LanguageManager.GetInstance().GetGameText(20043);
+            description.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.Refill) + (maxHeartNum - M_GameData.getHeart()).ToString() + LanguageManager.GetInstance().GetGameText((int)UITextIndex.Hearts);
         else
-            description.text = LanguageManager.GetInstance().GetGameText(20001);
+            description.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.Full);
     }
 
     private void SetPrice()

@@ -95,11 +95,11 @@ public class PurchaseToolCanvasManager : MonoBehaviour
 
         string itemWord = LanguageManager.GetInstance().GetGameText(LanguageText.Goals_BottleCandy);
 
-        toolName.text = LanguageManager.GetInstance().GetGameText(20030);
+        toolName.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.RowColumn);
 
         number.text = ("x" + defaultAddNum.ToString());
 
-        description.text = LanguageManager.GetInstance().GetGameText(20031);
+        description.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.RowColumnDescription);
 
         icon.sprite = SpriteAsset.getFieldValue(ElementType.anyRowColumnBomb.ToString()) as Sprite;
         icon.SetNativeSize();
@@ -111,11 +111,11 @@ public class PurchaseToolCanvasManager : MonoBehaviour
 
         string itemWord = LanguageManager.GetInstance().GetGameText(LanguageText.Goals_BottleCandy);
 
-        toolName.text = LanguageManager.GetInstance().GetGameText(20032);
+        toolName.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.TL);
 
         number.text = ("x" + defaultAddNum.ToString());
 
-        description.text = LanguageManager.GetInstance().GetGameText(20033);
+        description.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.TLDescription);
 
         icon.sprite = SpriteAsset.getFieldValue(ElementType.TLBomb.ToString()) as Sprite;
         icon.SetNativeSize();
@@ -127,11 +127,11 @@ public class PurchaseToolCanvasManager : MonoBehaviour
 
         string itemWord = LanguageManager.GetInstance().GetGameText(LanguageText.Goals_BottleCandy);
 
-        toolName.text = LanguageManager.GetInstance().GetGameText(20034);
+        toolName.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.Hexagram);
 
         number.text = ("x" + defaultAddNum.ToString());
 
-        description.text = LanguageManager.GetInstance().GetGameText(20035);
+        description.text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.HexagramDescription);
 
         icon.sprite = SpriteAsset.getFieldValue(ElementType.fiveBomb.ToString()) as Sprite;
         icon.SetNativeSize();

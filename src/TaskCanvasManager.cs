@@ -314,7 +314,7 @@ public class TaskCanvasManager : MonoBehaviour {
 			{
 				conversationSkip.SetActive(false);
 				conversationNextPage.transform.GetChild(1).gameObject.SetActive(false);
-				conversationNextPage.GetComponentInChildren<Text>().text = LanguageManager.GetInstance().GetGameText(20004);
+				conversationNextPage.GetComponentInChildren<Text>().text = LanguageManager.GetInstance().GetGameText((int)UITextIndex.Ok);
 			}
 
 			// When the speaker changes, portrait and name mirror to the other side; flipping x
