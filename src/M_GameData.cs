@@ -209,7 +209,7 @@ public class M_GameData : MonoBehaviour {
 	}
 	public static int getLastChapter()
 	{
-		return PlayerPrefs.GetInt(M_Functions.LastChapter, 1);
+		return PlayerPrefs.GetInt(M_Functions.LastChapter, GlobalConstVariable.initial_LastChapter);
 	}
 
 	
@@ -223,7 +223,7 @@ public class M_GameData : MonoBehaviour {
 	}
 	public static int getLastLevel()
 	{
-		return PlayerPrefs.GetInt(M_Functions.LastLevel, 1);
+		return PlayerPrefs.GetInt(M_Functions.LastLevel, GlobalConstVariable.initial_LastLevel);
 	}
 
 
@@ -236,7 +236,7 @@ public class M_GameData : MonoBehaviour {
 	}
 	public static int getLevelStar(int level)
 	{
-		return PlayerPrefs.GetInt(M_Functions.Level+level.ToString(), 0);
+		return PlayerPrefs.GetInt(M_Functions.Level+level.ToString(), GlobalConstVariable.initial_LevelStar);
 	}
 	public static int getTotalStar(int endLevel)
 	{
@@ -329,7 +329,7 @@ public class M_GameData : MonoBehaviour {
 	}
 	static public int getHeart()
 	{
-		return PlayerPrefs.GetInt(M_Functions.HeartLeft, 5);
+		return PlayerPrefs.GetInt(M_Functions.HeartLeft, GlobalConstVariable.initial_heartNum);
 	}
 
 
@@ -2489,7 +2489,7 @@ public class M_GameData : MonoBehaviour {
 		// elapsed periods are credited in one call. For example, 65 minutes away with 2 hearts
 		// gives two passes, ending at 4 hearts. The loop stops at 5 hearts or when less than 30
 		// minutes remain since the moved start.
-		while (M_GameData.CheckFinishCountDownRecover () && M_GameData.getHeart () < 5) {
+		while (M_GameData.CheckFinishCountDownRecover () && M_GameData.getHeart () < GlobalConstVariable.Max_heartNum) {
 			M_GameData.setHeart (M_GameData.getHeart () + 1); 
 			M_GameData.ResetCountDownTimeRecover ();
 		}
