@@ -295,7 +295,7 @@ public class M_GameData : MonoBehaviour {
 		string start = PlayerPrefs.GetString ("countDownTime", "none");
 		if (start.Equals ("none"))
 			return 0;
-		return Mathf.Max (0, 30 * 60 - (int)System.DateTime.Now.Subtract (System.DateTime.FromBinary (System.Convert.ToInt64 (start))).TotalSeconds);
+		return Mathf.Max (0, GlobalConstVariable.countDownCD * 60 - (int)System.DateTime.Now.Subtract (System.DateTime.FromBinary (System.Convert.ToInt64 (start))).TotalSeconds);
 	}
 
 
@@ -2460,7 +2460,7 @@ public class M_GameData : MonoBehaviour {
 		System.DateTime recoverStart = System.DateTime.FromBinary (System.Convert.ToInt64 (preTime));
 		// Advances the stored recovery start by exactly one period rather than resetting it to
 		// now, so any leftover minutes carry into the next heart.
-		recoverStart += System.TimeSpan.FromMinutes (30);
+		recoverStart += System.TimeSpan.FromMinutes (GlobalConstVariable.countDownCD);
 		PlayerPrefs.SetString ("countDownTime", recoverStart.ToBinary ().ToString ());
 	}
 
@@ -2476,7 +2476,7 @@ public class M_GameData : MonoBehaviour {
 		System.DateTime recordEnd = System.DateTime.FromBinary (endTime);
 		// The stored value is the start of the current 30-minute recovery period, not its end. The
 		// check is true once more than 30 minutes have passed since then.
-		return (System.DateTime.Now.Subtract (recordEnd).TotalSeconds > 30 * 60);
+		return (System.DateTime.Now.Subtract (recordEnd).TotalSeconds > GlobalConstVariable.countDownCD * 60);
 	}
 
 	/// <summary>

@@ -595,7 +595,7 @@ public class MapSceneManager : MonoBehaviour
             {
                 TimeSpan difference = DateTime.Now.Subtract(oldDate);
                 int second = difference.Seconds == 0 ? 0 : 60 - difference.Seconds;
-                int minute = 30 - (int)difference.TotalMinutes - (difference.Seconds > 0 ? 1 : 0);
+                int minute = GlobalConstVariable.countDownCD - (int)difference.TotalMinutes - (difference.Seconds > 0 ? 1 : 0);
                 if (minute >= 0 && second >= 0)
                 {
                     countDown.text = string.Format("{0:D2}:{1:D2}", minute, second);
@@ -640,7 +640,7 @@ public class MapSceneManager : MonoBehaviour
         long temp = Convert.ToInt64(PlayerPrefs.GetString("countDownTouchTime"));
         DateTime oldDate = DateTime.FromBinary(temp);
         TimeSpan difference = DateTime.Now.Subtract(oldDate);
-        if (difference.TotalSeconds > 30f)
+        if (difference.TotalSeconds > GlobalConstVariable.countDownTouchCD)
             return true;
         else
             return false;
