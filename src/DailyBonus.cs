@@ -168,7 +168,7 @@ public class DailyBonus : MonoBehaviour
 
             if(boxs[index].transform.parent.name == "Nomus6")
             {
-                for(var i =6;i<9;i++)
+                for(var i =6;i<M_Functions.BonusBoxCount;i++)
                 {
                     BonusIcons[i].gameObject.SetActive(true);
                     BonusIcons[i].transform.DOMoveY(BonusIcons[i].transform.position.y + 50, 0.8f).SetEase(m_Curves);
