@@ -318,8 +318,8 @@ public class M_GameData : MonoBehaviour {
 	static public void AddHeart()
 	{
 		// Capped at 5 hearts.
-		int iTime = (getHeart()+1)>GlobalConstVariable.Max_heartNum?GlobalConstVariable.Max_heartNum:getHeart()+1;
-		PlayerPrefs.SetInt(M_Functions.HeartLeft, iTime);
+		int hearts = (getHeart()+1)>GlobalConstVariable.Max_heartNum?GlobalConstVariable.Max_heartNum:getHeart()+1;
+		PlayerPrefs.SetInt(M_Functions.HeartLeft, hearts);
 		
 		try
 		{
@@ -1700,8 +1700,8 @@ public class M_GameData : MonoBehaviour {
 		// Whole days since the timestamp epoch. A later day number than the stored one means
 		// nothing has been claimed today.
 		string tDate = (dt/86400).ToString(); //60 * 60 * 24秒为一天
-		int lastTurnTime = int.Parse(tDate);
-		if(lastTurnTime  > GetTurnRewardTime())//如果上次领取的天数是今天之前,即非今天
+		int today = int.Parse(tDate);
+		if(today  > GetTurnRewardTime())//如果上次领取的天数是今天之前,即非今天
 		{
 			return true;
 		}
@@ -1712,8 +1712,8 @@ public class M_GameData : MonoBehaviour {
 	{
 		long dt = M_Functions.GetTimeStampToInt64();
 		string tDate = (dt/86400).ToString(); //60 * 60 * 24秒为一天
-		int lastTurnTime = int.Parse(tDate);
-		SetTurnRewardTime(lastTurnTime);
+		int today = int.Parse(tDate);
+		SetTurnRewardTime(today);
 	}
 	#endregion 转盘
 	
@@ -1735,8 +1735,8 @@ public class M_GameData : MonoBehaviour {
 	{
 		long dt = M_Functions.GetTimeStampToInt64();
 		string tDate = (dt/86400).ToString(); //60 * 60 * 24秒为一天
-		int lastTurnTime = int.Parse(tDate);
-		if(lastTurnTime  > GetTurnPlateTime())//如果上次领取的天数是今天之前,即非今天
+		int today = int.Parse(tDate);
+		if(today  > GetTurnPlateTime())//如果上次领取的天数是今天之前,即非今天
 		{
 			return true;
 		}
@@ -1747,8 +1747,8 @@ public class M_GameData : MonoBehaviour {
 	{
 		long dt = M_Functions.GetTimeStampToInt64();
 		string tDate = (dt/86400).ToString(); //60 * 60 * 24秒为一天
-		int lastTurnTime = int.Parse(tDate);
-		SetTurnPlateTime(lastTurnTime);
+		int today = int.Parse(tDate);
+		SetTurnPlateTime(today);
 	}
 
 	#endregion
@@ -1851,12 +1851,12 @@ public class M_GameData : MonoBehaviour {
 			}
 		}
 		//随机获得权重
-		int prior = M_Functions.RandomInt(m_wholePowerOfReward);
-		int actual = 0;
+		int draw = M_Functions.RandomInt(m_wholePowerOfReward);
+		int weightSum = 0;
 		for(int i=0;i<8;i++)
 		{	
-			actual += GetRewardPower(i);
-			if(prior < actual)
+			weightSum += GetRewardPower(i);
+			if(draw < weightSum)
 			{
 				result = i;	
 				return result;
@@ -2037,14 +2037,14 @@ public class M_GameData : MonoBehaviour {
 	//*******************
 	public static float GetLevelCollectionRate(int level)
 	{
-		int tLevel = 0;
+		int levelBand = 0;
 		if(level>50)
-			tLevel = 2;
+			levelBand = 2;
 		else if(level >20)
-			tLevel = 1;
+			levelBand = 1;
 		// Row 0 covers levels up to 20, row 1 covers 21 to 50, and row 2 covers levels above 50.
 		// The column is this level's stored fail count.
-		return M_Functions.CollectionRateChange_FailTime[tLevel,PlayerPrefs.GetInt("LevelFailTime_"+level, 0)];
+		return M_Functions.CollectionRateChange_FailTime[levelBand,PlayerPrefs.GetInt("LevelFailTime_"+level, 0)];
 	}	
 
 	//当前关卡结束
@@ -2472,11 +2472,11 @@ public class M_GameData : MonoBehaviour {
 		string preTime = PlayerPrefs.GetString ("countDownTime", "none");
 		if (preTime.Equals ("none"))
 			return true;
-		long endTime = System.Convert.ToInt64(preTime);
-		System.DateTime recordEnd = System.DateTime.FromBinary (endTime);
+		long periodStartBinary = System.Convert.ToInt64(preTime);
+		System.DateTime periodStart = System.DateTime.FromBinary (periodStartBinary);
 		// The stored value is the start of the current 30-minute recovery period, not its end. The
 		// check is true once more than 30 minutes have passed since then.
-		return (System.DateTime.Now.Subtract (recordEnd).TotalSeconds > GlobalConstVariable.countDownCD * 60);
+		return (System.DateTime.Now.Subtract (periodStart).TotalSeconds > GlobalConstVariable.countDownCD * 60);
 	}
 
 	/// <summary>
