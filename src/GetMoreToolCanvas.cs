@@ -170,9 +170,6 @@ public class GetMoreToolCanvas : MonoBehaviour
     }
     private void ShadeAppear(float time)
     {
-        // Shadows the class constant with a local of the same value so the closure below captures
-        // it.
-        float shadeAlphaValue = GetMoreToolCanvas.shadeAlphaValue;
         Color tempColor = this.shade.color;
         tempColor.a = 0;
         this.shade.color = tempColor;
@@ -184,7 +181,6 @@ public class GetMoreToolCanvas : MonoBehaviour
     }
     private void ShadeDisappear(float time)
     {
-        float shadeAlphaValue = GetMoreToolCanvas.shadeAlphaValue;
         Color tempColor = this.shade.color;
         DOTween.To(delegate () { return 1f; }, delegate (float val)
         {

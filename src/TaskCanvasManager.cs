@@ -405,8 +405,7 @@ public class TaskCanvasManager : MonoBehaviour {
 		DOTween.To(
 		() => { return 0.0f; }, (val) =>
 		{
-			Vector3 tempPos = start + (destination - start) * val;
-			taskIntroduction.transform.localPosition = tempPos;
+			taskIntroduction.transform.localPosition = start + (destination - start) * val;
 			taskIntroduction.transform.localScale = new Vector3(1.0f - val, 1.0f - val, 0.0f);
 
 		}, 1.0f, 0.3f).SetDelay(0.3f).OnComplete(() =>
