@@ -162,8 +162,8 @@ public class BuyMovesManager : MonoBehaviour
 	
         if (go == Button_Close)
         {
-			// Setting ReviveTime to 5 when the player declines; the shown code reads it only for
-			// the price and the cost event name.
+			// Declining sets ReviveTime past M_Functions.MaxReviveTime, so M_GamePlay offers no
+			// further revive and ends the level with the fail popup.
 			m_levelManager.ReviveTime = 5;
 			M_GamePlay.Instance.m_gameState = M_GameState.playing;
 			isEnd = true;

@@ -152,8 +152,7 @@ public class GetMoreToolCanvas : MonoBehaviour
     {
         LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.UI_PushButton);
         int playerGold = M_GameData.GetPlayerGold();
-        // When gold is short nothing happens and the pop-up stays open; the existing comment
-        // says the button is disabled in that case.
+        // When gold is short nothing is bought and the pop-up stays open.
         if(playerGold >= itemPrice)
         {
             M_GameData.AddTool(toolType, defaultAddNum);
