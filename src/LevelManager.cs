@@ -1040,7 +1040,7 @@ public class LevelManager : MonoBehaviour
                                     // skip them.
                                     m_ColorBombs.Add(new Vector2(i, 8 - n_Upper));
                                     int[] tempData_1 = new int[4];
-                                    tempData_1[0] = 34;
+                                    tempData_1[0] = (int)M_ItemType.ColorBomb;
                                     tempData_1[2] = i;
                                     tempData_1[3] = 8 - n_Upper;
                                     PreLoadUserdPoses.Add(new Vector2(i, 8 - n_Upper));
@@ -1051,7 +1051,7 @@ public class LevelManager : MonoBehaviour
                                     break;
                                 case M_SquareState.Macaroon:
                                     int[] tempData_2 = new int[4];
-                                    tempData_2[0] = 38;
+                                    tempData_2[0] = (int)M_ItemType.Macaroon;
                                     tempData_2[2] = i;
                                     tempData_2[3] = 8 - n_Upper;
                                     PreLoadUserdPoses.Add(new Vector2(i, 8 - n_Upper));
@@ -1085,7 +1085,7 @@ public class LevelManager : MonoBehaviour
                                 case M_SquareState.ColorBomb:
                                     m_ColorBombs.Add(new Vector2(i, 8 - n_Upper));
                                     int[] tempData_1 = new int[4];
-                                    tempData_1[0] = 34;
+                                    tempData_1[0] = (int)M_ItemType.ColorBomb;
                                     tempData_1[2] = i;
                                     tempData_1[3] = 8 - n_Upper;
                                     PreLoadUserdPoses.Add(new Vector2(i, 8 - n_Upper));
@@ -1096,7 +1096,7 @@ public class LevelManager : MonoBehaviour
                                     break;
                                 case M_SquareState.Macaroon:
                                     int[] tempData_2 = new int[4];
-                                    tempData_2[0] = 38;
+                                    tempData_2[0] = (int)M_ItemType.Macaroon;
                                     tempData_2[2] = i;
                                     tempData_2[3] = 8 - n_Upper;
                                     PreLoadUserdPoses.Add(new Vector2(i, 8 - n_Upper));
@@ -2724,7 +2724,7 @@ public class LevelManager : MonoBehaviour
             {
                 Vector2 m_TargetPos = MarchManager.Instance.FindColorTarget(m_color, m_CreatePoss, true);
                 // (0, 1000) is the value that means no target was found.
-                if (m_TargetPos != new Vector2(0, 1000))
+                if (m_TargetPos != M_Functions.Pos_Unavailable)
                 {
                     m_CreatePoss.Add(m_TargetPos);
                 }
@@ -3020,7 +3020,7 @@ public class LevelManager : MonoBehaviour
         ArrayList m_CleanArray = new ArrayList();
         ArrayList m_temp = new ArrayList();
         m_temp.Add(m_TargetPos);
-        m_temp.Add(7);
+        m_temp.Add((int)M_ItemType.Stone);
         m_temp.Add(M_ItemColor.Color_Universal);
         m_CleanArray.Add(m_temp);
         MoveEffectManager.Instance.checkCleanBlock(m_CleanArray, m_TargetPos);
@@ -3089,7 +3089,7 @@ public class LevelManager : MonoBehaviour
         ArrayList m_CleanArray = new ArrayList();
         ArrayList m_temp = new ArrayList();
         m_temp.Add(m_TargetPos);
-        m_temp.Add(9);
+        m_temp.Add((int)M_ItemType.Book);
         m_temp.Add(M_ItemColor.Color_Universal);
         m_CleanArray.Add(m_temp);
         MoveEffectManager.Instance.checkCleanBlock(m_CleanArray, m_TargetPos);
@@ -3157,7 +3157,7 @@ public class LevelManager : MonoBehaviour
         ArrayList m_CleanArray = new ArrayList();
         ArrayList m_temp = new ArrayList();
         m_temp.Add(m_TargetPos);
-        m_temp.Add(10);
+        m_temp.Add((int)M_ItemType.SantaGift);
         m_temp.Add(M_ItemColor.Color_Universal);
         m_CleanArray.Add(m_temp);
         MoveEffectManager.Instance.checkCleanBlock(m_CleanArray, m_TargetPos);
@@ -3853,7 +3853,7 @@ public class LevelManager : MonoBehaviour
             if (map_Upper[9 * ColumnTopLine[m_index] + m_index] == 1 && !PreLoadUserdPoses.Contains(new Vector2(m_index, ColumnTopLine[m_index])))
             {
                 int[] tempData = new int[4];
-                tempData[0] = 6;
+                tempData[0] = (int)M_ItemType.Specail;
                 tempData[2] = m_index;
                 tempData[3] = ColumnTopLine[m_index];
                 tempData[1] = (int)m_Collections[0];
@@ -3885,7 +3885,7 @@ public class LevelManager : MonoBehaviour
                     SpecialNeeds[0]--;
                 }
                 // For collection 39 the item type is taken from the collection value.
-                if (tempData[1] == 39) { tempData[0] = tempData[1]; }
+                if (tempData[1] == (int)Collections.CookieClown) { tempData[0] = tempData[1]; }
                 m_specailItemInGame++;
                 m_PreLoadItems.Add(tempData);
                 PreLoadUserdPoses.Add(new Vector2(m_index, ColumnTopLine[m_index]));

@@ -351,11 +351,11 @@ public partial class M_GamePlay : MonoBehaviour
 							machineItem = Instantiate(m_SpecialItems[0], Vector3.zero, Quaternion.identity);
 							machineItem.GetComponent<ItemManager>().setSpecialAnim((M_SpecialAnim)_collect);
 						}
-						// The chosen need is consumed here, and the item's colour is set to 51
-						// plus the slot. DropItemDown2 relies on these colours to spot
-						// collectibles.
+						// The chosen need is consumed here, and the item's colour is set to
+						// Color_specail_Pos1 plus the slot. DropItemDown2 relies on these colours
+						// to spot collectibles.
 						m_leveManager.SpecialNeeds[_index]--;
-						machineItem.GetComponent<ItemManager>().m_Color = (M_ItemColor)(51 + _index);
+						machineItem.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1 + _index;
 						m_leveManager.m_specailItemInGame++;
 						Debug.Log("当前特殊元件数：" + m_leveManager.m_specailItemInGame + "  /" + m_leveManager.SpecialNeeds[_index]);
 					}
@@ -466,7 +466,7 @@ public partial class M_GamePlay : MonoBehaviour
 							newItem.GetComponent<ItemManager>().setSpecialAnim((M_SpecialAnim)_collect);
 						}
 						m_leveManager.SpecialNeeds[_index]--;
-						newItem.GetComponent<ItemManager>().m_Color = (M_ItemColor)(51 + _index);
+						newItem.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1 + _index;
 						m_leveManager.m_specailItemInGame++;
 					}
 					else if (isBombBox)

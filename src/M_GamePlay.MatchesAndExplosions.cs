@@ -721,7 +721,7 @@ public partial class M_GamePlay : MonoBehaviour
                         m_MgabehiteCreatePoints.Add(temp);
                     }
 
-                    if ((int) m_selectColor == 0)
+                    if (m_selectColor == M_ItemColor.Color_Null)
                     {
                         m_selectColor = item.GetComponent<ItemManager>().m_Color;
                     }
@@ -912,7 +912,7 @@ public partial class M_GamePlay : MonoBehaviour
                     m_MgabehiteCreatePoints.Add((Vector2) temp[1]);
                 }
 
-                if ((int) m_selectColor == 0)
+                if (m_selectColor == M_ItemColor.Color_Null)
                 {
                     m_selectColor = ((GameObject) temp[0]).GetComponent<ItemManager>().m_Color;
                 }

@@ -495,15 +495,15 @@ public partial class M_GamePlay : MonoBehaviour
             }
 
             ItemManager ItemManager = m_item.GetComponent<ItemManager>();
-            var type = (int)ItemManager.ItemType;
+            var type = ItemManager.ItemType;
 
             //飞天扫把可以直接排除被草封印的组件
-            if (type == 6 && m_tool_Type != M_Tool_Type.FlyBroom) {
+            if (type == M_ItemType.Specail && m_tool_Type != M_Tool_Type.FlyBroom) {
                 return;
             }
 
-            // Swap only accepts type 0 pieces; the colour cap rejects types above 5.
-            if ((type > 0 && m_tool_Type == M_Tool_Type.ExchangeItems) || (m_tool_Type == M_Tool_Type.MagicCap && type > 5))
+            // Swap only accepts Normal pieces; the colour cap rejects types above SquareMarch.
+            if ((type > M_ItemType.Normal && m_tool_Type == M_Tool_Type.ExchangeItems) || (m_tool_Type == M_Tool_Type.MagicCap && type > M_ItemType.SquareMarch))
                 return;
 
             if (m_tool_Type == M_Tool_Type.ExchangeItems && m_ExchangeItems.Contains(m_item))

@@ -497,13 +497,13 @@ public partial class M_GamePlay : MonoBehaviour {
                 //物品实例化
                 TryCreateASquareItem(M, j, i, true);
 
-               // A bottom value of 29 or 51 anywhere on the map switches on the grass or scorched
-               // mode for the whole level.
-               if(B == 29 && !m_leveManager.isMod_MagicGrass)
+               // A bottom value of MagicGrass or ScorchedPlace anywhere on the map switches on the
+               // grass or scorched mode for the whole level.
+               if(B == (int)M_SquareState.MagicGrass && !m_leveManager.isMod_MagicGrass)
                 {
                     m_leveManager.isMod_MagicGrass = true;
                 }
-                if(!m_leveManager.isMod_Scorched && B == 51)
+                if(!m_leveManager.isMod_Scorched && B == (int)M_SquareState.ScorchedPlace)
                 {
                     m_leveManager.isMod_Scorched = true;
                 }
@@ -603,8 +603,8 @@ public partial class M_GamePlay : MonoBehaviour {
                 // Here c is the row and r is the column. The map is row-major, so the index is
                 // c*9+r, while ItemPool is addressed [column, row].
                 int temp_Upper = m_leveManager.map_Upper[c* 9 + r];
-                // Cells whose upper value is 0, 14 or 100 and above get no random piece.
-                if (temp_Upper != 0 && temp_Upper != 14 && temp_Upper < 100)//表示可以放物体的地板
+                // Upper values Empty, ItemNull and Pending and above get no random piece.
+                if (temp_Upper != (int)M_SquareState.Empty && temp_Upper != (int)M_SquareState.ItemNull && temp_Upper < (int)M_SquareState.Pending)//表示可以放物体的地板
                 {
                     if (ItemPool[r, c] == null && !m_preLoadPoses.Contains(new Vector2(r, c)))
                     {
