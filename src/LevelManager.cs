@@ -2838,7 +2838,7 @@ public class LevelManager : MonoBehaviour
             {
                 temp.m_spriteRenderer.sprite = temp.m_newSprChange[1];
             }
-            temp.GetComponent<ItemManager>().CreateFourMatchItem(M_ItemType.FourMarch_Column);
+            temp.CreateFourMatchItem(M_ItemType.FourMarch_Column);
         }
         else
         {
@@ -2847,7 +2847,7 @@ public class LevelManager : MonoBehaviour
             {
                 temp.m_spriteRenderer.sprite = temp.m_newSprChange[0];
             }
-            temp.GetComponent<ItemManager>().CreateFourMatchItem(M_ItemType.FourMarch_Row);
+            temp.CreateFourMatchItem(M_ItemType.FourMarch_Row);
         }
         MoveEffectManager.Instance.entrance(m_TargetItem, m_TargetPos, 0, false);
         if (!m_UIHeadManager.isSkillReady())
@@ -3994,11 +3994,9 @@ public class LevelManager : MonoBehaviour
 
     M_ItemColor CheckLeakColor()
     {
-        M_ItemColor m_color = M_ItemColor.Color_Null;
         // FindLeakCollection returns a 1-based slot. The cast relies on colour collections sharing
         // numbers with M_ItemColor.
-        m_color = (M_ItemColor)m_Collections[m_UIHeadManager.FindLeakCollection(false) - 1];
-        return m_color;
+        return (M_ItemColor)m_Collections[m_UIHeadManager.FindLeakCollection(false) - 1];
     }
 
     public void magicBottleAddStep(Vector2 m_StartPos)

@@ -435,8 +435,7 @@ public partial class M_GamePlay : MonoBehaviour
     /// <param name="index">引起此次多重消除的类型编码</param>
     private void doMultyExplosionInList(float METime, GameObject m_item0, Vector2 m_pos0, ArrayList MultyExplosionMarch, ArrayList MultyExplosionList, bool isFiveMarchMultyExplosion, int index)
     {
-        var m_pos = m_pos0;
-        var m_pos1 = new Vector2(Mathf.RoundToInt(m_pos.x), Mathf.RoundToInt(m_pos.y));
+        var m_pos1 = new Vector2(Mathf.RoundToInt(m_pos0.x), Mathf.RoundToInt(m_pos0.y));
         //消除的对象
         var m_removePairs = new ArrayList();
 

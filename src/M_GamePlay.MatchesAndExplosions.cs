@@ -361,8 +361,7 @@ public partial class M_GamePlay : MonoBehaviour
             yield return new WaitForSeconds(UnityEngine.Random.Range(0f, 0.6f));
         }
 
-        GameObject m_Light = m_LightningHarvest;
-        GameObject lighting = Instantiate(m_Light,
+        GameObject lighting = Instantiate(m_LightningHarvest,
             localPosition + M_Functions.GamePosOffset,
             Quaternion.Euler(0, 180, (-Mathf.Atan2(temp.y, temp.x) / Mathf.PI * 180f) - 90));
         lighting.transform.localScale = new Vector2(1, lengthY);

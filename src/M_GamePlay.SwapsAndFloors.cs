@@ -461,7 +461,7 @@ public partial class M_GamePlay : MonoBehaviour {
             {
                 if (m_preLoadPoses.Contains(new Vector2(j, i)))
                 {
-                    Debug.Log("跳过格子：" + (Vector2)new Vector2(j, i));
+                    Debug.Log("跳过格子：" + new Vector2(j, i));
                     continue;
                 }
                 
@@ -482,7 +482,7 @@ public partial class M_GamePlay : MonoBehaviour {
                 temp_Floor.transform.SetParent(m_transform);               
                 // The floor is centred on the board. Column 0 sits at -4*UnitScale and column 8 at
                 // +4*UnitScale.
-                temp_Floor.GetComponent<RectTransform>().localPosition = (Vector2)new Vector2((j - 4) * UnitScale,(i - 4) * UnitScale);
+                temp_Floor.GetComponent<RectTransform>().localPosition = new Vector2((j - 4) * UnitScale,(i - 4) * UnitScale);
                 FloorPool[j,i] = temp_Floor.GetComponent<SquareManager>();
                 
                 // Maps are row-major and 9 wide, with i as the row and j as the column. For
@@ -571,7 +571,7 @@ public partial class M_GamePlay : MonoBehaviour {
                 temp_info.Go = temp_itemMachine;
                 temp_info.Manager = temp_itemMachine.GetComponent<ItemMachineManager>();
                 temp_itemMachine.transform.SetParent(transform);
-                temp_itemMachine.transform.localPosition = (Vector2)((new Vector2(temp_info.PosX,temp_info.PosY)-Vector2.one*4)*UnitScale);
+                temp_itemMachine.transform.localPosition = (new Vector2(temp_info.PosX,temp_info.PosY)-Vector2.one*4)*UnitScale;
                 temp_itemMachine.transform.localScale = Vector2.one;
 
                 temp_itemMachine.GetComponent<ItemMachineManager>().InitMachine(temp_info);

@@ -380,9 +380,8 @@ public partial class M_GamePlay : MonoBehaviour
 				if(isFirstCheck)
 				{
 					isFirstCheck = false;
-					int M_lvlNum = M_GameData.getMapLevel();
 					
-					if(m_leveManager.isMod_Guide && !M_GameData.isGuideOpened(M_lvlNum))//加载指引并且没有开始过
+					if(m_leveManager.isMod_Guide && !M_GameData.isGuideOpened(M_GameData.getMapLevel()))//加载指引并且没有开始过
 					{
 						Common_Expand.delayCall(this, ()=>{
 							m_leveManager.StartGuide(); 
