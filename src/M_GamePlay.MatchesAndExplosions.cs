@@ -613,11 +613,11 @@ public partial class M_GamePlay : MonoBehaviour
             soundCombo++;
         }
 
-        bool explored = false;
+        bool hasConvergePoint = false;
         Vector2 comboPoint = Vector2.zero;
         ArrayList checkBlocks = new ArrayList();
 
-        List<Vector2> m_MgabehiteCreatePoints = new List<Vector2>();
+        List<Vector2> clearedPoses = new List<Vector2>();
 
         M_ItemColor m_selectColor = M_ItemColor.Color_Null;
         bool isRealExplosion = false;
@@ -631,7 +631,7 @@ public partial class M_GamePlay : MonoBehaviour
             if (m_pair.Contains(m_pos))
             {
                 GameObject m_newItem = ItemPool[Mathf.RoundToInt(m_pos.x), Mathf.RoundToInt(m_pos.y)];
-                explored = true;
+                hasConvergePoint = true;
                 comboPoint = m_pos;
 
                 int addPower = 0;
@@ -717,7 +717,7 @@ public partial class M_GamePlay : MonoBehaviour
 
                     if (FloorPool[Mathf.RoundToInt(temp.x), Mathf.RoundToInt(temp.y)].CanMove)
                     {
-                        m_MgabehiteCreatePoints.Add(temp);
+                        clearedPoses.Add(temp);
                     }
 
                     if (m_selectColor == M_ItemColor.Color_Null)
@@ -825,7 +825,7 @@ public partial class M_GamePlay : MonoBehaviour
                             m_pair.Count - iceNumber, 0.4f,
                             addPower, false);
                         StartCoroutine(CreateMultyItems(m_pos, m_newItem, isRealExplosion));
-                        CheckBombColorClean(m_MgabehiteCreatePoints, m_selectColor);
+                        CheckBombColorClean(clearedPoses, m_selectColor);
                     }
                     catch
                     {
@@ -836,9 +836,9 @@ public partial class M_GamePlay : MonoBehaviour
             }
         }
 
-        if (!explored)
+        if (!hasConvergePoint)
         {
-            ArrayList m_dragons = new ArrayList(32);
+            ArrayList flyAwayItems = new ArrayList(32);
             for (int k = 0; k < m_pair.Count; k++)
             {
                 Vector2 pos = (Vector2) m_pair[k];
@@ -872,7 +872,7 @@ public partial class M_GamePlay : MonoBehaviour
                 {
                     if (FloorPool[Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.y)].CanMove)
                     {
-                        m_MgabehiteCreatePoints.Add(pos);
+                        clearedPoses.Add(pos);
                     }
 
                     explosionCount++;
@@ -885,7 +885,7 @@ public partial class M_GamePlay : MonoBehaviour
                     m_itemPair.Add(item);
                     m_itemPair.Add(pos);
 
-                    m_dragons.Add(m_itemPair);
+                    flyAwayItems.Add(m_itemPair);
 
                     ItemPool[Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.y)] = null;
                     ScoreManager.Instance.addCombos();
@@ -901,14 +901,14 @@ public partial class M_GamePlay : MonoBehaviour
                 flyDirection = -1;
             }
 
-            for (int k = 0; k < m_dragons.Count; k++)
+            for (int k = 0; k < flyAwayItems.Count; k++)
             {
-                ArrayList temp = m_dragons[k] as ArrayList;
+                ArrayList temp = flyAwayItems[k] as ArrayList;
 
                 if (FloorPool[Mathf.RoundToInt(((Vector2) temp[1]).x), Mathf.RoundToInt(((Vector2) temp[1]).y)]
                     .CanMove)
                 {
-                    m_MgabehiteCreatePoints.Add((Vector2) temp[1]);
+                    clearedPoses.Add((Vector2) temp[1]);
                 }
 
                 if (m_selectColor == M_ItemColor.Color_Null)
@@ -919,7 +919,7 @@ public partial class M_GamePlay : MonoBehaviour
                 m_moveEffectManager.removeItem((GameObject) temp[0], (Vector2) temp[1], flyDirection);
             }
 
-            CheckBombColorClean(m_MgabehiteCreatePoints, m_selectColor);
+            CheckBombColorClean(clearedPoses, m_selectColor);
         }
 
         m_moveEffectManager.checkCleanBlock(checkBlocks, comboPoint);
