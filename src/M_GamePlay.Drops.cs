@@ -208,7 +208,7 @@ public partial class M_GamePlay : MonoBehaviour
 						Vector3[] m_movePath = GetCookieDogDropPath(i, countY);
 						if (m_movePath.Length > 0)
 						{
-							DropItemDown2(ItemPool[i, countY], m_movePath);
+							DropItemDown(ItemPool[i, countY], m_movePath);
 							// A dog leaves both of its cells. Both pool entries and both floor
 							// states are cleared.
 							ItemPool[i, countY] = null;
@@ -222,7 +222,7 @@ public partial class M_GamePlay : MonoBehaviour
 						Vector3[] m_movePath = GetMovePath2(i, countY);
 						if (m_movePath.Length > 0)
 						{
-							DropItemDown2(ItemPool[i, countY], m_movePath);
+							DropItemDown(ItemPool[i, countY], m_movePath);
 							ItemPool[i, countY] = null;
 						}
 					}
@@ -246,7 +246,7 @@ public partial class M_GamePlay : MonoBehaviour
 						if (m_movePath.Length > 0)
 						{
 							HasMoreDrop = true;
-							DropItemDown2(ItemPool[i, countY], m_movePath);
+							DropItemDown(ItemPool[i, countY], m_movePath);
 							ItemPool[i, countY] = null;
 						}
 					}
@@ -352,7 +352,7 @@ public partial class M_GamePlay : MonoBehaviour
 							machineItem.GetComponent<ItemManager>().setSpecialAnim((M_SpecialAnim)_collect);
 						}
 						// The chosen need is consumed here, and the item's colour is set to
-						// Color_specail_Pos1 plus the slot. DropItemDown2 relies on these colours
+						// Color_specail_Pos1 plus the slot. DropItemDown relies on these colours
 						// to spot collectibles.
 						m_leveManager.SpecialNeeds[_index]--;
 						machineItem.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1 + _index;
@@ -387,7 +387,7 @@ public partial class M_GamePlay : MonoBehaviour
 						Debug.Log(machineItem.transform.localPosition + "@" + x + ":" + y);
 					}
 					Vector3[] m_movePath = GetMovePath2(x, y);
-					DropItemDown2(machineItem, m_movePath);
+					DropItemDown(machineItem, m_movePath);
 				}//if is null end
 			}
 			// Columns fed by a machine on top are skipped, so those spawns come only from the
@@ -494,7 +494,7 @@ public partial class M_GamePlay : MonoBehaviour
 					newItem.transform.localPosition = new Vector2((i - 4) * UnitScale, (m_leveManager.ColumnTopLine[i] - 4 + 1) * UnitScale);
 					MyDotweenAdd.FadeFrom(newItem, 0f, dropTimeUnit * 0.3f, Ease.InSine);
 					Vector3[] m_movePath = GetMovePath2(i, m_leveManager.ColumnTopLine[i] + 1);
-					DropItemDown2(newItem, m_movePath);
+					DropItemDown(newItem, m_movePath);
 				}
 			}
 			// Another wave follows after dropTimeUnit for as long as any spawn cell was empty. The
@@ -599,7 +599,7 @@ public partial class M_GamePlay : MonoBehaviour
 	/// The piece is written into ItemPool at the end of its path before it animates, so later scans
 	/// see the cell as taken. Collectibles landing on a drop position are not stored.
 	/// </summary>
-	void DropItemDown2(GameObject m_item, Vector3[] m_movePath, float waitTime = 0f)
+	void DropItemDown(GameObject m_item, Vector3[] m_movePath, float waitTime = 0f)
 	{
 
 		if (m_movePath.Length > 0)

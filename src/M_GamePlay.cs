@@ -742,7 +742,7 @@ public partial class M_GamePlay : MonoBehaviour
 									Common_Expand.delayCall(this, ()=>{
 										if(m_item == null) return;
 	
-										DropItemDown2(m_item.gameObject,path,0); 
+										DropItemDown(m_item.gameObject,path,0); 
 									}, Random.Range(1.1f,1.3f));
 								}
 								
