@@ -28,9 +28,9 @@ public partial class M_GamePlay : MonoBehaviour
             }
             // A random entrance delay of 0 to 0.5 s per piece staggers the drop-in; RandomMax
             // keeps the longest one so play waits until every piece has landed.
-            float randomSpeed = UnityEngine.Random.Range(0f, 0.5f);
-            if (RandomMax < randomSpeed)
-                RandomMax = randomSpeed;
+            float randomDelay = UnityEngine.Random.Range(0f, 0.5f);
+            if (RandomMax < randomDelay)
+                RandomMax = randomDelay;
 
             if (((M_ItemType)data[0]) == M_ItemType.Stone)
             {
@@ -40,7 +40,7 @@ public partial class M_GamePlay : MonoBehaviour
                 data[1] = data[1] - 1000; //如果是石头的话，-1000
             }
 
-            CreateAnItemInStart((M_ItemType)data[0], (M_ItemColor)data[1], data[2], data[3], randomSpeed);
+            CreateAnItemInStart((M_ItemType)data[0], (M_ItemColor)data[1], data[2], data[3], randomDelay);
         }
 
         // Second pass fills every cell with a non-zero ItemIndex, except cells already claimed by
@@ -54,13 +54,13 @@ public partial class M_GamePlay : MonoBehaviour
                 {
                     if (!m_preLoadPoses.Contains(new Vector2(i, j)))
                     {
-                        float randomSpeed = UnityEngine.Random.Range(0f, 0.5f);
-                        if (RandomMax < randomSpeed)
-                            RandomMax = randomSpeed;
+                        float randomDelay = UnityEngine.Random.Range(0f, 0.5f);
+                        if (RandomMax < randomDelay)
+                            RandomMax = randomDelay;
 
                         // ItemIndex stores colour+1 so that 0 can mean empty; CertainItem takes
                         // the zero-based colour.
-                        CreateANewItemInStart(m_leveManager.CertainItem(ItemIndex[i, j] - 1), i, j, randomSpeed);
+                        CreateANewItemInStart(m_leveManager.CertainItem(ItemIndex[i, j] - 1), i, j, randomDelay);
                     }
                 }
             }
@@ -359,14 +359,14 @@ public partial class M_GamePlay : MonoBehaviour
                 // piece and a five-match piece, each taking the colour of the piece it replaces.
                 if (i == 1)
                 {
-                    GameObject CookieDog = CreateANewItemInStart(m_leveManager.CertainItem((int)m_color - 1), (int)m_pos.x, (int)m_pos.y, 0, true);
-                    ItemManager CookieDog_Manager = CookieDog.GetComponent<ItemManager>();
-                    CookieDog_Manager.ItemType = M_ItemType.FourMarch_Column;
-                    if (CookieDog_Manager.m_newSprChange[1] != null)
+                    GameObject columnItem = CreateANewItemInStart(m_leveManager.CertainItem((int)m_color - 1), (int)m_pos.x, (int)m_pos.y, 0, true);
+                    ItemManager columnManager = columnItem.GetComponent<ItemManager>();
+                    columnManager.ItemType = M_ItemType.FourMarch_Column;
+                    if (columnManager.m_newSprChange[1] != null)
                     {
-                        CookieDog_Manager.m_spriteRenderer.sprite = CookieDog_Manager.m_newSprChange[1];
+                        columnManager.m_spriteRenderer.sprite = columnManager.m_newSprChange[1];
                     }
-                    CookieDog.GetComponent<ItemManager>().CreateFourMatchItem(M_ItemType.FourMarch_Column);
+                    columnItem.GetComponent<ItemManager>().CreateFourMatchItem(M_ItemType.FourMarch_Column);
                 }
                 else if (i == 2)
                 {
@@ -653,10 +653,10 @@ public partial class M_GamePlay : MonoBehaviour
         }
 
         // Every tool button is told the tool was used so its count can be updated.
-        GameObject[] Pools = GameObject.FindGameObjectsWithTag("ToolButton");
-        for (int i = 0; i < Pools.Length; i++)
+        GameObject[] toolButtons = GameObject.FindGameObjectsWithTag("ToolButton");
+        for (int i = 0; i < toolButtons.Length; i++)
         {
-            Pools[i].GetComponent<ToolManager>().TryUseTool(m_tool_Type);
+            toolButtons[i].GetComponent<ToolManager>().TryUseTool(m_tool_Type);
         }
     }
 
