@@ -413,7 +413,7 @@ public partial class M_GamePlay : MonoBehaviour
     /// </summary>
     private GameObject ItemMachineCreateItem(int newItemID)
     {
-        GameObject prefabItemBomb = null;
+        GameObject newItem = null;
         if (newItemID < 1000)
         {
             if (newItemID == 27)
@@ -423,9 +423,9 @@ public partial class M_GamePlay : MonoBehaviour
                     // Marks the level as having bomb boxes from the first one spawned.
                     m_leveManager.isMod_BombBox = true;
                 }
-                prefabItemBomb = GameObject.Instantiate(m_Blocks[4], Vector3.zero, Quaternion.identity);
-                prefabItemBomb.GetComponent<ItemManager>().SetBombBox(m_leveManager.BombStepInLevel);
-                prefabItemBomb.GetComponent<StoneManager>().SetStone(M_SquareState.BombBox);
+                newItem = GameObject.Instantiate(m_Blocks[4], Vector3.zero, Quaternion.identity);
+                newItem.GetComponent<ItemManager>().SetBombBox(m_leveManager.BombStepInLevel);
+                newItem.GetComponent<StoneManager>().SetStone(M_SquareState.BombBox);
 
                 // Keeps BombsInLevel matching the bomb boxes spawned, including those made after
                 // the start.
@@ -433,41 +433,41 @@ public partial class M_GamePlay : MonoBehaviour
             }
             else if (newItemID == 15)
             {
-                prefabItemBomb = GameObject.Instantiate(m_SpecialItems[0], Vector3.zero, Quaternion.identity);
-                prefabItemBomb.GetComponent<ItemManager>().setSpecialAnim(M_SpecialAnim.Pumpking);
+                newItem = GameObject.Instantiate(m_SpecialItems[0], Vector3.zero, Quaternion.identity);
+                newItem.GetComponent<ItemManager>().setSpecialAnim(M_SpecialAnim.Pumpking);
 
                 // Finds the goal slot 0..2 holding Specail_P; if there is none, slot 0 is charged.
-                var count = 0;
+                var slot = 0;
                 for (var num = 0; num < 3; num++)
                 {
                     if (m_leveManager.m_Collections[num] == Collections.Specail_P)
                     {
-                        count = num;
+                        slot = num;
                         break;
                     }
                 }
 
                 // Each pumpkin put into play lowers the number still to spawn for that goal.
-                m_leveManager.SpecialNeeds[count]--;
+                m_leveManager.SpecialNeeds[slot]--;
 
                 m_leveManager.m_specailItemInGame++;
                 // The piece colour marks which goal slot it counts toward, offset from
                 // Color_specail_Pos1.
-                prefabItemBomb.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1 + count;
+                newItem.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1 + slot;
             }
             else if (newItemID == 35)
             {
                 Debug.Log("生成随机元件");
-                prefabItemBomb = GameObject.Instantiate(m_SpecialItems[3], Vector3.zero, Quaternion.identity);
-                prefabItemBomb.GetComponent<StoneManager>().SetStone(M_SquareState.DeriveBox);
+                newItem = GameObject.Instantiate(m_SpecialItems[3], Vector3.zero, Quaternion.identity);
+                newItem.GetComponent<StoneManager>().SetStone(M_SquareState.DeriveBox);
             }
             else if (newItemID == 39)
             {
-                prefabItemBomb = GameObject.Instantiate(m_SpecialItems[7], Vector3.zero, Quaternion.identity);
+                newItem = GameObject.Instantiate(m_SpecialItems[7], Vector3.zero, Quaternion.identity);
                 var itemManager =
-                    prefabItemBomb.GetComponent<ItemManager>();
+                    newItem.GetComponent<ItemManager>();
                 CookieClowns.Add(itemManager);
-                var tempNum = 0;
+                var slot = 0;
                 // Slots 0 and 2 are checked by name; anything else falls back to slot 1, even if
                 // no slot is CookieClown.
                 if (m_leveManager.m_Collections[0] == Collections.CookieClown)
@@ -477,15 +477,15 @@ public partial class M_GamePlay : MonoBehaviour
                 else if (m_leveManager.m_Collections[2] == Collections.CookieClown)
                 {
                     itemManager.m_Color = M_ItemColor.Color_specail_Pos3;
-                    tempNum = 2;
+                    slot = 2;
                 }
                 else
                 {
                     itemManager.m_Color = M_ItemColor.Color_specail_Pos2;
-                    tempNum = 1;
+                    slot = 1;
                 }
 
-                m_leveManager.SpecialNeeds[tempNum]--;
+                m_leveManager.SpecialNeeds[slot]--;
                 m_leveManager.m_specailItemInGame++;
             }
         }
@@ -505,21 +505,21 @@ public partial class M_GamePlay : MonoBehaviour
             switch (m_type)
             {
                 case M_ItemType.Normal:
-                    prefabItemBomb = GameObject.Instantiate(m_leveManager.CertainItem(m_color), Vector3.zero,
+                    newItem = GameObject.Instantiate(m_leveManager.CertainItem(m_color), Vector3.zero,
                         Quaternion.identity);
                     break;
                 case M_ItemType.FiveMarch:
-                    prefabItemBomb = GameObject.Instantiate(m_MultyItems[1], Vector3.zero, Quaternion.identity);
+                    newItem = GameObject.Instantiate(m_MultyItems[1], Vector3.zero, Quaternion.identity);
                     break;
                 case M_ItemType.CrossMarch:
-                    prefabItemBomb = GameObject.Instantiate(m_MultyItems[3], Vector3.zero, Quaternion.identity);
-                    prefabItemBomb.GetComponent<ItemManager>().m_Color = (M_ItemColor) (m_color + 1);
-                    prefabItemBomb.GetComponent<ItemManager>().setSprite();
+                    newItem = GameObject.Instantiate(m_MultyItems[3], Vector3.zero, Quaternion.identity);
+                    newItem.GetComponent<ItemManager>().m_Color = (M_ItemColor) (m_color + 1);
+                    newItem.GetComponent<ItemManager>().setSprite();
                     break;
                 case M_ItemType.FourMarch_Column:
-                    prefabItemBomb = GameObject.Instantiate(m_leveManager.CertainItem(m_color), Vector3.zero,
+                    newItem = GameObject.Instantiate(m_leveManager.CertainItem(m_color), Vector3.zero,
                         Quaternion.identity);
-                    var itemManager_1 = prefabItemBomb.GetComponent<ItemManager>();
+                    var itemManager_1 = newItem.GetComponent<ItemManager>();
                     itemManager_1.ItemType = M_ItemType.FourMarch_Column;
                     if (itemManager_1.m_newSprChange[1] != null)
                     {
@@ -529,9 +529,9 @@ public partial class M_GamePlay : MonoBehaviour
                     itemManager_1.CreateFourMatchItem(M_ItemType.FourMarch_Column);
                     break;
                 case M_ItemType.FourMarch_Row:
-                    prefabItemBomb = GameObject.Instantiate(m_leveManager.CertainItem(m_color), Vector3.zero,
+                    newItem = GameObject.Instantiate(m_leveManager.CertainItem(m_color), Vector3.zero,
                         Quaternion.identity);
-                    var itemManager_2 = prefabItemBomb.GetComponent<ItemManager>();
+                    var itemManager_2 = newItem.GetComponent<ItemManager>();
                     itemManager_2.ItemType = M_ItemType.FourMarch_Row;
                     if (itemManager_2.m_newSprChange[0] != null)
                     {
@@ -543,7 +543,7 @@ public partial class M_GamePlay : MonoBehaviour
             }
         }
 
-        return prefabItemBomb;
+        return newItem;
     }
 
     /// <summary>
@@ -634,53 +634,53 @@ public partial class M_GamePlay : MonoBehaviour
             g2.transform.localPosition = pos;
             g2.GetComponent<ItemManager>().setSpecialAnim(M_SpecialAnim.Pumpking);
             // Same goal-slot search as for pumpkins; slot 0 is used when none matches.
-            var count = 0;
+            var slot = 0;
             for (var num = 0; num < 3; num++)
             {
                 if (m_leveManager.m_Collections[num] == Collections.Specail_P)
                 {
-                    count = num;
+                    slot = num;
                     break;
                 }
             }
 
-            m_leveManager.SpecialNeeds[count]--;
+            m_leveManager.SpecialNeeds[slot]--;
             m_leveManager.m_specailItemInGame++;
-            g2.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1 + count;
+            g2.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1 + slot;
             M_Functions.SetItemLayer(g2, i);
             ItemPool[j, i] = g2;
         }
         else if (mapIndex_Up == 115)
         {
             // Code 115 only updates the goal counts and places no piece.
-            var count = 0;
+            var slot = 0;
             for (var num = 0; num < 3; num++)
             {
                 if (m_leveManager.m_Collections[num] == Collections.Specail_P)
                 {
-                    count = num;
+                    slot = num;
                     break;
                 }
             }
 
-            m_leveManager.SpecialNeeds[count]--;
+            m_leveManager.SpecialNeeds[slot]--;
             m_leveManager.m_specailItemInGame += 1;
         }
         //小小丑
         else if (mapIndex_Up == 139)
         {
             // Code 139 likewise only updates the CookieClown counts.
-            var count = 0;
+            var slot = 0;
             for (var num = 0; num < 3; num++)
             {
                 if (m_leveManager.m_Collections[num] == Collections.CookieClown)
                 {
-                    count = num;
+                    slot = num;
                     break;
                 }
             }
 
-            m_leveManager.SpecialNeeds[count]--;
+            m_leveManager.SpecialNeeds[slot]--;
             m_leveManager.m_specailItemInGame += 1;
         }
         else if (mapIndex_Up == 35)
@@ -747,7 +747,7 @@ public partial class M_GamePlay : MonoBehaviour
             GameObject g2 = CreateANewItemInStart(m_SpecialItems[7], j, i, Random.Range(0f, 0.5f));
             var itemManager = g2.GetComponent<ItemManager>();
             CookieClowns.Add(itemManager);
-            var tempNum = 0;
+            var slot = 0;
             if (m_leveManager.m_Collections[0] == Collections.CookieClown)
             {
                 itemManager.m_Color = M_ItemColor.Color_specail_Pos1;
@@ -755,15 +755,15 @@ public partial class M_GamePlay : MonoBehaviour
             else if (m_leveManager.m_Collections[2] == Collections.CookieClown)
             {
                 itemManager.m_Color = M_ItemColor.Color_specail_Pos3;
-                tempNum = 2;
+                slot = 2;
             }
             else
             {
                 itemManager.m_Color = M_ItemColor.Color_specail_Pos2;
-                tempNum = 1;
+                slot = 1;
             }
 
-            m_leveManager.SpecialNeeds[tempNum]--;
+            m_leveManager.SpecialNeeds[slot]--;
             m_leveManager.m_specailItemInGame++;
             ItemPool[j, i] = g2;
         }
