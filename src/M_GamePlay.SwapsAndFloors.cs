@@ -210,11 +210,11 @@ public partial class M_GamePlay : MonoBehaviour {
     /// </summary>
     /// <param name="m_item"></param>
     private void CheckSpecial(GameObject m_item,Vector2 m_pos){    
-        M_ItemColor T = m_item.GetComponent<ItemManager>().m_Color;            
+        M_ItemColor color = m_item.GetComponent<ItemManager>().m_Color;            
         if(checkSpecailDrop(m_pos)){
             // A piece is collected only when the cell allows special drops and both its colour and
             // its type are in these lists. Its cell is then emptied.
-            if(T == M_ItemColor.Color_specail ||T == M_ItemColor.Color_CookieDog ||T == M_ItemColor.Color_CookieClown ||T == M_ItemColor.Color_specail_Pos1||T == M_ItemColor.Color_specail_Pos2 ||T == M_ItemColor.Color_specail_Pos3)
+            if(color == M_ItemColor.Color_specail ||color == M_ItemColor.Color_CookieDog ||color == M_ItemColor.Color_CookieClown ||color == M_ItemColor.Color_specail_Pos1||color == M_ItemColor.Color_specail_Pos2 ||color == M_ItemColor.Color_specail_Pos3)
             {
 
                 if(m_item.GetComponent<ItemManager>().ItemType == M_ItemType.Specail || m_item.GetComponent<ItemManager>().ItemType == M_ItemType.CookieDog || m_item.GetComponent<ItemManager>().ItemType == M_ItemType.CookieClown)
@@ -487,23 +487,23 @@ public partial class M_GamePlay : MonoBehaviour {
                 
                 // Maps are row-major and 9 wide, with i as the row and j as the column. For
                 // example, j=3, i=2 reads entry 21.
-                int T = m_leveManager.map_Top[i * 9 + j];
-                int M = m_leveManager.map_Upper[i * 9 + j];
-                int B = m_leveManager.map_Bottom[i * 9 + j];
+                int top = m_leveManager.map_Top[i * 9 + j];
+                int upper = m_leveManager.map_Upper[i * 9 + j];
+                int bottom = m_leveManager.map_Bottom[i * 9 + j];
                 // setState takes its arguments in the order upper, bottom, top. This differs from
                 // the order the values are read above.
-                FloorPool[j, i].setState((M_SquareState)M, (M_SquareState)B, (M_SquareState)T);
+                FloorPool[j, i].setState((M_SquareState)upper, (M_SquareState)bottom, (M_SquareState)top);
 
                 //物品实例化
-                TryCreateASquareItem(M, j, i, true);
+                TryCreateASquareItem(upper, j, i, true);
 
                // A bottom value of MagicGrass or ScorchedPlace anywhere on the map switches on the
                // grass or scorched mode for the whole level.
-               if(B == (int)M_SquareState.MagicGrass && !m_leveManager.isMod_MagicGrass)
+               if(bottom == (int)M_SquareState.MagicGrass && !m_leveManager.isMod_MagicGrass)
                 {
                     m_leveManager.isMod_MagicGrass = true;
                 }
-                if(!m_leveManager.isMod_Scorched && B == (int)M_SquareState.ScorchedPlace)
+                if(!m_leveManager.isMod_Scorched && bottom == (int)M_SquareState.ScorchedPlace)
                 {
                     m_leveManager.isMod_Scorched = true;
                 }
@@ -828,10 +828,10 @@ public partial class M_GamePlay : MonoBehaviour {
                     //鼠标按住时检测偏移量判断交换物体
                     if (Mathf.Abs(mous.x - StartPos.x) > SlideUnit && Mathf.Abs(mous.x - StartPos.x) > Mathf.Abs(mous.y - StartPos.y))//左右交换
                     {
-                        int Flag = (int)(mous.x - StartPos.x);
-                        // Flag/|Flag| gives the direction. For example, dx = 35.7 truncates to 35,
+                        int dx = (int)(mous.x - StartPos.x);
+                        // dx/|dx| gives the direction. For example, 35.7 truncates to dx = 35,
                         // which gives +1.
-                        Vector2 target = new Vector2(Flag / Mathf.Abs(Flag), 0);
+                        Vector2 target = new Vector2(dx / Mathf.Abs(dx), 0);
                         targetPositionByIndex = currentPositionByIndex + target;
                         targetPositionByPexil = targetPositionByIndex * UnitScale;
                         if (!checkEdgeByIndex(targetPositionByIndex))
@@ -851,8 +851,8 @@ public partial class M_GamePlay : MonoBehaviour {
                     }
                     else if (Mathf.Abs(mous.y - StartPos.y) > SlideUnit)//上下交换
                     {
-                        int Flag = (int)(mous.y - StartPos.y);
-                        Vector2 target = new Vector2(0, Flag / Mathf.Abs(Flag));
+                        int dy = (int)(mous.y - StartPos.y);
+                        Vector2 target = new Vector2(0, dy / Mathf.Abs(dy));
                         targetPositionByIndex = currentPositionByIndex + target;
                         targetPositionByPexil = targetPositionByIndex * UnitScale;
                         if (!checkEdgeByIndex(targetPositionByIndex))
