@@ -16,26 +16,26 @@ public partial class M_GamePlay : MonoBehaviour
 	public Vector3[] GetMovePath2(int x, int y, bool isSolo = false)
 	{
 		ArrayList arrayList = new ArrayList();
-		int num = 0;
-		int num2 = 0;
+		int lastDirection = 0;
+		int runLength = 0;
 		for (int i = y - 1; i >= 0; i--)
 		{
 			if (this.ItemPool[x, i] == null && this.FloorPool[x, i].CanMove)
 			{
-				// num holds the last direction (0 down, 1 left, 2 right), and num2 goes negative
-				// once the piece has moved. The first move, or another move the same way, only
-				// extends the run. A change of direction first records the corner cell at row i +
-				// 1.
-				if (num == 0 || num2 == 0)
+				// lastDirection holds the last direction (0 down, 1 left, 2 right), and runLength
+				// goes negative once the piece has moved. The first move, or another move the
+				// same way, only extends the run. A change of direction first records the corner
+				// cell at row i + 1.
+				if (lastDirection == 0 || runLength == 0)
 				{
-					num2--;
+					runLength--;
 				}
-				else if (num2 < 0)
+				else if (runLength < 0)
 				{
 					arrayList.Add(new Vector3((float)x, (float)(i + 1), 0f));
-					num2 = -1;
+					runLength = -1;
 				}
-				num = 0;
+				lastDirection = 0;
 				if (i == 0)
 				{
 					arrayList.Add(new Vector3((float)x, (float)i, 0f));
@@ -45,16 +45,16 @@ public partial class M_GamePlay : MonoBehaviour
 			{
 				if (x > 0 && this.ItemPool[x - 1, i] == null && this.FloorPool[x - 1, i].CanMove && this.checkCanSlip(x - 1, i, true))
 				{
-					if (num == 1 || num2 == 0)
+					if (lastDirection == 1 || runLength == 0)
 					{
-						num2--;
+						runLength--;
 					}
-					else if (num2 < 0)
+					else if (runLength < 0)
 					{
 						arrayList.Add(new Vector3((float)x, (float)(i + 1), 0f));
-						num2 = -1;
+						runLength = -1;
 					}
-					num = 1;
+					lastDirection = 1;
 					x--;
 					if (i == 0)
 					{
@@ -63,16 +63,16 @@ public partial class M_GamePlay : MonoBehaviour
 				}
 				else if (x < 8 && this.ItemPool[x + 1, i] == null && this.FloorPool[x + 1, i].CanMove && this.checkCanSlip(x + 1, i, false))
 				{
-					if (num == 2 || num2 == 0)
+					if (lastDirection == 2 || runLength == 0)
 					{
-						num2--;
+						runLength--;
 					}
-					else if (num2 < 0)
+					else if (runLength < 0)
 					{
 						arrayList.Add(new Vector3((float)x, (float)(i + 1), 0f));
-						num2 = -1;
+						runLength = -1;
 					}
-					num = 2;
+					lastDirection = 2;
 					x++;
 					if (i == 0)
 					{
@@ -82,8 +82,8 @@ public partial class M_GamePlay : MonoBehaviour
 				else
 				{
 					// The piece is blocked here, so the path ends at the last cell reached. If
-					// even the first step failed, num2 is still 0 and the path is empty.
-					if (num2 < 0)
+					// even the first step failed, runLength is still 0 and the path is empty.
+					if (runLength < 0)
 					{
 						arrayList.Add(new Vector3((float)x, (float)(i + 1), 0f));
 					}
@@ -92,7 +92,7 @@ public partial class M_GamePlay : MonoBehaviour
 			}
 			else
 			{
-				if (num2 < 0)
+				if (runLength < 0)
 				{
 					arrayList.Add(new Vector3((float)x, (float)(i + 1), 0f));
 				}
@@ -118,8 +118,8 @@ public partial class M_GamePlay : MonoBehaviour
 	public Vector3[] GetCookieDogDropPath(int x, int y)
 	{
 		ArrayList arrayList = new ArrayList();
-		int num = 0;
-		int num2 = 0;
+		int dropLength = 0;
+		int freeRight = 0;
 		for (int i = y - 1; i >= 0; i--)
 		{
 			if (this.FloorPool[x, i].isBlocked || this.FloorPool[x + 1, i].isBlocked)
@@ -128,18 +128,18 @@ public partial class M_GamePlay : MonoBehaviour
 			}
 			if (this.ItemPool[x, i] == null && this.FloorPool[x, i].CanMove)
 			{
-				num++;
+				dropLength++;
 			}
 			if (this.ItemPool[x + 1, i] == null && this.FloorPool[x + 1, i].CanMove)
 			{
-				num2++;
+				freeRight++;
 			}
 		}
-		if (num2 < num)
+		if (freeRight < dropLength)
 		{
-			num = num2;
+			dropLength = freeRight;
 		}
-		for (int j = 1; j <= num; j++)
+		for (int j = 1; j <= dropLength; j++)
 		{
 			arrayList.Add(new Vector3((float)x, (float)(y - j), 0f));
 		}
@@ -235,13 +235,13 @@ public partial class M_GamePlay : MonoBehaviour
 		{
 			for (int j = 0; j < 9; j++)
 			{
-				GameObject gameObject = this.ItemPool[i, j];
-				if (gameObject != null)
+				GameObject item = this.ItemPool[i, j];
+				if (item != null)
 				{
-					Transform transform = gameObject.transform;
-					transform.localPosition = new Vector2(((float)i - 4f) * this.UnitScale, ((float)j - 4f) * this.UnitScale);
-					transform.localRotation = Quaternion.identity;
-					transform.localScale = Vector3.one;
+					Transform itemTransform = item.transform;
+					itemTransform.localPosition = new Vector2(((float)i - 4f) * this.UnitScale, ((float)j - 4f) * this.UnitScale);
+					itemTransform.localRotation = Quaternion.identity;
+					itemTransform.localScale = Vector3.one;
 				}
 			}
 		}
@@ -275,8 +275,8 @@ public partial class M_GamePlay : MonoBehaviour
 		{
 			for (int j = 0; j < 9; j++)
 			{
-				GameObject gameObject = this.ItemPool[i, j];
-				if (gameObject != null)
+				GameObject item = this.ItemPool[i, j];
+				if (item != null)
 				{
 					this.ItemPool[i, j].GetComponent<ItemManager>().stopAnimaiton();
 				}
@@ -527,10 +527,10 @@ public partial class M_GamePlay : MonoBehaviour
 					// The matching pieces (types below Specail) get the lightning loop.
 					if (this.ItemPool[j, i].GetComponent<ItemManager>().ItemType < M_ItemType.Specail)
 					{
-						GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_lightning, Vector2.zero, Quaternion.identity);
-						gameObject.transform.parent = this.ItemPool[j, i].transform;
-						gameObject.transform.localPosition = Vector2.zero;
-						gameObject.GetComponent<SkeletonAnimation>().state.SetAnimation(1, M_Functions.AniamtionAction.putong_xunhuan_5, true);
+						GameObject lightning = UnityEngine.Object.Instantiate<GameObject>(this.m_lightning, Vector2.zero, Quaternion.identity);
+						lightning.transform.parent = this.ItemPool[j, i].transform;
+						lightning.transform.localPosition = Vector2.zero;
+						lightning.GetComponent<SkeletonAnimation>().state.SetAnimation(1, M_Functions.AniamtionAction.putong_xunhuan_5, true);
 					}
 				}
 			}
@@ -679,12 +679,12 @@ public partial class M_GamePlay : MonoBehaviour
 	/// </summary>
 	public void ColorBombStart(Vector2 Pos)
 	{
-		int num = Mathf.RoundToInt(Pos.x);
-		int num2 = Mathf.RoundToInt(Pos.y);
-		this.FloorPool[num, num2].setState_Upper(M_SquareState.Normal);
-		this.FloorPool[num + 1, num2].setState_Upper(M_SquareState.Normal);
-		this.FloorPool[num, num2 + 1].setState_Upper(M_SquareState.Normal);
-		this.FloorPool[num + 1, num2 + 1].setState_Upper(M_SquareState.Normal);
+		int bombX = Mathf.RoundToInt(Pos.x);
+		int bombY = Mathf.RoundToInt(Pos.y);
+		this.FloorPool[bombX, bombY].setState_Upper(M_SquareState.Normal);
+		this.FloorPool[bombX + 1, bombY].setState_Upper(M_SquareState.Normal);
+		this.FloorPool[bombX, bombY + 1].setState_Upper(M_SquareState.Normal);
+		this.FloorPool[bombX + 1, bombY + 1].setState_Upper(M_SquareState.Normal);
 		ArrayList checkPairs = new ArrayList();
 		int num3 = 1;
 		for (int i = 0; i < 9; i++)
@@ -693,30 +693,30 @@ public partial class M_GamePlay : MonoBehaviour
 			{
 				if (this.ItemPool[j, i] != null && !this.m_MultyExplosionMarch.Contains(new Vector2((float)j, (float)i)) && !this.m_wholeMarch.Contains(new Vector2((float)j, (float)i)) && !this.m_CleanItems.Contains(this.ItemPool[j, i]))
 				{
-					ArrayList arrayList2 = new ArrayList();
+					ArrayList cleanPair = new ArrayList();
 					this.m_wholeMarch.Add(new Vector2((float)j, (float)i));
-					arrayList2.Add(new Vector2((float)j, (float)i));
-					arrayList2.Add(this.ItemPool[j, i]);
-					num3 = Mathf.Min(M_Functions.CheckDistanceByIndex(new Vector2((float)num, (float)num2), new Vector2((float)j, (float)i)), M_Functions.CheckDistanceByIndex(new Vector2((float)(num + 1), (float)(num2 + 1)), new Vector2((float)j, (float)i)));
-					arrayList2.Add((new Vector2((float)num + 0.5f, (float)num2 + 0.5f) - new Vector2((float)j, (float)i)).magnitude);
-					this.m_CleanItems.Add(arrayList2);
+					cleanPair.Add(new Vector2((float)j, (float)i));
+					cleanPair.Add(this.ItemPool[j, i]);
+					num3 = Mathf.Min(M_Functions.CheckDistanceByIndex(new Vector2((float)bombX, (float)bombY), new Vector2((float)j, (float)i)), M_Functions.CheckDistanceByIndex(new Vector2((float)(bombX + 1), (float)(bombY + 1)), new Vector2((float)j, (float)i)));
+					cleanPair.Add((new Vector2((float)bombX + 0.5f, (float)bombY + 0.5f) - new Vector2((float)j, (float)i)).magnitude);
+					this.m_CleanItems.Add(cleanPair);
 				}
 				else if (this.FloorPool[j, i].SquareState == M_SquareState.Macaroon)
 				{
-					ArrayList arrayList3 = new ArrayList();
-					arrayList3.Add(new Vector2((float)j, (float)i));
-					arrayList3.Add(M_ItemType.Macaroon);
-					arrayList3.Add(M_ItemColor.Color_Null);
-					if (!checkPairs.Contains(arrayList3))
+					ArrayList macaroonPair = new ArrayList();
+					macaroonPair.Add(new Vector2((float)j, (float)i));
+					macaroonPair.Add(M_ItemType.Macaroon);
+					macaroonPair.Add(M_ItemColor.Color_Null);
+					if (!checkPairs.Contains(macaroonPair))
 					{
-						checkPairs.Add(arrayList3);
+						checkPairs.Add(macaroonPair);
 					}
 				}
 			}
 		}
 		ArrayList checkedPairs = this.m_CleanItems;
-		float num4 = 0f;
-		float num5 = 0f;
+		float longestDelay = 0f;
+		float delay = 0f;
 		this.m_moveEffectManager.m_wholeCheckedPos.Clear();
 		int k = 0;
 		int count = checkedPairs.Count;
@@ -725,10 +725,10 @@ public partial class M_GamePlay : MonoBehaviour
 			ArrayList m_pair = (ArrayList)checkedPairs[k];
 			// The delay grows with distance from the bomb centre: a cell 4 away waits about 0.32
 			// s, plus or minus 10%.
-			num5 = (float)((ArrayList)checkedPairs[k])[2] * 0.08f * UnityEngine.Random.Range(0.9f, 1.1f);
-			if (num4 < num5)
+			delay = (float)((ArrayList)checkedPairs[k])[2] * 0.08f * UnityEngine.Random.Range(0.9f, 1.1f);
+			if (longestDelay < delay)
 			{
-				num4 = num5;
+				longestDelay = delay;
 			}
 			Common_Expand.delayCall(this, delegate
 			{
@@ -739,8 +739,8 @@ public partial class M_GamePlay : MonoBehaviour
 				if (m_item != null)
 				{
 					float duration = 0.4f * UnityEngine.Random.Range(0.75f, 1.4f);
-					Vector2 a = (m_pos - Pos).normalized * 80f + Vector2.up * 40f;
-					m_item.transform.DOPunchPosition(a, duration, 1, 1f, false).SetEase(Ease.OutQuart);
+					Vector2 punchOffset = (m_pos - Pos).normalized * 80f + Vector2.up * 40f;
+					m_item.transform.DOPunchPosition(punchOffset, duration, 1, 1f, false).SetEase(Ease.OutQuart);
 					m_item.transform.DOScale(1.6f, duration).SetEase(Ease.OutSine);
 					M_ItemType m_type = m_item.GetComponent<ItemManager>().ItemType;
 					M_ItemColor m_color = m_item.GetComponent<ItemManager>().m_Color;
@@ -764,12 +764,12 @@ public partial class M_GamePlay : MonoBehaviour
 						}
 					}, duration);
 				}
-			}, num5);
+			}, delay);
 			k++;
 		}
 		// Each punch lasts at most 0.4 * 1.4 = 0.56 s, so ending 0.6 s after the latest start lets
 		// every item finish first.
-		Common_Expand.delayCall(this, new Action(this.ColorBombOver), num4 + 0.6f);
+		Common_Expand.delayCall(this, new Action(this.ColorBombOver), longestDelay + 0.6f);
 	}
 
 	private void ColorBombOver()
@@ -782,25 +782,25 @@ public partial class M_GamePlay : MonoBehaviour
 
 	private void DoAColorBombClean(ArrayList m_itemPair)
 	{
-		GameObject gameObject = (GameObject)m_itemPair[1];
-		Vector2 vector = (Vector2)m_itemPair[0];
-		if (gameObject != null)
+		GameObject item = (GameObject)m_itemPair[1];
+		Vector2 pos = (Vector2)m_itemPair[0];
+		if (item != null)
 		{
-			M_ItemType itemType = gameObject.GetComponent<ItemManager>().ItemType;
+			M_ItemType itemType = item.GetComponent<ItemManager>().ItemType;
 			if (itemType < M_ItemType.Specail)
 			{
 				ScoreManager.Instance.addCombos();
-				int num = 1;
-				if (vector.x > 4.5f)
+				int direction = 1;
+				if (pos.x > 4.5f)
 				{
-					num = -1;
+					direction = -1;
 				}
-				if (gameObject != null && !this.m_moveEffectManager.tryCleanLock(vector))
+				if (item != null && !this.m_moveEffectManager.tryCleanLock(pos))
 				{
-					this.m_moveEffectManager.removeItem(gameObject, vector, num, false, true);
-					if (gameObject.GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
+					this.m_moveEffectManager.removeItem(item, pos, direction, false, true);
+					if (item.GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
 					{
-						this.ItemPool[(int)vector.x, (int)vector.y] = null;
+						this.ItemPool[(int)pos.x, (int)pos.y] = null;
 					}
 				}
 			}
@@ -809,8 +809,8 @@ public partial class M_GamePlay : MonoBehaviour
 
 	public void OpenPopupStart()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_PopupCanvas_Start, Vector2.zero, Quaternion.identity);
-		gameObject.GetComponent<LevelStartCanvasManager>().Initialize(M_GameData.getMapLevel());
+		GameObject popup = UnityEngine.Object.Instantiate<GameObject>(this.m_PopupCanvas_Start, Vector2.zero, Quaternion.identity);
+		popup.GetComponent<LevelStartCanvasManager>().Initialize(M_GameData.getMapLevel());
 	}
 
 	/// <summary>
