@@ -243,7 +243,7 @@ public class LevelManager : MonoBehaviour
     [HideInInspector]
     public List<Sprite> collectItems = new List<Sprite>();
 
-    int[] map0 = new int[]
+    int[] initialUpperMap = new int[]
     {
         1, 1, 1, 1, 1, 1, 1, 1, 1,
         1, 1, 1, 1, 1, 1, 1, 1, 1,
@@ -256,7 +256,7 @@ public class LevelManager : MonoBehaviour
         1, 1, 1, 1, 1, 1, 1, 1, 1
     };
 
-    int[] map1 = new int[]
+    int[] initialBottomMap = new int[]
     {
         1, 1, 1, 1, 1, 1, 1, 1, 1,
         1, 1, 1, 1, 1, 1, 1, 1, 1,
@@ -269,7 +269,7 @@ public class LevelManager : MonoBehaviour
         1, 1, 1, 1, 1, 1, 1, 1, 1
     };
 
-    int[] map2 = new int[]
+    int[] initialTopMap = new int[]
     {
         1, 1, 1, 1, 1, 1, 1, 1, 1,
         1, 1, 1, 1, 1, 1, 1, 1, 1,
@@ -493,18 +493,18 @@ public class LevelManager : MonoBehaviour
     {
         PlayerPrefs.SetInt("adsString" + AdsID.ads4.ToString(), 0);
         //读取地图
-        map_Upper = map0;
-        map_Bottom = map1;
-        map_Top = map2;
+        map_Upper = initialUpperMap;
+        map_Bottom = initialBottomMap;
+        map_Top = initialTopMap;
 
         string filename = string.Empty;
 
-        TextAsset Mapdata = Resources.Load("LevelRes/Maps/" + filename + MapCount.ToString()) as TextAsset;
-        // A missing resource leaves Mapdata null, and this line then throws.
-        string MapData = Mapdata.text;
+        TextAsset mapAsset = Resources.Load("LevelRes/Maps/" + filename + MapCount.ToString()) as TextAsset;
+        // A missing resource leaves mapAsset null, and this line then throws.
+        string mapText = mapAsset.text;
         // Lines split only on "\n", so a trailing "\r" stays on each line. Every field is trimmed
         // before it is parsed.
-        string[] allLines = MapData.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
+        string[] allLines = mapText.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
         int n_Upper = 0;
         int n_Bottom = 0;
         int n_Top = 0;
@@ -1266,8 +1266,8 @@ public class LevelManager : MonoBehaviour
 
         // The width/height ratio is capped at 0.62, and y is scaled by 0.5625 / ratio. For
         // example, 1080×1920 gives factor 1, and 1080×2340 gives about 1.22.
-        float HeightRate = 1f * Screen.width / Screen.height;
-        if (HeightRate > 0.62f) HeightRate = 0.62f;
+        float widthToHeight = 1f * Screen.width / Screen.height;
+        if (widthToHeight > 0.62f) widthToHeight = 0.62f;
         float scale = 1f;
         if (m_guideInfo.WindowPos.y < -1f)
         {
@@ -1277,7 +1277,7 @@ public class LevelManager : MonoBehaviour
         // File positions are in cells from the corner, and subtracting 4 centres them.
         m_guideInfo.WindowPos -= Vector2.one * 4f;
         m_guideInfo.WindowPos.x *= scale;
-        m_guideInfo.WindowPos.y *= (1f / HeightRate) * (1080f / 1920f);
+        m_guideInfo.WindowPos.y *= (1f / widthToHeight) * (1080f / 1920f);
         // The active area is the window shrunk by half a cell on each side. For example, a centred
         // 4×2 window gives (−240, −80) to (240, 80) at UnitScale 160.
         ActivePosMin_Guide = (m_guideInfo.WindowPos - m_guideInfo.WindowScale / 2 + Vector2.one * 0.5f) * UnitScale;
@@ -1811,10 +1811,10 @@ public class LevelManager : MonoBehaviour
         // Bomb boxes are reset, and the state moves to waitToCreateNew in place of playing.
         if (isMod_BombBox)
         {
-            GameObject[] m_tempCounts = GameObject.FindGameObjectsWithTag("Item_Bomb");
-            for (int i = 0; i < m_tempCounts.Length; i++)
+            GameObject[] bombItems = GameObject.FindGameObjectsWithTag("Item_Bomb");
+            for (int i = 0; i < bombItems.Length; i++)
             {
-                m_tempCounts[i].GetComponent<ItemManager>().CleanBombFrog();
+                bombItems[i].GetComponent<ItemManager>().CleanBombFrog();
             }
             for (int i = 0; i < 9; i++)
             {
@@ -1928,17 +1928,17 @@ public class LevelManager : MonoBehaviour
         ArrayList objsPos = new ArrayList();
         for (int i = 0, length = m_PreloadPendingItems.Count; i < length; i++)
         {
-            int[] m_Index = (int[])m_PreloadPendingItems[i];
+            int[] preloadItem = (int[])m_PreloadPendingItems[i];
             float t = UnityEngine.Random.Range(0, 0.5f);
-            int posX = m_Index[2];
-            int posY = m_Index[3];
-            M_ItemType m_tempType = (M_ItemType)m_Index[0];
+            int posX = preloadItem[2];
+            int posY = preloadItem[3];
+            M_ItemType m_tempType = (M_ItemType)preloadItem[0];
             switch (m_tempType)
             {
                 case M_ItemType.Stone:
                     // Stone entries carry 1000 on top of their colour value. It is taken off
                     // before creating the item, and the stored array is changed in place.
-                    m_Index[1] -= 1000;
+                    preloadItem[1] -= 1000;
                     break;
                 default:
                     break;
@@ -1951,7 +1951,7 @@ public class LevelManager : MonoBehaviour
                 m_hasCloud = true;
             }
 
-            m_gamePlay.CreateAnItemInStart((M_ItemType)m_Index[0], (M_ItemColor)m_Index[1], posX, posY, t);
+            m_gamePlay.CreateAnItemInStart((M_ItemType)preloadItem[0], (M_ItemColor)preloadItem[1], posX, posY, t);
         }
         for (int i = 0; i < 9; i++)
         {
@@ -1971,10 +1971,10 @@ public class LevelManager : MonoBehaviour
 
         if (m_hasCloud)
         {
-            GameObject[] m_tempCounts = GameObject.FindGameObjectsWithTag("Edges");
-            for (int i = 0; i < m_tempCounts.Length; i++)
+            GameObject[] edgeObjects = GameObject.FindGameObjectsWithTag("Edges");
+            for (int i = 0; i < edgeObjects.Length; i++)
             {
-                GameObject.Destroy(m_tempCounts[i]);
+                GameObject.Destroy(edgeObjects[i]);
             }
 
             GameObject[] m_tempClouds = GameObject.FindGameObjectsWithTag("Clouds");
@@ -2830,24 +2830,24 @@ public class LevelManager : MonoBehaviour
     {
         GameObject m_TargetItem = m_gamePlay.ItemPool[(int)m_TargetPos.x, (int)m_TargetPos.y];
         LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.MultyItemCreate_Four);
-        ItemManager temp = m_TargetItem.GetComponent<ItemManager>();
+        ItemManager itemManager = m_TargetItem.GetComponent<ItemManager>();
         if (M_Functions.RandomInt(100) < 50)
         {
-            temp.ItemType = M_ItemType.FourMarch_Column;
-            if (temp.m_newSprChange[1] != null)
+            itemManager.ItemType = M_ItemType.FourMarch_Column;
+            if (itemManager.m_newSprChange[1] != null)
             {
-                temp.m_spriteRenderer.sprite = temp.m_newSprChange[1];
+                itemManager.m_spriteRenderer.sprite = itemManager.m_newSprChange[1];
             }
-            temp.CreateFourMatchItem(M_ItemType.FourMarch_Column);
+            itemManager.CreateFourMatchItem(M_ItemType.FourMarch_Column);
         }
         else
         {
-            temp.ItemType = M_ItemType.FourMarch_Row;
-            if (temp.m_newSprChange[0] != null)
+            itemManager.ItemType = M_ItemType.FourMarch_Row;
+            if (itemManager.m_newSprChange[0] != null)
             {
-                temp.m_spriteRenderer.sprite = temp.m_newSprChange[0];
+                itemManager.m_spriteRenderer.sprite = itemManager.m_newSprChange[0];
             }
-            temp.CreateFourMatchItem(M_ItemType.FourMarch_Row);
+            itemManager.CreateFourMatchItem(M_ItemType.FourMarch_Row);
         }
         MoveEffectManager.Instance.entrance(m_TargetItem, m_TargetPos, 0, false);
         if (!m_UIHeadManager.isSkillReady())
@@ -3580,7 +3580,7 @@ public class LevelManager : MonoBehaviour
         int total_AfterRate = 0;
         float m_NoMachtingRate_After = 1;
         float m_MatchingRate_After = 1;
-        float RateRate = 1;
+        float boostFactor = 1;
         ArrayList m_ChangeIndexes = new ArrayList();
         if (isLastStep)
         {
@@ -3599,7 +3599,7 @@ public class LevelManager : MonoBehaviour
                     }
                 }
             }
-            RateRate = M_Functions.CollectionRateChange_LastStep * M_GameData.GetLevelCollectionRate(MapCount);
+            boostFactor = M_Functions.CollectionRateChange_LastStep * M_GameData.GetLevelCollectionRate(MapCount);
         }
         else
         {
@@ -3607,7 +3607,7 @@ public class LevelManager : MonoBehaviour
             {
                 addChangeIndex(m_ChangeIndexes, i);
             }
-            RateRate = M_GameData.GetLevelCollectionRate(MapCount);
+            boostFactor = M_GameData.GetLevelCollectionRate(MapCount);
         }
         int CanChangeItemCount = m_ChangeIndexes.Count;
         // Every goal can already be complete, or it can map to no item. The list is then empty and
@@ -3620,7 +3620,7 @@ public class LevelManager : MonoBehaviour
         for (int i = 0; i < CanChangeItemCount; i++)
         {
             total_OrigRate += OrigRates[(int)m_ChangeIndexes[i]];
-            total_AfterRate += (int)(OrigRates[(int)m_ChangeIndexes[i]] * RateRate);
+            total_AfterRate += (int)(OrigRates[(int)m_ChangeIndexes[i]] * boostFactor);
         }
         // The cap starts at 100. It loses the current rate of every unfinished colour goal that is
         // not being boosted, so those goals keep their share untouched.
