@@ -380,9 +380,8 @@ public partial class M_GamePlay : MonoBehaviour
 				if(isFirstCheck)
 				{
 					isFirstCheck = false;
-					int M_lvlNum = M_GameData.getMapLevel();
 					
-					if(m_leveManager.isMod_Guide && !M_GameData.isGuideOpened(M_lvlNum))//加载指引并且没有开始过
+					if(m_leveManager.isMod_Guide && !M_GameData.isGuideOpened(M_GameData.getMapLevel()))//加载指引并且没有开始过
 					{
 						Common_Expand.delayCall(this, ()=>{
 							m_leveManager.StartGuide(); 
@@ -743,7 +742,7 @@ public partial class M_GamePlay : MonoBehaviour
 									Common_Expand.delayCall(this, ()=>{
 										if(m_item == null) return;
 	
-										DropItemDown2(m_item.gameObject,path,0); 
+										DropItemDown(m_item.gameObject,path,0); 
 									}, Random.Range(1.1f,1.3f));
 								}
 								
