@@ -94,9 +94,9 @@ public class AdsManager : MonoBehaviour
     /// <summary>
     /// The parameter is true when the app is paused; an "Open" ad is requested at that moment.
     /// </summary>
-    void OnApplicationPause(bool focus)
+    void OnApplicationPause(bool pauseStatus)
     {
-        if (focus)
+        if (pauseStatus)
         {
             Glb<Quick_Android>.Inst.ShowAd("Open");
         }

@@ -207,17 +207,17 @@ public class DailyCheckCanvasManager : MonoBehaviour
         this.closeBtn.GetComponent<NewTween>().PlayOutAnimation();
         float shadeAlphaValue = 0.49019608f;
         Color tempColor = this.shade.color;
-        float Appear_Time = 0.3f;
         float delayTime = 0.3f;
+        float Disappear_Time = 0.3f;
         DOTween.To(delegate () { return 1f; }, delegate (float val)
         {
             DailyCheckCanvas.transform.localScale = new Vector3(val, val, 0);
             tempColor.a = val * shadeAlphaValue;
             shade.color = tempColor;
-        }, 0, delayTime).OnComplete(delegate () {
+        }, 0, Disappear_Time).OnComplete(delegate () {
             MapSceneStatus.SetFinishDailyCheck(true);
             Destroy(this.gameObject);
-        }).SetDelay(Appear_Time);
+        }).SetDelay(delayTime);
 
     }
 

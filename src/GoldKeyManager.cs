@@ -31,7 +31,7 @@ public class GoldKeyManager : MonoBehaviour
     private Spine.Unity.SkeletonAnimation m_BearAnimation;
 
     private string Anim_Head = "D_";
-    private int index0 = 1;
+    private int collectionSlot = 1;
 
     // other
     [SerializeField]
@@ -95,9 +95,9 @@ public class GoldKeyManager : MonoBehaviour
         m_BearAnimation.state.Complete += state_End;
         // This reads the quaternion z component, not an angle in degrees: 0 or 1 means no rotation
         // or a 180° turn, so any other value is treated as a quarter turn.
-        float angle = this.transform.localRotation.z;
+        float rotationZ = this.transform.localRotation.z;
 
-        if (angle == 0 || angle == 1)
+        if (rotationZ == 0 || rotationZ == 1)
         {
             if (isSmall)
             {
@@ -205,17 +205,17 @@ public class GoldKeyManager : MonoBehaviour
         }
         
         // Chooses the collection slot that holds keys: slot 1 by default, otherwise slot 2 or 3 if
-        // either is a large or small key slot; index0 and m_TargetPos must stay paired.
-        index0 = 1;
+        // either is a large or small key slot; collectionSlot and m_TargetPos must stay paired.
+        collectionSlot = 1;
         m_TargetPos = LevelManager.Instance.m_CollectionPos1;
         if (LevelManager.Instance.m_Collections[1] == Collections.Key_B || LevelManager.Instance.m_Collections[1] == Collections.Key_S)
         {
-            index0 = 2;
+            collectionSlot = 2;
             m_TargetPos = LevelManager.Instance.m_CollectionPos2;
         }
         else if (LevelManager.Instance.m_Collections[2] == Collections.Key_B || LevelManager.Instance.m_Collections[2] == Collections.Key_S)
         {
-            index0 = 3;
+            collectionSlot = 3;
             m_TargetPos = LevelManager.Instance.m_CollectionPos3;
         }
 
@@ -250,7 +250,7 @@ public class GoldKeyManager : MonoBehaviour
         m_transform.DOPath(paths, flyDuration, PathType.Linear, PathMode.Full3D).SetEase(m_Curve_Move).
             OnComplete(() =>
            {
-               LevelManager.Instance.AddCollection(index0, 1);
+               LevelManager.Instance.AddCollection(collectionSlot, 1);
 
                LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.SpecialItemDrop_End);
                // Destroying the key also triggers OnDestroy, which removes it from flyItems.

@@ -219,22 +219,23 @@ public class HeadInMap : MonoBehaviour
             m_Timer.text = a;
             isTimerStart = true;
             // Below 3600 s the whole remainder counts down; below 86400 s only the seconds to the
-            // next minute (b % 60) do, and beyond that the seconds to the next hour (b % 3600).
-            // Example: b = 5000 gives m_time = 20, so checkTime runs again after 20 s.
-            int b = M_GameData.GetLifeUnlimitedTimeLeft();
-            if (b < 3600)
+            // next minute (secondsLeft % 60) do, and beyond that the seconds to the next hour
+            // (secondsLeft % 3600). Example: secondsLeft = 5000 gives m_time = 20, so checkTime
+            // runs again after 20 s.
+            int secondsLeft = M_GameData.GetLifeUnlimitedTimeLeft();
+            if (secondsLeft < 3600)
             {
-                m_time = b;
+                m_time = secondsLeft;
                 TimeUnit = 0;
             }
-            else if (b < 86400)
+            else if (secondsLeft < 86400)
             {
-                m_time = b % 60;
+                m_time = secondsLeft % 60;
                 TimeUnit = 1;
             }
             else
             {
-                m_time = b % 3600;
+                m_time = secondsLeft % 3600;
                 TimeUnit = 2;
             }
         }

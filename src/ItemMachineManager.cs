@@ -53,7 +53,7 @@ public class ItemMachineManager : MonoBehaviour
     public bool PassStep()
     {
         step--;
-        bool isCD = false;
+        bool isDropping = false;
         if (step < 1)
         {
             m_animation.state.SetAnimation(0, "diaoluo", false);
@@ -64,14 +64,14 @@ public class ItemMachineManager : MonoBehaviour
             {
                 m_ItemAnimation.CrossFade(ANIM_MOVEIN, 0.1f);
             }, 0.2f);
-            isCD = true;
+            isDropping = true;
         }
         else
         {
             m_animation.state.SetAnimation(0, "shuzitiao", false);
         }
         Text_Step.text = step.ToString();
-        return isCD;
+        return isDropping;
     }
 
     /// <summary>

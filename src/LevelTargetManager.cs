@@ -43,10 +43,10 @@ public class LevelTargetManager : MonoBehaviour
             _collectTarget[i].GetComponentInChildren<Text>().text = LevelManager.Instance.needCounts[i].ToString();
         }
 
-        StartCoroutine(coHeroColor(_chaseAlpha));
+        StartCoroutine(coShowHero(_chaseAlpha));
     }
 
-    IEnumerator coHeroColor(CanvasGroup graph)
+    IEnumerator coShowHero(CanvasGroup graph)
     {
         // Waits one frame before showing the hero and resetting its slots to the setup pose.
         yield return null;

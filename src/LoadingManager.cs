@@ -128,14 +128,14 @@ public class LoadingManager : MonoBehaviour
 	/// The intro is "RC" on track 0; the scene itself loads only after "RC" completes and _stayTime
 	/// has passed, through state_End.
 	/// </summary>
-	public void startLoading (M_LoadingSence m_sence, int m_collegeSkillIndex)
+	public void startLoading (M_LoadingSence m_sence, int loadingTipIndex)
 	{
 		m_loadingSence = m_sence;
 		m_color = m_LoadText.color;
 		m_color.a = 0;
 		m_LoadText.color = m_color;
 		changeTime = 0.3f;
-		ChangeSkinAndText (m_collegeSkillIndex);
+		ChangeSkinAndText (loadingTipIndex);
         float AnimationDurtation = Common_Expand.getDuration (skeletonAni.state, "RC");
 		if (MapsManager._inst != null)
 		{
@@ -159,7 +159,7 @@ public class LoadingManager : MonoBehaviour
 	/// <summary>
 	/// Same as the overload above, but also stores TorF for the fail and victory-replay loads.
 	/// </summary>
-	public void startLoading (M_LoadingSence m_sence,bool TorF, int m_collegeSkillIndex)
+	public void startLoading (M_LoadingSence m_sence,bool TorF, int loadingTipIndex)
 	{
 		this.loadingArgument = TorF;
 		m_loadingSence = m_sence;
@@ -167,7 +167,7 @@ public class LoadingManager : MonoBehaviour
 		m_color.a = 0;
 		m_LoadText.color = m_color;
 		changeTime = 0.3f;
-		ChangeSkinAndText (m_collegeSkillIndex);
+		ChangeSkinAndText (loadingTipIndex);
 		float AnimationDurtation = Common_Expand.getDuration (skeletonAni.state, "RC");
 		if (MapsManager._inst != null)
 		{
@@ -186,16 +186,16 @@ public class LoadingManager : MonoBehaviour
 		}
 	}
 
-	private void ChangeSkinAndText (int m_collegeSkillIndex)
+	private void ChangeSkinAndText (int loadingTipIndex)
 	{
 		// endLoading reads this index back to pick its guide text; anything outside 0 to 11 is
 		// stored as 100.
-		M_GameData.SetLoadingIndex (m_collegeSkillIndex);
+		M_GameData.SetLoadingIndex (loadingTipIndex);
 		m_animation = transform.Find ("Scaler").Find ("Loading").GetComponent<SkeletonAnimation> ();
 		m_LoadingGuideText = transform.Find ("Scaler").Find ("Text_Guide").GetComponent<Text> ();
 
 
-		switch (m_collegeSkillIndex) {
+		switch (loadingTipIndex) {
 			case 0:
 				m_LoadingGuideText.text = M_Functions.Loading_GuideText_0;
 				break;

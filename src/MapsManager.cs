@@ -116,7 +116,7 @@ public class MapsManager : MonoBehaviour {
     private RectTransform _viewRectTrans;
     private float Scroll_Y;
     private AdsGiftPack resGift;
-    private bool isMapLock2;
+    private bool isMapLocked;
     private GameObject m_packGo;
     private float scrollY;
 
@@ -798,9 +798,9 @@ public class MapsManager : MonoBehaviour {
             yield return new WaitForSeconds(1.8f);
             _lockClouds.RemoveAt(0);
             //显示按钮
-            var LevelTransInShowBtnList = (M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt(M_GameData.getIsOpenNewLevel()));
+            var reachedLevelIndex = (M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt(M_GameData.getIsOpenNewLevel()));
 
-            var maxShowBtnIndex = (LevelTransInShowBtnList / 30 + 1) * 30;
+            var maxShowBtnIndex = (reachedLevelIndex / 30 + 1) * 30;
             for (int i = 0; i < 30; i++)
             {
                 if (maxShowBtnIndex + i < _btnLevelTransList.Count)
@@ -901,7 +901,7 @@ public class MapsManager : MonoBehaviour {
  
         }
 
-        if (!isMapLock2)
+        if (!isMapLocked)
         {
             _scrollRect.vertical = true;
         }
@@ -1156,12 +1156,12 @@ public class MapsManager : MonoBehaviour {
 
 	private void OnButtonClick( GameObject go )
 	{
-        // Taps are ignored during the level-step animation and while isMapLock2 is set.
+        // Taps are ignored during the level-step animation and while isMapLocked is set.
         if (isGoingNextLevel && M_GameData.getLastLevel() <= preLevelInMap + Vals.Inst._totalLevelCount)
         {
             return;
         }
-        if (isMapLock2)
+        if (isMapLocked)
         {
             return;
         }

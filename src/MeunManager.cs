@@ -371,7 +371,7 @@ public class MeunManager : MonoBehaviour
     /// </summary>
     public void toolUseGuide()
     {
-        int hammerCount = 0;
+        int totalToolCount = 0;
         int unlockCount = M_GameData.getToolUnlockNum();
         if (unlockCount < 1)
         {
@@ -398,11 +398,11 @@ public class MeunManager : MonoBehaviour
                     break;
             }
 
-            // hammerCount is the total of all unlocked tools, not just hammers.
-            hammerCount += toolCounts[i];
+            // totalToolCount is the total of all unlocked tools.
+            totalToolCount += toolCounts[i];
         }
 
-        if (hammerCount < 1)
+        if (totalToolCount < 1)
         {
             return;
         }

@@ -9,10 +9,10 @@ public class MultyExPlosionEffect_5 : MonoBehaviour
 {
     private SkeletonAnimation m_animation;
     /// <summary>
-    /// n is the next free track. Each call uses a new, higher track, so n-1 is always the last one
-    /// used.
+    /// nextTrack is the next free track. Each call uses a new, higher track, so nextTrack-1 is
+    /// always the last one used.
     /// </summary>
-    private int n = 1;
+    private int nextTrack = 1;
     
     private int marchIndex = 1050;
     private Vector2 m_pos = Vector2.zero;
@@ -62,21 +62,21 @@ public class MultyExPlosionEffect_5 : MonoBehaviour
         // index is passed along unchanged.
         m_pos = new Vector2(x, y);
         m_animation = GetComponent<SkeletonAnimation>();
-        m_animation.state.SetAnimation(n, m_action, loop);
-        n++;
+        m_animation.state.SetAnimation(nextTrack, m_action, loop);
+        nextTrack++;
     }
     //检测是否已经爆炸 显示提示动画 返回bool
     public bool Hint()
     {
         // Shows the hint only while the latest track is idling in xunhuan_5. A null animation
         // means setAnimation has not run yet.
-        if (m_animation == null || m_animation.state.GetCurrent(n - 1).ToString() != M_Functions.AniamtionAction.xunhuan_5)
+        if (m_animation == null || m_animation.state.GetCurrent(nextTrack - 1).ToString() != M_Functions.AniamtionAction.xunhuan_5)
             return false;
 
-        m_animation.state.SetAnimation(n, M_Functions.AniamtionAction.hint_5, false);
+        m_animation.state.SetAnimation(nextTrack, M_Functions.AniamtionAction.hint_5, false);
         // After the hint it queues the idle loop again, so the bomb returns to idling.
-        m_animation.state.AddAnimation(n, M_Functions.AniamtionAction.xunhuan_5, true, 0f);
-        n++;
+        m_animation.state.AddAnimation(nextTrack, M_Functions.AniamtionAction.xunhuan_5, true, 0f);
+        nextTrack++;
         return true;
     }
 

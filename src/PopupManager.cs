@@ -38,7 +38,7 @@ public class PopupManager : MonoBehaviour
     private int m_level;
     AsyncOperation async;
 
-    int collegeSkillIndex = M_Functions.RandomLoading;
+    int loadingTipIndex = M_Functions.RandomLoading;
 
     bool isEnd = false;
     #endregion
@@ -307,7 +307,7 @@ public class PopupManager : MonoBehaviour
         {
             canvas = Instantiate(MapSource.Instance.m_LoadingCanvas, Vector2.zero, Quaternion.identity) as GameObject;
         }
-        canvas.GetComponent<LoadingManager>().startLoading(M_LoadingSence.LoadingFromMap, collegeSkillIndex);
+        canvas.GetComponent<LoadingManager>().startLoading(M_LoadingSence.LoadingFromMap, loadingTipIndex);
         canvas.GetComponent<LoadingManager>().m_popupManager_Map = this;
     }
 

@@ -7,9 +7,9 @@ public class Show {
 	public CharacterType[] conversationOrder;
 	public int[] conversationContent;
 
-	public Show(ShowType sType, int d, CharacterType[] cOrder, int[] cContent) {
+	public Show(ShowType sType, int description, CharacterType[] cOrder, int[] cContent) {
 		type = sType;
-		description = d;
+		this.description = description;
 		conversationOrder = cOrder;
 		conversationContent = cContent;
 	}

@@ -13,26 +13,26 @@ public class TaskProgressItemControl : MonoBehaviour {
 	Text elementProgressPrecent;
 	[SerializeField]
 	SpriteScriptableObject SpriteAsset;
-	int currentProgress, lastProgress, targetProgress;
+	int oldProgress, newProgress, targetProgress;
 
 	public void Initialize(TaskControl task, int index) {
 		Request request = task.GetRequest();
-		currentProgress = request.progresses[index];
-		lastProgress = request.GetProgress(task.GetTaskID(), index);
+		oldProgress = request.progresses[index];
+		newProgress = request.GetProgress(task.GetTaskID(), index);
 		targetProgress = request.targets[index];
 		// The snapshot is moved up to the stored value so the same gain is not animated again.
-		request.progresses[index] = lastProgress;
+		request.progresses[index] = newProgress;
 		elementImage.sprite = SpriteAsset.getFieldValue(task.GetRequest().elements[index].ToString()) as Sprite;
-		elementProgressBar.fillAmount = (float)currentProgress / (float)targetProgress;
-		elementProgressPrecent.text = currentProgress.ToString() + "/" + targetProgress.ToString();
+		elementProgressBar.fillAmount = (float)oldProgress / (float)targetProgress;
+		elementProgressPrecent.text = oldProgress.ToString() + "/" + targetProgress.ToString();
 	}
 
 	/// <summary>
 	/// value runs from 0 to 1; the bar goes from the old progress toward the new one.
 	/// </summary>
 	public void ChangeProgress(float value) {
-		int delta = lastProgress - currentProgress;
-		elementProgressBar.fillAmount = (currentProgress + value * delta) / targetProgress;
-		elementProgressPrecent.text = (currentProgress + (int)(value * delta)).ToString() + "/" + targetProgress.ToString();
+		int delta = newProgress - oldProgress;
+		elementProgressBar.fillAmount = (oldProgress + value * delta) / targetProgress;
+		elementProgressPrecent.text = (oldProgress + (int)(value * delta)).ToString() + "/" + targetProgress.ToString();
 	}
 }

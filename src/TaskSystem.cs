@@ -198,7 +198,7 @@ public class TaskSystem : MonoBehaviour
         return new Reward(types, times, vals);
     }
 
-    private Show ConvertShow(string type, string d, string cOrder, string cContent)
+    private Show ConvertShow(string type, string description, string cOrder, string cContent)
     {
         // Doing: ElementType [string]
         // Letter-Body: CharacterType | Message-ID [string,string]
@@ -211,7 +211,7 @@ public class TaskSystem : MonoBehaviour
             characters[i] = (CharacterType)int.Parse(characterOrders[i]);
         }
 
-        int duration = int.Parse(d);
+        int descriptionTextId = int.Parse(description);
 
         string[] content = cContent.Split('|');
         // The number of message IDs follows the character list, not the content field. Content
@@ -224,7 +224,7 @@ public class TaskSystem : MonoBehaviour
         }
 
 
-        return new Show((ShowType)int.Parse(type), duration, characters, messageIDs);
+        return new Show((ShowType)int.Parse(type), descriptionTextId, characters, messageIDs);
 
     }
 
