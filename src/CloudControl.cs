@@ -17,7 +17,7 @@ public class CloudControl : MonoBehaviour {
 		// Fraction of the path already covered, so the first leg takes only the time left.
 		// Example: offset (-100, 100), x = 0 gives process 0.5, so the first leg takes 10 of 20
 		// seconds.
-		float process = (float)Math.Abs(targetTransform.localPosition.x - offset.x) / (float)(Math.Abs(offset.x) + Math.Abs(offset.y));
+		float process = Math.Abs(targetTransform.localPosition.x - offset.x) / (Math.Abs(offset.x) + Math.Abs(offset.y));
 		DOTween.To(() => { return targetTransform.localPosition.x; }, val => targetTransform.localPosition = new Vector3(val, targetTransform.localPosition.y, targetTransform.localPosition.z), offset.y, completeTime * (1 - process)).OnComplete(() => {
 			// Each loop restarts at offset.x and always takes the full completeTime.
 			DOTween.To(() => { return offset.x; }, val => targetTransform.localPosition = new Vector3(val, targetTransform.localPosition.y, targetTransform.localPosition.z), offset.y, completeTime).SetLoops(-1, LoopType.Restart);

@@ -42,7 +42,7 @@ public class MapSystem : MonoBehaviour
     public void Initialize()
     {
         string resource = "MapRes/Chapter" + M_GameData.GetCurrentChapter();
-        GameObject mapObject = (GameObject)Resources.Load<GameObject>(resource);
+        GameObject mapObject = Resources.Load<GameObject>(resource);
         MapScriptableObject positionData = mapObject.GetComponent<MapData>().GetPositionData();
 
         Sprite[] longShotResource = mapObject.GetComponent<MapData>().GetLongShotResource();

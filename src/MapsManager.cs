@@ -134,7 +134,7 @@ public class MapsManager : MonoBehaviour {
 		_inst = this;
 
 		lastShowBtnIndex = Vals.Inst._totalLevelCount;
-        ((MeshRenderer)_giftJoker.GetComponent<MeshRenderer>()).sortingOrder = ((Vals.Inst._totalLevelCount / _cloudSegLen + 1) << 1) + 2;
+        _giftJoker.GetComponent<MeshRenderer>().sortingOrder = ((Vals.Inst._totalLevelCount / _cloudSegLen + 1) << 1) + 2;
         _giftJoker.gameObject.SetActive(false);
 
         var m_tPlayData = Glb<Aux_UnityAndroid>.Inst;

@@ -41,7 +41,7 @@ public class UIHandler_Level : MonoBehaviour {
         for (int i = 0, len = _ui_Bottoms.Length; i < len; i++)
         {
             Vector2 origPos = _ui_Bottoms[i].localPosition;
-			_ui_Bottoms[i].localPosition = (Vector2)origPos + Vector2.down * 600;
+			_ui_Bottoms[i].localPosition = origPos + Vector2.down * 600;
             time += Random.Range(0f, maxTime);
 			float timeReady=time;
 			// Copies are captured in locals so that each delayed callback moves its own panel
@@ -55,7 +55,7 @@ public class UIHandler_Level : MonoBehaviour {
             }, timeReady);
         }
         Vector2 barOrigPos = bar.localPosition;
-        bar.localPosition = (Vector2)barOrigPos + Vector2.right * 600;
+        bar.localPosition = barOrigPos + Vector2.right * 600;
 		time += Random.Range(0f, maxTime);
 		float timeNext=time;
 		Transform item=bar;
