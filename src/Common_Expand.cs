@@ -91,9 +91,7 @@ public static class Common_Expand
         // The integer Range excludes the upper bound, so the index always stays within
         // 0..Length-1.
         int index = UnityEngine.Random.Range(0, list.Length);
-        T val = list[index];
-
-        return val;
+        return list[index];
     }
 
     public static T randGet<T>(this List<T> list)

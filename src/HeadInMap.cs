@@ -215,8 +215,7 @@ public class HeadInMap : MonoBehaviour
             m_heart.gameObject.SetActive(false);
             LifeUnlimitedImage.SetActive(true);
             AddHeart_Image.SetActive(false);
-            string a = M_GameData.GetLifeUnlimitedTime();
-            m_Timer.text = a;
+            m_Timer.text = M_GameData.GetLifeUnlimitedTime();
             isTimerStart = true;
             // Below 3600 s the whole remainder counts down; below 86400 s only the seconds to the
             // next minute (secondsLeft % 60) do, and beyond that the seconds to the next hour

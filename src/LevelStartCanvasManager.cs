@@ -206,8 +206,7 @@ public class LevelStartCanvasManager : MonoBehaviour {
         // Kills every running tween before the scene change, so no callback touches objects that
         // are about to be destroyed.
         DOTween.KillAll();
-        AsyncOperation async = SceneManager.LoadSceneAsync(Config.Scenes_LevelOut);
-        yield return async;
+        yield return SceneManager.LoadSceneAsync(Config.Scenes_LevelOut);
     }
 
     public void ClickCloseButton() {
@@ -263,8 +262,7 @@ public class LevelStartCanvasManager : MonoBehaviour {
         DOTween.KillAll();
         // The back mode is set before MapScene loads.
         M_GameData.SetBackMode(BackMode.GameMode);
-        AsyncOperation async = Application.LoadLevelAsync("MapScene");
-        yield return async;
+        yield return Application.LoadLevelAsync("MapScene");
     }
   
     private void ShadeAppear(float time)

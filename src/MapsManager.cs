@@ -673,8 +673,7 @@ public class MapsManager : MonoBehaviour {
         var btnTransList = new List<Transform>();
         for (int i = newLevel-1; i < endLevel; i++)
         {
-            var transList = _btnLevelTransList[i];
-            btnTransList.Add(transList);
+            btnTransList.Add(_btnLevelTransList[i]);
         }
                        
         // The starting button and the final button are removed so that the loop only visits

@@ -258,8 +258,7 @@ public class ToolControl : MonoBehaviour
     public void DecreaseNum(int val = 1)
     {
         // No lower bound is checked, so the stored count can go negative.
-        int num = M_GameData.GetElementToolNumber(m_type) - val;
-        M_GameData.SetElementToolNumber(m_type, num);
+        M_GameData.SetElementToolNumber(m_type, M_GameData.GetElementToolNumber(m_type) - val);
     }
 
     public void AnimationExit()
