@@ -480,7 +480,7 @@ public class MapsManager : MonoBehaviour {
             // Buttons are shown up to the end of the current segment. For example, a last level of
             // 35 with no new opening gives (34/30)*30+30 = 60, so indexes 60 and above start
             // hidden.
-            lastShowBtnIndex = ((M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt(M_GameData.getIsOpenNewLevel())) / 30 ) * 30 + 30;
+            lastShowBtnIndex = ((M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt(M_GameData.getIsOpenNewLevel())) / _cloudSegLen ) * _cloudSegLen + _cloudSegLen;
             if (i >= lastShowBtnIndex)
             {
                 levelBtn.gameObject.SetActive(false);
@@ -799,8 +799,8 @@ public class MapsManager : MonoBehaviour {
             //显示按钮
             var reachedLevelIndex = (M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt(M_GameData.getIsOpenNewLevel()));
 
-            var maxShowBtnIndex = (reachedLevelIndex / 30 + 1) * 30;
-            for (int i = 0; i < 30; i++)
+            var maxShowBtnIndex = (reachedLevelIndex / _cloudSegLen + 1) * _cloudSegLen;
+            for (int i = 0; i < _cloudSegLen; i++)
             {
                 if (maxShowBtnIndex + i < _btnLevelTransList.Count)
                 {
