@@ -116,7 +116,7 @@ public class MapsManager : MonoBehaviour {
     private RectTransform _viewRectTrans;
     private float Scroll_Y;
     private AdsGiftPack resGift;
-    private bool isMapLock2;
+    private bool isMapLocked;
     private GameObject m_packGo;
     private float scrollY;
 
@@ -134,7 +134,7 @@ public class MapsManager : MonoBehaviour {
 		_inst = this;
 
 		lastShowBtnIndex = Vals.Inst._totalLevelCount;
-        ((MeshRenderer)_giftJoker.GetComponent<MeshRenderer>()).sortingOrder = ((Vals.Inst._totalLevelCount / _cloudSegLen + 1) << 1) + 2;
+        _giftJoker.GetComponent<MeshRenderer>().sortingOrder = ((Vals.Inst._totalLevelCount / _cloudSegLen + 1) << 1) + 2;
         _giftJoker.gameObject.SetActive(false);
 
         var m_tPlayData = Glb<Aux_UnityAndroid>.Inst;
@@ -480,7 +480,7 @@ public class MapsManager : MonoBehaviour {
             // Buttons are shown up to the end of the current segment. For example, a last level of
             // 35 with no new opening gives (34/30)*30+30 = 60, so indexes 60 and above start
             // hidden.
-            lastShowBtnIndex = ((M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt(M_GameData.getIsOpenNewLevel())) / 30 ) * 30 + 30;
+            lastShowBtnIndex = ((M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt(M_GameData.getIsOpenNewLevel())) / _cloudSegLen ) * _cloudSegLen + _cloudSegLen;
             if (i >= lastShowBtnIndex)
             {
                 levelBtn.gameObject.SetActive(false);
@@ -673,8 +673,7 @@ public class MapsManager : MonoBehaviour {
         var btnTransList = new List<Transform>();
         for (int i = newLevel-1; i < endLevel; i++)
         {
-            var transList = _btnLevelTransList[i];
-            btnTransList.Add(transList);
+            btnTransList.Add(_btnLevelTransList[i]);
         }
                        
         // The starting button and the final button are removed so that the loop only visits
@@ -798,10 +797,10 @@ public class MapsManager : MonoBehaviour {
             yield return new WaitForSeconds(1.8f);
             _lockClouds.RemoveAt(0);
             //显示按钮
-            var LevelTransInShowBtnList = (M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt(M_GameData.getIsOpenNewLevel()));
+            var reachedLevelIndex = (M_GameData.getLastLevel() - 1 - M_Functions.BoolToInt(M_GameData.getIsOpenNewLevel()));
 
-            var maxShowBtnIndex = (LevelTransInShowBtnList / 30 + 1) * 30;
-            for (int i = 0; i < 30; i++)
+            var maxShowBtnIndex = (reachedLevelIndex / _cloudSegLen + 1) * _cloudSegLen;
+            for (int i = 0; i < _cloudSegLen; i++)
             {
                 if (maxShowBtnIndex + i < _btnLevelTransList.Count)
                 {
@@ -901,7 +900,7 @@ public class MapsManager : MonoBehaviour {
  
         }
 
-        if (!isMapLock2)
+        if (!isMapLocked)
         {
             _scrollRect.vertical = true;
         }
@@ -1156,12 +1155,12 @@ public class MapsManager : MonoBehaviour {
 
 	private void OnButtonClick( GameObject go )
 	{
-        // Taps are ignored during the level-step animation and while isMapLock2 is set.
+        // Taps are ignored during the level-step animation and while isMapLocked is set.
         if (isGoingNextLevel && M_GameData.getLastLevel() <= preLevelInMap + Vals.Inst._totalLevelCount)
         {
             return;
         }
-        if (isMapLock2)
+        if (isMapLocked)
         {
             return;
         }
