@@ -36,7 +36,7 @@ public class AnimationPlay : MonoBehaviour
         {
             Debug.Log("状态锁");
             // Rate-limits the analytics count to once per second under this key.
-            if (Common_Expand.isTimeLock("SwapFail_StateLock", 1f))
+            if (!Common_Expand.isTimeLock("SwapFail_StateLock", 1f))
             {
                 Glb<Aux_UnityAndroid>.Inst.umengEvent_Count("SwapFail_ClickFail_StateLock");
             }

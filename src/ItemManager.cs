@@ -313,9 +313,6 @@ public class ItemManager : MonoBehaviour {
 	public void stopAnimaiton()
 	{
 		if(ItemType >= M_ItemType.Specail && ItemType != M_ItemType.Dragon) return;
-		// Five-match pieces manage their own hint through the effect component, so stopAnimaiton
-		// leaves them running.
-		if(ItemType == M_ItemType.FiveMarch) return;
 		  isHintStop = true;
 	}
 	#endregion

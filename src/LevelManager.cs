@@ -4006,7 +4006,7 @@ public class LevelManager : MonoBehaviour
 
     /// <summary>
     /// Returns the 1-based goal slot that collects this colour, or 0 for none. A Book_G goal
-    /// accepts every book colour from Color_Book_B to Color_Book_Y in enum order.
+    /// accepts every book colour from Color_Book_G to Color_Book_O.
     /// </summary>
     public int checkCollectionColor(M_ItemColor m_color)
     {
@@ -4022,7 +4022,7 @@ public class LevelManager : MonoBehaviour
                 m_result = i + 1;
                 break;
             }
-            else if (m_Collections[i] == Collections.Book_G && m_color >= M_ItemColor.Color_Book_B && m_color <= M_ItemColor.Color_Book_Y)
+            else if (m_Collections[i] == Collections.Book_G && m_color >= M_ItemColor.Color_Book_G && m_color <= M_ItemColor.Color_Book_O)
             {
                 m_result = i + 1;
                 break;

@@ -103,7 +103,7 @@ public partial class M_GamePlay : MonoBehaviour
         //皮蛋行消生成位置
         if (m_ItemPoint_FourMarchRow.Contains(m_pos))
         {
-            taskSystem.AddDataInBuffer(ElementType.none, 1);
+            taskSystem.AddDataInBuffer(ElementType.columnBomb, 1);
             LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.MultyItemCreate_Four);
             var m_manager = m_item.GetComponent<ItemManager>();
             m_manager.ItemType = M_ItemType.FourMarch_Column;

@@ -512,20 +512,21 @@ public partial class M_GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// Other item indices are tried until the dropped piece would not form a line. ChangeItemIndex
-	/// returns 100 when no untried index is left, and then the last candidate is used anyway.
+	/// works in 1-based indexes and returns 100 when no untried index is left, and then the last
+	/// candidate is used anyway.
 	/// </summary>
 	GameObject checkDropItem(int x, int y, int newItemIndex)
 	{
 		GameObject newItem = m_leveManager.CertainItem(newItemIndex);
 		Dictionary<int, int> alreadyChecks = new Dictionary<int, int>();
-		alreadyChecks.Add(alreadyChecks.Count, newItemIndex);
+		alreadyChecks.Add(alreadyChecks.Count, newItemIndex + 1);
 
 		int check = m_leveManager.ChangeItemIndex(alreadyChecks);
 		while (check != 100)
 		{
 			if (CheckIsDropItemMarch(x, y, newItem))
 			{
-				newItem = m_leveManager.CertainItem(check);
+				newItem = m_leveManager.CertainItem(check - 1);
 				alreadyChecks.Add(alreadyChecks.Count, check);
 				check = m_leveManager.ChangeItemIndex(alreadyChecks);
 			}

@@ -68,6 +68,7 @@ public partial class M_GamePlay : MonoBehaviour
 
 	public void VictoryOut()
 	{
+		this._uiHandler.VictoryOut();
 	}
 
 

@@ -424,7 +424,7 @@ public partial class M_GamePlay : MonoBehaviour
                     m_leveManager.isMod_BombBox = true;
                 }
                 newItem = GameObject.Instantiate(m_Blocks[4], Vector3.zero, Quaternion.identity);
-                newItem.GetComponent<ItemManager>().SetBombBox(m_leveManager.BombStepInLevel);
+                newItem.GetComponent<ItemManager>().SetBombBox(m_leveManager.BombStepInLevel, true);
                 newItem.GetComponent<StoneManager>().SetStone(M_SquareState.BombBox);
 
                 // Keeps BombsInLevel matching the bomb boxes spawned, including those made after
@@ -614,7 +614,7 @@ public partial class M_GamePlay : MonoBehaviour
             GameObject g2 = GameObject.Instantiate(m_Blocks[4], Vector3.zero, Quaternion.identity);
             g2.transform.parent = m_transform;
             g2.transform.localPosition = pos;
-            g2.GetComponent<ItemManager>().SetBombBox(m_leveManager.BombStepInLevel);
+            g2.GetComponent<ItemManager>().SetBombBox(m_leveManager.BombStepInLevel, !isStart);
             g2.GetComponent<StoneManager>().SetStone(M_SquareState.BombBox);
 
             M_Functions.SetItemLayer(g2, i);

@@ -305,6 +305,10 @@ public partial class M_GamePlay : MonoBehaviour
             case M_ItemType.Item_Hen:
                 var Item_Hen = CreateANewItemInStart(m_SpecialItems[8], x, y, delayTime);
                 Item_Hen.GetComponent<StoneManager>().SetStone(M_SquareState.Item_Hen, false);
+                if (!m_leveManager.isMod_Dragon)
+                {
+                    m_leveManager.isMod_Dragon = true;
+                }
                 break;
             case M_ItemType.IceCream:
                 var IceCream = CreateANewItemInStart(m_SpecialItems[9], x, y, delayTime);

@@ -897,7 +897,8 @@ public partial class M_GamePlay : MonoBehaviour {
         }
         else
         {
-            // Releasing the button removes the trail at once.
+            // Releasing the button ends the press and removes the trail at once.
+            isClick = false;
             CleanMoveEffect();
         }
     }
