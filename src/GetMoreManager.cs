@@ -216,6 +216,7 @@ public class GetMoreManager : MonoBehaviour {
 				catch
 				{}
 				
+				isEnd = true;
 				moveOut();
 			}
 			else

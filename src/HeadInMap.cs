@@ -188,7 +188,7 @@ public class HeadInMap : MonoBehaviour
             // minutes:seconds every frame; for longer unlimited-life spans the text set by
             // checkTime stays as is.
             if (TimeUnit == 0 && isTimerStart)
-                m_Timer.text = (int)m_time / 60 + ":" + (int)m_time % 60;
+                m_Timer.text = string.Format("{0:D2}:{1:D2}", (int)m_time / 60, (int)m_time % 60);
         }
     }
 
@@ -265,7 +265,7 @@ public class HeadInMap : MonoBehaviour
             // getTimer is read as seconds until the next heart, and the loop in Update counts it
             // down from here.
             m_time = M_GameData.getTimer();
-            m_Timer.text = (int)m_time / 60 + ":" + (int)m_time % 60;
+            m_Timer.text = string.Format("{0:D2}:{1:D2}", (int)m_time / 60, (int)m_time % 60);
             AddHeart_Image.SetActive(true);
         }
         m_heart.text = heart.ToString();

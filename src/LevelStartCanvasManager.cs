@@ -212,6 +212,8 @@ public class LevelStartCanvasManager : MonoBehaviour {
     public void ClickCloseButton() {
         if (!MapSceneStatus.GetFinishUnlockAnimation())
             return;
+        // The closing window takes no more clicks; the next one sets the flag up again.
+        MapSceneStatus.SetFinishUnlockAnimation(false);
 
         LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.UI_PushButton);
         LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.PopEnd);

@@ -1249,6 +1249,7 @@ public class M_GameData : MonoBehaviour {
 			long dif = t + 24 * 60 * 60 - now;
 			
 			if(dif <= 0){
+				rwHasCheapOffer = false;
 				CloseSpecialOffer();
 				return null;
 			}

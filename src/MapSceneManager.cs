@@ -478,6 +478,7 @@ public class MapSceneManager : MonoBehaviour
         }
         else
         {
+            M_GameData.setIsOpenNewLevel(false);
             scrollRect.vertical = true;
             MapSceneStatus.SetFinishAllEvents(true);
         }

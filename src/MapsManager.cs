@@ -783,6 +783,11 @@ public class MapsManager : MonoBehaviour {
         if (newLevel > Vals.Inst._totalLevelCount) {
             Step.transform.localPosition = Vector3.zero;
             isGoingNextLevel = false;
+            M_GameData.setIsOpenNewLevel(false);
+            if (!isMapLocked)
+            {
+                _scrollRect.vertical = true;
+            }
             yield break;
         }
 

@@ -232,8 +232,7 @@ public class PlateCanvasManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only coins and the three tools are granted. Any other award type, health included, grants
-    /// nothing here.
+    /// Coins, hearts and the three tools are granted. Any other award type grants nothing here.
     /// </summary>
     private void ProcessAward(AwardType award, int num) {
         switch (award) {
@@ -248,6 +247,9 @@ public class PlateCanvasManager : MonoBehaviour
                 break;
             case AwardType.all:
                 M_GameData.AddTool(M_Tool_Type.MagicCap, num);
+                break;
+            case AwardType.health:
+                M_GameData.setHeart(M_GameData.getHeart() + num);
                 break;
             default:
                 break;

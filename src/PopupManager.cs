@@ -346,7 +346,7 @@ public class PopupManager : MonoBehaviour
         Spine.AnimationState.TrackEntryDelegate NoGiftHandle = (TrackEntry a) =>
         {
             // The handler compares the finished entry's text with "RC3" to pick which loop to play
-            // next. Only after the intro finishes can the gift be opened.
+            // next. Only after an intro with gifts left finishes can the gift be opened.
             if (a.ToString() == "RC3")
             {
                 _aniGift.state.SetAnimation(1, "XH3", true);
@@ -354,8 +354,8 @@ public class PopupManager : MonoBehaviour
             else
             {
                 _aniGift.state.SetAnimation(1, "XH", true);
+                _isGiftReady = true;
             }
-            _isGiftReady = true;
         };
         
         if (M_GameData.rwIsFirstGift)

@@ -60,8 +60,8 @@ public class PopupManager_Fabulous : MonoBehaviour
         }
         else if (go == Button_Fabulous)
         {
-            // The store button also closes the popup, but it never sets isEnd, so the buttons can
-            // still be clicked while the popup moves out.
+            // The store button also closes the popup.
+            isEnd = true;
             Application.OpenURL(M_Functions.APPURL);
             Glb<Aux_UnityAndroid>.Inst.umengEvent_Count(M_Functions.Event_Count_Fabulous_Click);
             UIMovement.GetInstance().UI_MoveOut_Popup(transform.Find("Scaler").gameObject);

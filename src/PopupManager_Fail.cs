@@ -122,7 +122,7 @@ public class PopupManager_Fail : MonoBehaviour {
         M_GameData.SetUnlimitedHealth(false);
       }
 
-      if (M_GameData.GetUnlimitedHealth())
+      if (M_GameData.GetUnlimitedHealth() || M_GameData.IsLifeUnlimited())
       {
         Go_Heart.transform.parent.gameObject.SetActive(true);
         Go_Heart.SetActive(true);
@@ -222,7 +222,7 @@ public class PopupManager_Fail : MonoBehaviour {
       {
         M_GameData.SetUnlimitedHealth(false);
       }
-      if (M_GameData.getHeart() > 0 || M_GameData.GetUnlimitedHealth())
+      if (M_GameData.getHeart() > 0 || M_GameData.GetUnlimitedHealth() || M_GameData.IsLifeUnlimited())
       {
         isEnd = true;
 

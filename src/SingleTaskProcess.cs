@@ -65,17 +65,17 @@ public class SingleTaskProcess : MonoBehaviour
         int ScoreEnd = SG_TaskManager.GetInstance().GetTaskData(_request.DataType, _request.isDaily);
         int ScoreChange = SG_TaskManager.GetInstance().GetTaskDataChange(_request.DataType, _request.isDaily);
 
+        // The start value Score never drops below zero.
+        if (ScoreChange > ScoreEnd)
+            ScoreChange = ScoreEnd;
+        int Score = ScoreEnd - ScoreChange;
+
         //最后超出
         if (ScoreEnd >= _request.Count)
         {
             ScoreEnd = _request.Count;
             ret = true;
         }
-
-        // The start value Score never drops below zero.
-        if (ScoreChange > ScoreEnd)
-            ScoreChange = ScoreEnd;
-        int Score = ScoreEnd - ScoreChange;
 
         _text_count.text = Score + "/" + _request.Count;
         // The bar runs from 30 at zero to 440 when full; a goal Count of zero would divide by

@@ -150,6 +150,8 @@ public class TaskCanvasManager : MonoBehaviour {
 
 		if (TaskSystem.GetInstance().GetDoingTaskList().Count > 0 && M_GameData.GetProgressUpdate())
 		{
+			// The change is shown once, for the win that made it.
+			M_GameData.SetProgressUpdate(false);
 			gameObject.SetActive(true);
 			ChangeState(CanvasState.progress);
 			Color tempColor = shade.color;
@@ -235,6 +237,7 @@ public class TaskCanvasManager : MonoBehaviour {
 
 		if (M_GameData.GetShowTaskList())
 		{
+			M_GameData.SetShowTaskList(false);
 			ShowTaskList();
 		}
 		else { MapSceneStatus.SetFinishTaskListShow(true); }
