@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -31,6 +32,22 @@ namespace Game.Tests
             Assert.Equal(19, LevelManager.Instance.getSteps());
             Assert.True(LevelManager.Instance.m_scoreInLevel > 0);
             Assert.Equal(M_GameState.playing, Game.m_gameState);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void APieceThatWouldMatchWhereItDropsIsSwappedForAnotherColourTheLevelDrops()
+        {
+            MatchEngineTests.Start();
+            // No red drops; a yellow pair left of (4, 4), a blue pair right of it.
+            LevelManager.Instance.ItemRates = new[] { 20, 20, 20, 0, 20, 20, 0, 0, 0 };
+            MatchEngineTests.Paint(M_ItemColor.Color_Y, "24 34");
+            MatchEngineTests.Recolour(5, 4, M_ItemColor.Color_B);
+            MatchEngineTests.Recolour(6, 4, M_ItemColor.Color_B);
+            // A yellow (item index 1) to drop there, as the harvest and the item machines pick theirs (called directly: those drops are long and random).
+            GameObject drop = (GameObject)typeof(M_GamePlay).GetMethod("checkDropItem", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Game, new object[] { 4, 4, 1 });
+            Assert.Equal(M_ItemColor.Color_G, drop.GetComponent<ItemManager>().m_Color);
             Assert.Empty(Engine.Exceptions);
         }
 

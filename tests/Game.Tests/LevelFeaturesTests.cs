@@ -1,10 +1,12 @@
+using System.Linq;
 using Host;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
-    // The shipped levels 2..6: each level's own feature does its job (src/Resources/LevelRes/Maps).
+    // The shipped levels 2..7: each level's own feature does its job (src/Resources/LevelRes/Maps).
     public class LevelFeaturesTests
     {
         static M_GamePlay Game { get { return M_GamePlay.Instance; } }
@@ -18,6 +20,22 @@ namespace Game.Tests
             World.Boot(Scenes.Level, save);
             World.Run("wait 6");
             return save;
+        }
+
+        // The level scene again on that level's map with each "old=new" of its text replaced: a level made with those data.
+        static void StartEdited(int level, params string[] edits)
+        {
+            Start(level);
+            string map = Resources.Load<TextAsset>("LevelRes/Maps/" + level).text;
+            foreach (string edit in edits)
+            {
+                string[] parts = edit.Split('=');
+                Assert.Contains(parts[0], map);
+                map = map.Replace(parts[0], parts[1]);
+            }
+            Resources.Register("LevelRes/Maps/" + level, new TextAsset(map));
+            SceneManager.LoadScene(Scenes.Level);
+            World.Run("wait 6");
         }
 
         // Every plain piece in diagonal G Y B stripes (no match), then the cells "xy xy ..." red.
@@ -97,6 +115,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Level4BookGoalCountsABookOfAnyColour()
+        {
+            // Level 4 with a red book (57) on (3, 2) and the goal of coloured books (54) for that of plain ones (13).
+            StartEdited(4, "CIN2 13/3/0=CIN2 54/3/0", "1 2 1 23 1 23 1 4 1=1 2 1 57 1 23 1 4 1");
+            GameObject book = Game.ItemPool[3, 2];
+            Paint("33 53 42");
+            World.Run("swipe 4 2 U\nwait 4");
+            Assert.Equal(1, Level.m_UIHeadManager.GetLevelTarget(2).OwnCount);
+            Assert.True(book == null);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void Level5StripesSwappedClearTheirLinesAndTheHarvestLeavesNoSpecialPiece()
         {
             Start(5);
@@ -119,6 +150,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Level5HintOnAFivePieceStopsWithItsPartnerWhenThePlayerSwipes()
+        {
+            Start(5);
+            // The hint's two pieces: (7, 0) and the five above it.
+            Transform[] hinted = { Game.ItemPool[7, 0].transform.Find("Item"), Game.ItemPool[7, 1].transform.Find("Item") };
+            // How many of them bob within the next s seconds.
+            int Bobbing(float s)
+            {
+                bool[] bobbed = new bool[2];
+                for (float t = 0; t < s; t += 0.1f)
+                {
+                    World.Run("wait 0.1");
+                    for (int i = 0; i < 2; i++)
+                        bobbed[i] |= hinted[i].localScale.x != 1f;
+                }
+                return bobbed.Count(b => b);
+            }
+            Assert.Equal(2, Bobbing(2.5f));
+            // A swipe far from them that matches nothing; the next hint waits some seconds more.
+            World.Run("swipe 0 8 R\nwait 1");
+            Assert.Equal(0, Bobbing(3));
+            Assert.Equal(25, Level.getSteps());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void Level6ClearingTheIceUnderTheSunOpensTheCloudsAndLaysTheKey()
         {
             Start(6);
@@ -135,6 +192,22 @@ namespace Game.Tests
             Assert.NotNull(Game.ItemPool[3, 1]);
             Assert.True(Game.FloorPool[3, 1].isFrozen);
             Assert.Single(GameObject.FindGameObjectsWithTag("GoldKey"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void Level7BombBoxFromTheItemMachineSkipsTheCountOfTheTurnItDropsIn()
+        {
+            // Level 7 with its item machine moved to (7, 8), dropping a bomb box (27) at its first drop.
+            StartEdited(7, "MOD_IM 1020/4/4/8=MOD_IM 27/1/7/8");
+            GameObject box = Game.ItemPool[4, 5];
+            // Red on (7, 6), (7, 7) and (7, 8) empties the cell under the machine.
+            Paint("77 78 66");
+            World.Run("swipe 6 6 R\nwait 4");
+            GameObject dropped = Game.ItemPool[7, 6];
+            Assert.Equal(M_ItemType.BombBox, dropped.GetComponent<ItemManager>().ItemType);
+            Assert.Equal("24", box.transform.Find("Power/Text").GetComponent<TextMesh>().text);
+            Assert.Equal("25", dropped.transform.Find("Power/Text").GetComponent<TextMesh>().text);
             Assert.Empty(Engine.Exceptions);
         }
     }

@@ -86,6 +86,28 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
+        [Fact]
+        public void ATapEndsOnReleaseSoALaterPressOnAHoleSwapsNothing()
+        {
+            // Level 10: the board's corners are cut out. Swapping (1, 4) down would line up green on row 3.
+            MatchEngineTests.Start(10);
+            MatchEngineTests.Paint(M_ItemColor.Color_G, "14 03 23");
+            GameObject piece = Game.ItemPool[1, 4];
+            Vector3 hole = Game.ItemPool[1, 0].transform.position + Vector3.left * Game.UnitScale;
+            // The player's press and release without a drag, on the piece, then on the hole at (0, 0).
+            foreach (Vector3 at in new[] { piece.transform.position, hole })
+            {
+                Input.mousePosition = Camera.main.WorldToScreenPoint(at);
+                Input.SetMouseButton(true);
+                Engine.Step();
+                Input.SetMouseButton(false);
+                World.Run("wait 1");
+            }
+            Assert.Same(piece, Game.ItemPool[1, 4]);
+            Assert.Equal(34, LevelManager.Instance.getSteps());
+            Assert.Empty(Engine.Exceptions);
+        }
+
         const string Exit = "ExitLevelCanvas(Clone)";
 
         [Fact]
