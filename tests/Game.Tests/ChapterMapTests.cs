@@ -54,6 +54,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStartTappedWhileThePopupClosesDoesNothing()
+        {
+            OpenMap();
+            EventSystem.Tap(Point(1));
+            World.Run("wait 1\ntap " + Popup + "/Window/Close\nwait 0.1\ntap " + Popup + "/Window/Start\nwait 10");
+            Assert.Equal(Scenes.Map, SceneManager.GetActiveScene().name);
+            Assert.Null(GameObject.Find("LoadingCanvas(Clone)"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void OnlyOpenPointsOpenTheirPopupAndARestartTheSameDayOpensTheCurrentLevelByItself()
         {
             string save = BootTitle();
@@ -130,7 +141,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AWinAtTheLastLevelTellsThatAllLevelsAreDone()
+        public void AWinAtTheLastLevelTellsThatAllLevelsAreDoneAndAReplayedWinComesBackToItDone()
         {
             string save = BootTitle();
             M_GameData.setLastChapter(5);
@@ -142,6 +153,14 @@ namespace Game.Tests
             LevelManager.Instance.EndLevel("Level Complete!", true);
             World.Run("wait 40\ntap PopupCanvas_Victory(Clone)/Scaler/Scaler/Background_Level/Next\nwait 10");
             Assert.Contains("TaskCanvas/Shade/Conversation/Dialog/Content: 所有关卡都完成了！", GameHost.Show());
+
+            // After the story a win at an earlier level (123) comes back to a map with 150 done and no popup.
+            World.Run("tap TaskCanvas/Shade/Conversation/Dialog/Skip\nwait 3\ntap LevelPoint(Clone)#3\nwait 2\ntap " + Popup + "/Window/Start\nwait 6");
+            LevelManager.Instance.EndLevel("Level Complete!", true);
+            World.Run("wait 40\ntap PopupCanvas_Victory(Clone)/Scaler/Scaler/Background_Level/Next\nwait 10");
+            Assert.Contains("150 done", GameHost.Show());
+            Assert.Contains("in view: levels 121-127", GameHost.Show());
+            Assert.Null(GameObject.Find(Popup));
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -161,6 +180,33 @@ namespace Game.Tests
             World.Run("tap MapCanvas/Header/TaskList\nwait 2\ntap Claim\nwait 0.2\ntap Claim\nwait 3");
             Assert.Equal(gold + 50, M_GameData.GetPlayerGold());
             Assert.Contains("TaskCanvas/Shade/TaskList/NoTask: ", GameHost.Show());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheTaskProgressAndListShowOnlyAfterTheWinThatChangedThem()
+        {
+            // Level 2's and 3's tasks under way; level 2's goals are collected while level 3, the furthest, is won.
+            BootTitle();
+            M_GameData.setLastLevel(3);
+            PlayerPrefs.SetInt("Task2isStart", 1);
+            PlayerPrefs.SetInt("Task3isStart", 1);
+            World.Run("wait 4\ntap Play\nwait 10\ntap " + Claim + "\nwait 2\ntap " + CloseDaily + "\nwait 10\ntap " + Popup + "/Window/Start\nwait 6");
+            TaskSystem.GetInstance().AddDataInBuffer(ElementType.hawkMother, 10);
+            TaskSystem.GetInstance().AddDataInBuffer(ElementType.aFeng, 10);
+            LevelManager.Instance.EndLevel("Level Complete!", true);
+            World.Run("wait 40\ntap PopupCanvas_Victory(Clone)/Scaler/Scaler/Background_Level/Next\nwait 10");
+            Assert.Contains("TaskListItem(Clone)/Background/Claim/Text: 领取", GameHost.Show());
+
+            // Claimed and closed, then level 1 won again: the map opens neither the progress nor the list.
+            World.Run("tap Claim\nwait 3\ntap TaskCanvas/Shade/TaskList/Close\nwait 6\ntap " + Popup + "/Window/Close\nwait 3");
+            EventSystem.Tap(Point(1));
+            World.Run("wait 1\ntap " + Popup + "/Window/Start\nwait 6");
+            LevelManager.Instance.EndLevel("Level Complete!", true);
+            World.Run("wait 40\ntap PopupCanvas_Victory(Clone)/Scaler/Scaler/Background_Level/Next\nwait 2.5");
+            Assert.Null(GameObject.Find("TaskCanvas"));
+            World.Run("wait 7.5");
+            Assert.Null(GameObject.Find("TaskCanvas"));
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -185,6 +231,20 @@ namespace Game.Tests
             PlayerPrefs.SetString("countDownTouchTime", System.DateTime.Now.AddSeconds(-31).ToBinary().ToString());
             Engine.Run(0.5f);
             Assert.NotNull(GameObject.Find(talk));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheWheelsHeartPrizeAddsAHeart()
+        {
+            OpenMap();
+            M_GameData.setHeart(2);
+            World.Run("tap MapCanvas/Header/Plate\nwait 2");
+            // The stand-in's random seeded as the host seeds a level: seed 8 rolls the table's tenth entry, one heart.
+            Random.InitState(8);
+            World.Run("tap PlateCanvas(Clone)/Window/Start\nwait 5");
+            Assert.Contains("PlateCanvas(Clone)/Confirm/Gifts/Gift(Clone)/Count: x1\n", GameHost.Show());
+            Assert.Equal(3, M_GameData.getHeart());
             Assert.Empty(Engine.Exceptions);
         }
 
