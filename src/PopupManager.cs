@@ -401,6 +401,9 @@ public class PopupManager : MonoBehaviour
                 M_GameData.ResetPreGiftAdsCount();
                 GiftCount = 3;
                 Text_GiftCount.text = "x" + GiftCount;
+                // The refilled gift can be opened now.
+                _aniGift.state.SetAnimation(1, "XH", true);
+                _isGiftReady = true;
                 MyDotweenAdd.FadeTo(Timer, 0f, 0.2f, Ease.Linear);
                 Common_Expand.delayCall(this, () =>
                 {

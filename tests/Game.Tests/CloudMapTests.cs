@@ -77,7 +77,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARefillOfLivesShowsTheCoinsLeftInTheHeader()
+        public void ARefillOfLivesChargesOnceAndShowsTheCoinsLeftInTheHeader()
         {
             World.Boot(null, null, true);
             M_GameData.SetPlayerGold(300);
@@ -86,8 +86,8 @@ namespace Game.Tests
             World.Run("wait 4\ntap Play\nwait 10\ntap Claim\nwait 3");
             int coins = M_GameData.GetPlayerGold();
             Assert.Contains("coins " + coins + "  hearts 3", GameHost.Show());
-            // With three hearts a refill costs 80 coins.
-            World.Run("tap UIHead/Scaler/Head/Heart\nwait 2\ntap RefillLives\nwait 2");
+            // With three hearts a refill costs 80 coins; a second tap while the popup moves out charges nothing.
+            World.Run("tap UIHead/Scaler/Head/Heart\nwait 2\ntap RefillLives\nwait 0.2\ntap RefillLives\nwait 2");
             Assert.Equal(5, M_GameData.getHeart());
             Assert.Contains("coins " + (coins - 80) + "  hearts 5", GameHost.Show());
             Assert.Empty(Engine.Exceptions);
@@ -184,11 +184,80 @@ namespace Game.Tests
                 World.Run("wait 30");
                 Assert.Equal(level + 1, M_GameData.getLastLevel());
             }
-            // The popup asks from level 20 on; Next goes back to the map.
+            // The popup asks from level 20 on; Next goes back to the map. Coins spent are a task change to show.
             M_GameData.setLastLevel(20);
+            M_GameData.AddPlayerGold(-10);
             World.Run("tap PopupCanvas_Victory(Clone)/Scaler/Scaler/Background_Level/Next\nwait 8");
             Assert.Equal(Scenes.Map, SceneManager.GetActiveScene().name);
             Assert.NotNull(GameObject.Find("Popup_Fabulous(Clone)"));
+
+            // Two quick taps on its store button close it once: the pending task progress shows once.
+            World.Run("tap Popup_Fabulous(Clone)/Scaler/Scaler/Background/Fabulous\nwait 0.1\ntap Popup_Fabulous(Clone)/Scaler/Scaler/Background/Fabulous\nwait 1");
+            Assert.Equal(2, GameObject.Find("Go_Task(Clone)").GetComponentsInChildren<SingleTaskProcess>().Length);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AfterAWinOfTheLastLevelTheMapScrollsAgain()
+        {
+            string save = World.Boot(null, null, true);
+            M_GameData.setLastLevel(150);
+            PlayerPrefs.SetInt("MapLevel", 150);
+            Engine.Quit();
+            World.Boot(Scenes.Level, save, true);
+            World.Run("wait 5");
+            LevelManager.Instance.EndLevel("Level Complete!", true);
+            World.Run("wait 30\ntap PopupCanvas_Victory(Clone)/Scaler/Scaler/Background_Level/Next\nwait 8");
+            Assert.Equal(Scenes.Map, SceneManager.GetActiveScene().name);
+            Assert.False(M_GameData.getIsOpenNewLevel());
+            // A drag moves the map down to the lower levels.
+            RectTransform content = (RectTransform)GameObject.Find("MapCanvas/Scaler/View/Content").transform;
+            float y = content.anchoredPosition.y;
+            World.Run("drag MapCanvas/Scaler/View 1000");
+            Assert.NotEqual(y, content.anchoredPosition.y);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ALostLevelTakesNoHeartWhileUnlimitedLivesRunAndTryAgainStartsIt()
+        {
+            // No hearts left and the next one on its way; an hour of unlimited lives.
+            string save = World.Boot(null, null, true);
+            M_GameData.setHeart(0);
+            M_GameData.SetCountDownTimeRecover();
+            M_GameData.SetUnlimitedLivesTimeStamp(3600);
+            Engine.Quit();
+            World.Boot(Scenes.Level, save, true);
+            World.Run("wait 5");
+            // Out of moves, as M_GamePlay ends the level; the offer of more moves is closed.
+            LevelManager.Instance.EndLevel("Game Over!", false);
+            World.Run("wait 3\ntap BuyMoves(Clone)/Scaler/Scaler/Background_Level/Button_Close\nwait 6");
+            Assert.Equal(0, M_GameData.getHeart());
+            World.Run("tap PopupCanvas_Fail(Clone)/Scaler/Scaler/Background_Level/TryAgain\nwait 2");
+            Assert.NotNull(GameObject.Find("LevelStartCanvas(Clone)"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void WithNoGiftsLeftTheLevelPopupsGiftStaysShutUntilTheCoolDownEnds()
+        {
+            OpenMap(6);
+            M_GameData.rwIsFirstGift = false;
+            PlayerPrefs.SetInt("PreGiftAdsTime", 0);
+            M_GameData.resetRewardAdsCDTime(AdsCDType.Ads_PreGift);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            EventSystem.Tap(Button(5));
+            Engine.Run(2);
+            const string Background = Popup + "/Scaler/Scaler/Background_Level/";
+            Assert.Equal("x0", GameObject.Find(Background + "GiftCount").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.NotNull(GameObject.Find(Background + "Timer"));
+
+            // A tap on the gift grants nothing, and the level starts with none left.
+            World.Run("tap " + Background + "Gift\nwait 1");
+            Assert.DoesNotContain(true, M_GameData.m_PreItemUse);
+            World.Run("tap " + Play + "\nwait 8");
+            Assert.Equal(Scenes.Level, SceneManager.GetActiveScene().name);
+            Assert.Equal(0, M_GameData.GetPreGiftAdsCount());
             Assert.Empty(Engine.Exceptions);
         }
     }

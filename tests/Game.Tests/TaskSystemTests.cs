@@ -63,5 +63,25 @@ namespace Game.Tests
             Assert.DoesNotContain(SG_TaskManager.GetInstance().GetTasks(SG_TaskType.Daily_Normal), t => t.ID == 10001);
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void TheProgressPopupPastTheGoalCountsUpFromTheOldValue()
+        {
+            // 90 coins of the daily 100 spent in an earlier run.
+            string save = World.Boot(null, null, true);
+            M_GameData.setLastLevel(6);
+            M_GameData.SetPlayerGold(500);
+            M_GameData.AddPlayerGold(-90);
+            Engine.Quit();
+            World.Boot(null, save, true);
+            World.Run("wait 4\ntap Play\nwait 10\ntap Claim\nwait 3");
+            // 30 more, then back to the map: the daily goal's popup starts at 90.
+            M_GameData.AddPlayerGold(-30);
+            Application.LoadLevel(1);
+            Engine.Run(1);
+            SingleTaskProcess[] popups = GameObject.Find("Go_Task(Clone)").GetComponentsInChildren<SingleTaskProcess>();
+            Assert.Contains(popups, p => p.transform.Find("Count").GetComponent<Text>().text == "90/100");
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
