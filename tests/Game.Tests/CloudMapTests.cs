@@ -200,6 +200,7 @@ namespace Game.Tests
         [Fact]
         public void AfterAWinOfTheLastLevelTheMapScrollsAgain()
         {
+            // Level 150, the last of the map, won; Next goes back to the map.
             string save = World.Boot(null, null, true);
             M_GameData.setLastLevel(150);
             PlayerPrefs.SetInt("MapLevel", 150);
@@ -239,25 +240,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WithNoGiftsLeftTheLevelPopupsGiftStaysShutUntilTheCoolDownEnds()
+        public void WithNoGiftsLeftTheLevelPopupsGiftOpensOnlyOnceTheCoolDownHasRefilledIt()
         {
+            // None left and five seconds of the cool-down to run (the clock read is the real one); with a network.
             OpenMap(6);
             M_GameData.rwIsFirstGift = false;
             PlayerPrefs.SetInt("PreGiftAdsTime", 0);
-            M_GameData.resetRewardAdsCDTime(AdsCDType.Ads_PreGift);
+            PlayerPrefs.SetString("RewardAdsCDTime" + (int)AdsCDType.Ads_PreGift, (M_Functions.GetTimeStampToInt64() - M_Functions.AdsCDTimeInSeconds + 5).ToString());
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             EventSystem.Tap(Button(5));
             Engine.Run(2);
             const string Background = Popup + "/Scaler/Scaler/Background_Level/";
-            Assert.Equal("x0", GameObject.Find(Background + "GiftCount").GetComponent<UnityEngine.UI.Text>().text);
+            UnityEngine.UI.Text count = GameObject.Find(Background + "GiftCount").GetComponent<UnityEngine.UI.Text>();
+            Assert.Equal("x0", count.text);
             Assert.NotNull(GameObject.Find(Background + "Timer"));
-
-            // A tap on the gift grants nothing, and the level starts with none left.
             World.Run("tap " + Background + "Gift\nwait 1");
             Assert.DoesNotContain(true, M_GameData.m_PreItemUse);
-            World.Run("tap " + Play + "\nwait 8");
-            Assert.Equal(Scenes.Level, SceneManager.GetActiveScene().name);
-            Assert.Equal(0, M_GameData.GetPreGiftAdsCount());
+
+            // The cool-down ends with the popup open: three gifts, and a tap opens one.
+            World.Run("wait 4\ntap " + Background + "Gift\nwait 1");
+            Assert.Equal("x3", count.text);
+            Assert.Contains(true, M_GameData.m_PreItemUse);
             Assert.Empty(Engine.Exceptions);
         }
     }
