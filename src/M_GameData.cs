@@ -424,11 +424,11 @@ public class M_GameData : MonoBehaviour {
 	//*************************************
 	static public void setIsOpenNewTask(bool TorF)
 	{
-		NewChapter = TorF;
+		NewTask = TorF;
 	}
 	static public bool getIsOpenNewTask()
 	{
-		return NewChapter;
+		return NewTask;
 	}
 
 
@@ -1070,10 +1070,10 @@ public class M_GameData : MonoBehaviour {
 	{
 		int rank = 1;
 		if(Score1>m_Score){
-			rank --;
+			rank ++;
 		}
 		if(Score2 > m_Score && Score2!=Score1){
-			rank --;
+			rank ++;
 		}
 
 		return rank;
@@ -1935,8 +1935,7 @@ public class M_GameData : MonoBehaviour {
 	//记录好友的某关的打败当前关卡的统计
 	public static void SetFriendScore(string FBID, int level, int score)
 	{
-		// Dictionary.Add throws if the same friend and level are added twice.
-		m_FriendsLevelScore.Add("March3_" + FBID + "Lv" + level, score);
+		m_FriendsLevelScore["March3_" + FBID + "Lv" + level] = score;
 	}
 	
 	//获取好友某关的打败当前关卡的统计
@@ -1998,17 +1997,18 @@ public class M_GameData : MonoBehaviour {
 				}
 				else
 				{
-					// The player's rank is stored only when the player's entry stops moving after
-					// at least one comparison. If it reaches the top or the list was empty,
-					// nothing is written here.
+					// The player's rank is stored when the player's entry stops below a friend; at the
+					// top or in an empty list it is stored after the loop.
 					if(FBID == GetFBID())
 					{
-						PlayerPrefs.SetInt("March3_PlayerRankInLevel" + level, i+1);
+						PlayerPrefs.SetInt("March3_PlayerRankInLevel" + level, m_FriendInfo.rank);
 						break;
 					}
 					break;
 				}
 			}	
+			if(FBID == GetFBID() && m_FriendInfo.rank == 1)
+				PlayerPrefs.SetInt("March3_PlayerRankInLevel" + level, 1);
 		}
 		return m_FriendList;
 	}

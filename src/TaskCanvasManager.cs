@@ -413,6 +413,11 @@ public class TaskCanvasManager : MonoBehaviour {
 
 		}, 1.0f, 0.3f).SetDelay(0.3f).OnComplete(() =>
 		{
+			// Targets are destroyed here so the next ShowTaskIntroduction starts with an empty parent.
+			foreach (Transform child in targetParent)
+			{
+				Destroy(child.gameObject);
+			}
 			gameObject.SetActive(false);
 			MapSceneStatus.SetFinishTaskIntroduction(true);
 		});
