@@ -2431,8 +2431,10 @@ public class M_GameData : MonoBehaviour {
 	 * */
 	public static void TransferGameStarTimeToCountDown()
 	{
-		// Spends one heart and clears the in-level heart flag before deciding on the timer, so
-		// getHeart below reads the reduced count.
+		// Credits the hearts refilled so far, as the fail and exit popups do, then spends one heart
+		// and clears the in-level heart flag before deciding on the timer, so getHeart below reads
+		// the reduced count.
+		ProcessHealthCountDown ();
 		setHeart (getHeart () - 1);
 		setHeartUse (false);
 		// A count of exactly 4 means the player was full before this spend, so recovery starts

@@ -285,5 +285,25 @@ namespace Game.Tests
             Assert.Equal(5, M_GameData.getHeart());
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void ALevelLeftMidPlayCostsItsHeartOnTheMapButKeepsTheHeartRefilledMeanwhile()
+        {
+            string save = World.Boot();
+            M_GameData.setHeart(3);
+            PlayerPrefs.SetInt("MapLevel", 1);
+            Engine.Quit();
+            World.Boot(Scenes.Level, save);
+            World.Run("wait 5\nswipe 0 0 R\nwait 2");
+            Assert.True(M_GameData.getHeartUse());
+            // The app is left mid-level: the level began 20 minutes ago, and a heart fell due 10 minutes ago.
+            PlayerPrefs.SetString("GameStartTime", System.DateTime.Now.AddMinutes(-20).ToBinary().ToString());
+            PlayerPrefs.SetString("countDownTime", System.DateTime.Now.AddMinutes(-40).ToBinary().ToString());
+            Engine.Quit();
+            World.Boot(Scenes.Map, save);
+            World.Run("wait 2");
+            Assert.Equal(3, M_GameData.getHeart());
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
