@@ -274,7 +274,7 @@ public class PopupManager : MonoBehaviour
         else if (go == Button_Play)
         {
             M_GameData.UpdateHeart();
-            if (M_GameData.getHeart() > 0)
+            if (M_GameData.getHeart() > 0 || M_GameData.IsLifeUnlimited())
             {
                 PlayerPrefs.SetInt("MapLevel", m_level);
                 Glb<Aux_UnityAndroid>.Inst.umengLevel(m_level, Aux_UnityAndroid.eUmengLevelState.Start);
@@ -286,8 +286,8 @@ public class PopupManager : MonoBehaviour
             }
             else
             {
-                // With no hearts the popup stays open, and the extra-hearts popup is spawned on
-                // top.
+                // With no hearts and no unlimited lives the popup stays open, and the extra-hearts
+                // popup is spawned on top.
                 Instantiate(GetMore, Vector2.zero, Quaternion.identity);
             }
             Glb<Aux_UnityAndroid>.Inst.showAdBanner(false, true);

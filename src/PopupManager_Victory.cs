@@ -162,9 +162,9 @@ public class PopupManager_Victory : MonoBehaviour {
     M_GamePlay.Instance.VictoryOut();
     M_GameData.UpdateHeart();
 
-    // Next advances only when hearts remain. Otherwise nothing is locked, and the button can be
-    // pressed again.
-    if (M_GameData.getHeart() > 0)
+    // Next advances only when hearts remain or lives are unlimited. Otherwise nothing is locked,
+    // and the button can be pressed again.
+    if (M_GameData.getHeart() > 0 || M_GameData.IsLifeUnlimited())
     {
       // The next level is selected only while the last reached level is within the total level
       // count.

@@ -66,6 +66,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithNoHeartLeftUnlimitedLivesStillPlayALevelAndGoOnAfterItsWin()
+        {
+            OpenMap();
+            M_GameData.setHeart(0);
+            M_GameData.SetUnlimitedLivesTimeStamp(3600);
+            EventSystem.Tap(Button(1));
+            World.Run("wait 1\ntap " + Play + "\nwait 6");
+            Assert.Equal(Scenes.Level, SceneManager.GetActiveScene().name);
+            LevelManager.Instance.EndLevel("Level Complete!", true);
+            World.Run("wait 30\ntap PopupCanvas_Victory(Clone)/Scaler/Scaler/Background_Level/Next\nwait 8");
+            Assert.Equal(Scenes.Map, SceneManager.GetActiveScene().name);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void TheHeaderCreditsHeartsThatAreDueAndCountsDownToTheNext()
         {
             World.Boot(null, null, true);
